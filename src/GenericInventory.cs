@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+
+#pragma warning disable IDE0051, IDE1006
+
+/// <summary>
+/// Eight-slot container grid laid out 4 by 2 at 80-unit spacing; slot names carry their index for
+/// raycast lookup.
+/// </summary>
+internal sealed class GenericInventory : MonoBehaviour, IInitializable
+{
+    private const int SIZE = 8;
+
+    private SimpleEntity owner;
+    private List<GameObject> backgrounds;
+    private GameObject[] itemsGO;
+    private Item[] items;
+
+    private bool ticking = false;
+    private Color invalidColor = GameColors.HIT;
+
+    public void Initialize()
+    {
+        backgrounds = new List<GameObject>(SIZE);
+        itemsGO = new GameObject[SIZE];
+        items = new Item[SIZE];
+
+        // Slot backgrounds use the hit colour at quarter alpha.
+        invalidColor.a = 0.25f;
+
+        for (var i = 0; i < SIZE; i++)
+        {
+            var gameObject = Instantiate(GamePrefabs.ItemBackground);
+            gameObject.transform.SetParent(base.gameObject.transform);
+            // Tick parses this name back to the slot index, so it must stay numeric.
+            gameObject.name = i.ToString();
+            GameObjectUtils.SetScale(gameObject, 0.8f, 0.8f, 0);
+            GameObjectUtils.MoveLocal(gameObject, i % 4 * 80, (int)Math.Floor(i / 4f) * -80, 0);
+            gameObject.GetComponent<Image>().color = invalidColor;
+
+            backgrounds.Add(gameObject);
+
+            var gameObject2 = Instantiate(GamePrefabs.BaseItem);
+            gameObject2.transform.SetParent(gameObject.transform);
+            GameObjectUtils.MoveLocal(gameObject2, Vector3.zero);
+            GameObjectUtils.SetScale(gameObject2, 90, 90, 0);
+            itemsGO[i] = gameObject2;
+        }
+    }
+
+    internal void SetEnabled(bool val)
+    {
+        ticking = val;
+        if (val)
+            Tick();
+    }
+
+    internal void Set(SimpleEntity owner)
+    {
+        // Ignored unless the entity is a container; the previous owner and items then remain
+        // shown.
+        if (!(owner is IContainer o))
+            return;
+        this.owner = owner;
+        for(var i = 0; i < SIZE; i++)
+        {
+            // Slots beyond the owner's inventory length show as empty.
+            if(i > o.Inventory.Length - 1 || o.Inventory[i] == null) {
+                itemsGO[i].SetActive(false);
+                items[i] = null;
+                continue;
+            }
+            itemsGO[i].SetActive(true);
+            itemsGO[i].GetComponent<Image>().sprite = o.Inventory[i].BaseItem.Textures.First();
+            items[i] = o.Inventory[i];
+        }
+    }
+    
+    private bool ValidForClass(JsonItem item)
+    {
+        // Checks the local player's first four slot types, not the owner's.
+        for(var i = 0; i < 4; i++) {
+            if (owner.Manager.Map.Player.ObjectDesc.SlotTypes[i] == item.Type)
+                return true;
+        }
+        return false;
+    }
+
+    internal void Tick()
+    {
+        if (!ticking)
+            return;
+        // Pressing interact on someone else's container claims everything; slot -1 stands for the
+        // whole container.
+        if(owner.Id != owner.Manager.Map.PlayerId && Input.GetKeyDown(OptionsHandler.GetKeyCode("interactKey"))) {
+            CameraScript.CurrentNetwork.SendMessage(new Networking.InvClaim { ContainerId = owner.Id, SlotId = -1 });
+            AudioHandler.PlaySound("Fantasy/Special Click 03", 0.33f);
+            return;
+        }
+
+        var rayResult = owner.Manager.Map.CurrentRaycast;
+        foreach (var result in rayResult.Where(IsSlotBackground)) {
+            byte index = Utils.ByteParseFast(result.gameObject.name);
+            if (!HeldItemHandler.HasItem()) {
+                if (items[index] == null)
+                    continue;
+                // Middle click uses the item in place at a zero position. Otherwise hovering shows
+                // its tooltip.
+                if (Input.GetMouseButtonDown(2))
+                {
+                    CameraScript.CurrentNetwork.SendMessage(new Networking.UseItem()
+                    {
+                        SlotObject = new ObjectSlot()
+                        {
+                            SlotId = index,
+                            ObjectId = owner.Id
+                        },
+                        ItemUsePos = Position.Zero
+                    });
+                }
+                else
+                {
+                    EquipmentTooltipHandler.SetItem(items[index], result.gameObject.GetComponentsInChildren<Image>().First(x => x.name.Equals("BaseItem(Clone)")).sprite);
+                }
+            }
+
+            if (Input.GetMouseButtonDown(0)) {
+                if (!HeldItemHandler.HasItem()) { //If the player isn't holding any item
+                    // Ctrl-click claims a single slot in a container not owned by the player.
+                    if(Input.GetKey(KeyCode.LeftControl) && owner.Id != owner.Manager.Map.PlayerId) {
+                        CameraScript.CurrentNetwork.SendMessage(new Networking.InvClaim { ContainerId = owner.Id, SlotId = index });
+                        AudioHandler.PlaySound("Fantasy/Special Click 03", 0.33f);
+                        return;
+                    }
+                    var fg = result.gameObject.GetComponentsInChildren<Image>().First(x => x.name.Equals("BaseItem(Clone)"));
+                    if (fg != null)
+                        HeldItemHandler.SetItem(owner, index, fg.sprite); //Take item from slot
+                }
+                else {
+                    // Swap is sent only when both directions pass the audit: the held item into
+                    // this slot and this slot's item back into the held item's source slot.
+                    if (ItemUtils.AuditItem(owner as IContainer, HeldItemHandler.GetItem(), index) &&
+                       ItemUtils.AuditItem(HeldItemHandler.Data.container, (owner as IContainer).Inventory[index], HeldItemHandler.Data.slotId)) {
+                        CameraScript.CurrentNetwork.SendMessage(new Networking.InvSwap
+                        {
+                            SlotObject1 = HeldItemHandler.Dispatch(),
+                            SlotObject2 = new ObjectSlot
+                            {
+                                ObjectId = owner.Id,
+                                SlotId = index
+                            }
+                        }); //Swap items with server
+                    }
+                }
+            }
+        }
+    }
+
+    private bool IsSlotBackground(RaycastResult x) => backgrounds.Contains(x.gameObject) && x.gameObject.GetComponent<Image>() != null;
+}

@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ManaBarManager : MonoBehaviour, IInitializable {
+    private const float FullManaAmount = 300;
+
+    private static GameObject indicator;
+    private static TextMeshProUGUI manaText;
+    private static ManaBarManager getInstance;
+
+    [SerializeField] private List<Image> skillIndicators;
+
+    private Skill[] skills;
+    private Player player;
+
+    public void Initialize() {
+        getInstance = this;
+        indicator = GetComponentsInChildren<Image>(true).First(comp => comp.gameObject.name == "ManaIndicator").gameObject;
+        manaText = gameObject.GetComponentInChildren<TextMeshProUGUI>(true);
+        OnSettingChanged();
+    }
+
+    internal static void OnUpdate(Player stats) {
+        getInstance.player = stats;
+        // Maximum shown includes the boost, matching the bar's divisor in Update.
+        manaText.text = $"{stats.MP}/{stats.MaxMP + stats.MPBoost}";
+    }
+
+    internal static void OnSkillTreeChange(SkillTreeUI tree) => getInstance.SetSkillIndicators(tree);
+
+    private void SetSkillIndicators(SkillTreeUI tree) {
+        // Rebuilt on every skill tree change; slots left without a skill stay null and are skipped
+        // in Update.
+        skills = new Skill[skillIndicators.Count];
+
+        // Active skills only, ordered by type so hotkey assignment is stable.
+        var sanitized = tree.SelectedSkills.Where(x => !x.Passive).Select(x => tree.GetNodeLookup()[x]).OrderBy(x => x.type.Type).ToList();
+        int i, t;
+        // Each hotkey takes one chain: starting from the next skill, later skills whose
+        // requirements list the current one replace it, so an upgraded skill takes its base's
+        // slot.
+        for (i = 0, t = 0; i < skillIndicators.Count && t < sanitized.Count; ++i) {
+            var skill = sanitized[t++];
+            for (; t < sanitized.Count; ++t) {
+                var broke = false;
+                for (var j = 0; j < sanitized[t].type.Requirements.Length; j++) {
+                    if (sanitized[t].type.Requirements[j] == skill.type.Type) {
+                        skill = sanitized[t];
+                        broke = true;
+                    }
+                }
+                // The chain stops at the first skill that does not require the current one.
+                if (!broke)
+                    break;
+            }
+
+            skills[i] = skill.type;
+            skillIndicators[i].sprite = skill.icon.sprite;
+            skillIndicators[i].gameObject.SetActive(true);
+        }
+
+        // Indicators beyond the assigned skills are hidden.
+        for (var j = i; j < skillIndicators.Count; j++)
+            skillIndicators[j].gameObject.SetActive(false);
+    }
+
+    internal static void OnSettingChanged() => manaText.gameObject.SetActive(PlayerPrefs.GetInt("drawStatText", 0) == 1);
+
+    private void Update() {
+        if (skills == null || player == null)
+            return;
+
+        // Width is the MP fraction of max plus boost, scaled to 300; e.g. 50 of 200 gives 75.
+        indicator.AnimateSizeDelta(new Vector2(player.MP / (float)(player.MaxMP + player.MPBoost) * FullManaAmount, indicator.transform.position.y));
+
+        float? mouseAngle = null;
+        Vector3? mouseP = null;
+        Position? mouseWorldPos = null;
+        for (var i = 0; i < skills.Length; i++) {
+            var skill = skills[i];
+            if (skill == null)
+                continue;
+
+            if (skill.ManaCost > player.MP)
+                skillIndicators[i].color = Color.gray;
+            else {
+                skillIndicators[i].color = Color.white;
+
+                if (InputHandler.Focus == typeof(Map) && Input.GetKeyDown(OptionsHandler.GetKeyCode($"useSkill{i}Key"))) {
+                    // Mouse angle is computed once per frame and shared by every skill pressed in
+                    // that frame.
+                    if (!mouseAngle.HasValue) {
+                        mouseP = CameraScript.self.ScreenToWorldPoint(Input.mousePosition);
+                        mouseAngle = -Mathf.Atan2(player.RenderedPosition.X - mouseP.Value.x, player.RenderedPosition.Y - mouseP.Value.y) - 90 * Mathf.Deg2Rad;
+                    }
+
+                    byte bulletId = 0;
+                    var cancelled = false;
+                    foreach (var effect in skill.ActivateEffects) {
+                        switch (effect.Effect) {
+                            case Structures.ActivateEffects.Shoot:
+                                // Shots spawn 0.9 units from the player along the aim angle.
+                                mouseWorldPos = player.RenderedPosition + new Position(0.9f * Mathf.Cos(mouseAngle.Value), 0.9f * Mathf.Sin(mouseAngle.Value));
+                                bulletId = player.Shoot(skill.Projectile, mouseAngle.Value, mouseWorldPos.Value);
+                                break;
+                            case Structures.ActivateEffects.Teleport:
+                                mouseWorldPos = new Position(mouseP.Value.x, mouseP.Value.y);
+                                // Teleport is cancelled on an impassable target or one farther
+                                // than MaximumDistance; squared distances avoid a square root.
+                                if (!player.Manager.Map.Passable(mouseWorldPos)) {
+                                    cancelled = true;
+                                    break;
+                                }
+                                if (player.DistSqr(mouseWorldPos.Value) > effect.MaximumDistance * effect.MaximumDistance) {
+                                    cancelled = true;
+                                    break;
+                                }
+                                break;
+                            default:
+                                continue;
+                        }
+
+                        if (cancelled)
+                            break;
+                    }
+
+                    // Effects that set no position leave mouseWorldPos null, so nothing is sent;
+                    // it can also carry over from an earlier skill in this frame.
+                    if (!cancelled && mouseWorldPos != null)
+                        CameraScript.CurrentNetwork.SendMessage(new Networking.UseSkill {
+                            BulletId = bulletId,
+                            Position = mouseWorldPos.Value,
+                            Angle = new Structures.Angle(mouseAngle.Value),
+                            Skill = skill.Type
+                        });
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,141 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A non-local player as seen by this client: stats, outfit colours, name and a low-health flash.
+/// </summary>
+internal class ServerPlayer : Character, IDisposable, IContainer
+{
+    private readonly static int bigColorHash = Shader.PropertyToID("_BigColor");
+    private readonly static int useBigColorHash = Shader.PropertyToID("_UseBigColor");
+    private static readonly int smallColorHash = Shader.PropertyToID("_SmallColor");
+    private static readonly int useSmallColorHash = Shader.PropertyToID("_UseSmallColor");
+    private static readonly int flashRateHash = Shader.PropertyToID("_FlashRate");
+    private static readonly int flashColorHash = Shader.PropertyToID("_FlashColor");
+
+    internal int AccountId;
+
+    internal override bool CanAppear()
+    {
+        return true;
+    }
+
+    protected override Material Material()
+    {
+        return CameraScript.GetInstance.PlayerMaterial;
+    }
+
+    // stats
+    public Item[] Inventory { get; set; }
+    /// <summary>
+    /// Index order is Hp, Mp, Defense, Attack, Dexterity, Vitality, Wisdom, Speed, then PetId at 8;
+    /// Boosts uses the same indices 0 to 7.
+    /// </summary>
+    public int[] PlayerStats = new int[9];
+    public int[] Boosts = new int[9];
+
+    internal ServerPlayer(ObjectStats stats, ObjectDescription objectDesc, GameManager manager, bool doOnUpdate = true)
+        : base(stats, objectDesc, manager, doOnUpdate)
+    {
+        // The local Player subclass gets no name label.
+        if (!(this is Player))
+        {
+            AddName();
+            NameText.gameObject.SetScale(0.5f, 0.5f);
+            NameText.gameObject.MoveLocal(0, -1.1f);
+        }
+    }
+
+    internal override void OnUpdate(ObjectStats stat)
+    {
+        base.OnUpdate(stat);
+        for (var i = 0; i < stat.Stats.Length; i++)
+        {
+            var value = stat.Stats[i].Value;
+            switch (stat.Stats[i].Key)
+            {
+                case Stats.Inventory:
+                    Inventory = Item.Read(value, Manager.GameData, false);
+                    break;
+                case Stats.Attack: PlayerStats[3] = (int)value; break;
+                case Stats.AttackBst: Boosts[3] = (int)value; break;
+                case Stats.Defense: PlayerStats[2] = (int)value; break;
+                case Stats.DefenseBst: Boosts[2] = (int)value; break;
+                case Stats.Speed: PlayerStats[7] = (int)value; break;
+                case Stats.SpeedBst: Boosts[7] = (int)value; break;
+                case Stats.Dexterity: PlayerStats[4] = (int)value; break;
+                case Stats.DexterityBst: Boosts[4] = (int)value; break;
+                case Stats.Hp: PlayerStats[0] = (int)value; break;
+                case Stats.HpBst: Boosts[0] = (int)value; break;
+                case Stats.Mp: PlayerStats[1] = (int)value; break;
+                case Stats.MpBst: Boosts[1] = (int)value; break;
+                case Stats.Vitality: PlayerStats[5] = (int)value; break;
+                case Stats.VitalityBst: Boosts[5] = (int)value; break;
+                case Stats.Wisdom: PlayerStats[6] = (int)value; break;
+                case Stats.WisdomBst: Boosts[6] = (int)value; break;
+                case Stats.PetId: PlayerStats[8] = (int)value; break;
+
+                case Stats.AccountId: AccountId = (int)value; break;
+
+                case Stats.OutfitBigColor:
+                    {
+                        // -1 turns off the outfit colour in the shader; any other value is read as
+                        // a packed RGB.
+                        int valueInt = (int)value;
+                        if (valueInt != -1)
+                        {
+                            SpriteChild.material.SetColor(bigColorHash, new RGB(valueInt));
+                            SpriteChild.material.SetInt(useBigColorHash, 1);
+                        }
+                        else
+                        {
+                            SpriteChild.material.SetInt(useBigColorHash, 0);
+                        }
+                        break;
+                    }
+                case Stats.OutfitSmallColor:
+                    {
+                        int valueInt = (int)value;
+                        if (valueInt != -1)
+                        {
+                            SpriteChild.material.SetColor(smallColorHash, new RGB(valueInt));
+                            SpriteChild.material.SetInt(useSmallColorHash, 1);
+                        }
+                        else
+                        {
+                            SpriteChild.material.SetInt(useSmallColorHash, 0);
+                        }
+                        break;
+                    }
+            }
+        }
+
+        // Flashes red while HP is at or below a fifth of MaxHP, for example 200 of 1000; the rate
+        // goes back to zero above it.
+        if ((float)HP / (float)MaxHP <= 0.2f)
+        {
+            SpriteChild.material.SetFloat(flashRateHash, 12f);
+            SpriteChild.material.SetColor(flashColorHash, Color.red * 5f);
+
+        }
+        else
+            SpriteChild.material.SetFloat(flashRateHash, 0f);
+
+    }
+
+    internal override void Tick()
+    {
+        base.Tick();
+
+        // On a liquid tile the current sprite is swapped for its sinking form each tick.
+        if (Manager.Map.GetTile(RenderedPosition).Liquid)
+        {
+            SpriteChild.sprite = Utils.GetSinkingSprite(SpriteChild.sprite);
+        }
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+    }
+}

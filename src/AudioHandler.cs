@@ -83,6 +83,17 @@ public class AudioHandler : MonoBehaviour, IInitializable
 		source.pitch = 1;
 		source.Play();
 	}
+	internal enum SongTypes
+	{
+		Low,
+		Grass,
+		DeepJungle,
+		Rim
+	}
+	internal static void PlayPitchedSound(string soundName)
+	{
+		PlaySound(soundName, 0.33f);
+	}
 	internal static void PlayPitchedSound(string soundName, float pitch)
 	{
 		AudioSource source = GetSource();

@@ -10,7 +10,7 @@ public class CameraScript : MonoBehaviour
     internal const string BUILD_VERSION = "v1";
     internal const string MINOR_VERSION = "0.0";
     internal const string FULL_BUILD = "v1.0.0";
-    internal const string IP = "203.0.113.52";
+    internal static readonly string IP = Environment.GetEnvironmentVariable("GILGOR_HOST");
 
     [SerializeField]
     private InputHandler input;

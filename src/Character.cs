@@ -5,6 +5,7 @@ using Networking;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static UnityEngine.Object;
 
 /// <summary>
 /// World object with a sprite child, optional HP bar, tint, chat bubble and stacked damage text,
@@ -182,9 +183,9 @@ internal class Character : SimpleEntity
         for (int i = 0; i < stat.Stats.Length; i++)
         {
             object value = stat.Stats[i].Value;
-            switch ((ObjectProps.StatType)stat.Stats[i].Key)
+            switch ((StatsType)stat.Stats[i].Key)
             {
-                case ObjectProps.StatType.TintColor:
+                case StatsType.TintColor:
                     int color = (int)value;
                     tint?.SetColor(color);
                     break;

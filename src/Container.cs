@@ -19,9 +19,9 @@ internal sealed class Container : Character, IDisposable, IContainer
         for (int i = 0; i < stat.Stats.Length; i++)
         {
             object value = stat.Stats[i].Value;
-            switch ((ObjectProps.StatType)stat.Stats[i].Key)
+            switch ((StatsType)stat.Stats[i].Key)
             {
-                case ObjectProps.StatType.Inventory:
+                case StatsType.Inventory:
                     // Replaces the whole inventory on every Inventory stat, rather than merging
                     // slots.
                     Inventory = Item.Read(value, Manager.GameData, false); 

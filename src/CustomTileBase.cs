@@ -10,7 +10,7 @@ internal class CustomTileBase : TileBase
     internal float pixelsPerUnit = 32;
     internal Sprite sprite;
 
-    public override void GetTileData(Vector3Int position, ITilemap tilemap, ref TileData tileData)
+    public override void GetTileData(Vector3Int position, ITilemap tilemap, ref UnityEngine.Tilemaps.TileData tileData)
     {
         // A new sprite is built at each refresh, centred, at this tile's pixels per unit. Without
         // a sprite, the shared blank sprite is used.

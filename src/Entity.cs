@@ -41,19 +41,19 @@ internal class Entity
         for (int i = 0; i < stat.Stats.Length; i++)
         {
             object value = stat.Stats[i].Value;
-            switch ((ObjectProps.StatType)stat.Stats[i].Key)
+            switch ((StatsType)stat.Stats[i].Key)
             {
-                case ObjectProps.StatType.Name:
+                case StatsType.Name:
                     Name = value.ToString();
                     break;
-                case ObjectProps.StatType.Size:
+                case StatsType.Size:
                     // Size is a percentage, with 100 meaning unit scale, as used by Character.
                     Size = (int)value;
                     break;
-                case ObjectProps.StatType.Hp:
+                case StatsType.Hp:
                     HP = (int)value;
                     break;
-                case ObjectProps.StatType.MaxHp:
+                case StatsType.MaxHp:
                     MaxHP = (int)value;
                     break;
             }

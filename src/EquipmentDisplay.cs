@@ -1,4 +1,3 @@
-using Exiled.Engine;
 using Networking;
 using System;
 using System.Collections.Generic;
@@ -237,7 +236,7 @@ internal class EquipmentDisplay : IDisposable
                     // item here, and this slot's item (possibly null) in the held item's origin
                     // slot.
                     if (ItemUtils.AuditItem(self, HeldItemHandler.GetItem(), itemId)
-                        && ItemUtils.AuditItem(HeldItemHandler.Data.container, self.Inventory[itemId], HeldItemHandler.Data.slotId))
+                        && ItemUtils.AuditItem(((HeldItemHandler.HeldItemData)HeldItemHandler.Data).container, self.Inventory[itemId], ((HeldItemHandler.HeldItemData)HeldItemHandler.Data).slotId))
                     {
                         CameraScript.CurrentNetwork.SendMessage(new InvSwap()
                         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -146,10 +145,10 @@ internal sealed class GenericInventory : MonoBehaviour, IInitializable
                     // Swap is sent only when both directions pass the audit: the held item into
                     // this slot and this slot's item back into the held item's source slot.
                     if (ItemUtils.AuditItem(owner as IContainer, HeldItemHandler.GetItem(), index) &&
-                       ItemUtils.AuditItem(HeldItemHandler.Data.container, (owner as IContainer).Inventory[index], HeldItemHandler.Data.slotId)) {
+                       ItemUtils.AuditItem(((HeldItemHandler.HeldItemData)HeldItemHandler.Data).container, (owner as IContainer).Inventory[index], ((HeldItemHandler.HeldItemData)HeldItemHandler.Data).slotId)) {
                         CameraScript.CurrentNetwork.SendMessage(new Networking.InvSwap
                         {
-                            SlotObject1 = HeldItemHandler.Dispatch(),
+                            SlotObject1 = (ObjectSlot)HeldItemHandler.Dispatch(),
                             SlotObject2 = new ObjectSlot
                             {
                                 ObjectId = owner.Id,

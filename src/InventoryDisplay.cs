@@ -133,10 +133,10 @@ internal class InventoryDisplay : MonoBehaviour, IInitializable, IDisposable {
                         HeldItemHandler.SetItem(owner, slotId, item.sprite);
                 } else if (
                     ItemUtils.AuditItem(owner, HeldItemHandler.GetItem(), slotId) &&
-                    ItemUtils.AuditItem(HeldItemHandler.Data.container, owner.Inventory[slotId], HeldItemHandler.Data.slotId)
+                    ItemUtils.AuditItem(((HeldItemHandler.HeldItemData)HeldItemHandler.Data).container, owner.Inventory[slotId], ((HeldItemHandler.HeldItemData)HeldItemHandler.Data).slotId)
                 )
                     CameraScript.CurrentNetwork.SendMessage(new Networking.InvSwap {
-                        SlotObject1 = HeldItemHandler.Dispatch(),
+                        SlotObject1 = (ObjectSlot)HeldItemHandler.Dispatch(),
                         SlotObject2 = new ObjectSlot { ObjectId = owner.Id, SlotId = slotId }
                     });
             }

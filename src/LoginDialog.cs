@@ -59,7 +59,7 @@ sealed class LoginDialog : BaseDialog, IInitializable
         closeButton.interactable = false;
         registerButton.interactable = false;
 
-        UnityWebRequest request = UnityWebRequest.Get("http://203.0.113.10:3000/account/verify?username=" + UnityWebRequest.EscapeURL(usernameField.text)
+        UnityWebRequest request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/verify?username=" + UnityWebRequest.EscapeURL(usernameField.text)
             + "&password=" + Utils.GetHashSha256(passwordField.text, usernameField.text.ToUpperInvariant()));
         yield return request.SendWebRequest();
 

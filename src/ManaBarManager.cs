@@ -110,7 +110,7 @@ public class ManaBarManager : MonoBehaviour, IInitializable {
                                 mouseWorldPos = new Position(mouseP.Value.x, mouseP.Value.y);
                                 // Teleport is cancelled on an impassable target or one farther
                                 // than MaximumDistance; squared distances avoid a square root.
-                                if (!player.Manager.Map.Passable(mouseWorldPos)) {
+                                if (!player.Manager.Map.Passable(mouseWorldPos.Value.ToIntFloor())) {
                                     cancelled = true;
                                     break;
                                 }

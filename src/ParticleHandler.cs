@@ -60,7 +60,7 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		}
 		// This effect sits at z -0.2, while CreateParticle uses z 0.
 		particleSystem.gameObject.Move(pos.X, pos.Y, -0.2f);
-		particleSystem.gameObject.SetRotation(180f, 0f, new float?(Map.Rotation));
+		particleSystem.gameObject.SetRotation(180f, 0f, Map.Rotation);
 		ParticleSystem.MainModule main = particleSystem.main;
 		// Two colours sampled from the sprite form the range each particle's start colour is
 		// picked from. sr must be non-null here.
@@ -82,7 +82,7 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 			return;
 		}
 		particleSystem.gameObject.Move(pos.X, pos.Y, -0.2f);
-		particleSystem.gameObject.SetRotation(180f, 0f, new float?(Map.Rotation));
+		particleSystem.gameObject.SetRotation(180f, 0f, Map.Rotation);
 		ParticleSystem.MainModule main = particleSystem.main;
 		main.startColor = new ParticleSystem.MinMaxGradient(Utils.GetRandomColor(sr.sprite, ParticleHandler.particleRandom), Utils.GetRandomColor(sr.sprite, ParticleHandler.particleRandom));
 		particleSystem.Play();

@@ -51,7 +51,7 @@ internal sealed class QuickDialog : BaseDialog, IInitializable
 		}
 	}
 
-	internal void Open(string Header, string Dialog, string ButtonText, UnityAction callback, Dictionary<string, string> results)
+	internal void Open(string Header, string Dialog, string ButtonText, UnityAction callback, Dictionary<string, string> results = null)
 	{
 		Open();
 

@@ -28,7 +28,7 @@ internal class ServerPlayer : Character, IDisposable, IContainer
     // stats
     public Item[] Inventory { get; set; }
     /// <summary>
-    /// Index order is Hp, Mp, Defense, Attack, Dexterity, Vitality, Wisdom, Speed, then PetId at 8;
+    /// Index order is Hp, Mp, Attack, Defense, Speed, Vitality, Wisdom, Dexterity, then PetId at 8;
     /// Boosts uses the same indices 0 to 7.
     /// </summary>
     public int[] PlayerStats = new int[9];
@@ -54,30 +54,30 @@ internal class ServerPlayer : Character, IDisposable, IContainer
             var value = stat.Stats[i].Value;
             switch (stat.Stats[i].Key)
             {
-                case Stats.Inventory:
+                case StatsType.Inventory:
                     Inventory = Item.Read(value, Manager.GameData, false);
                     break;
-                case Stats.Attack: PlayerStats[3] = (int)value; break;
-                case Stats.AttackBst: Boosts[3] = (int)value; break;
-                case Stats.Defense: PlayerStats[2] = (int)value; break;
-                case Stats.DefenseBst: Boosts[2] = (int)value; break;
-                case Stats.Speed: PlayerStats[7] = (int)value; break;
-                case Stats.SpeedBst: Boosts[7] = (int)value; break;
-                case Stats.Dexterity: PlayerStats[4] = (int)value; break;
-                case Stats.DexterityBst: Boosts[4] = (int)value; break;
-                case Stats.Hp: PlayerStats[0] = (int)value; break;
-                case Stats.HpBst: Boosts[0] = (int)value; break;
-                case Stats.Mp: PlayerStats[1] = (int)value; break;
-                case Stats.MpBst: Boosts[1] = (int)value; break;
-                case Stats.Vitality: PlayerStats[5] = (int)value; break;
-                case Stats.VitalityBst: Boosts[5] = (int)value; break;
-                case Stats.Wisdom: PlayerStats[6] = (int)value; break;
-                case Stats.WisdomBst: Boosts[6] = (int)value; break;
-                case Stats.PetId: PlayerStats[8] = (int)value; break;
+                case StatsType.Attack: PlayerStats[2] = (int)value; break;
+                case StatsType.AttackBst: Boosts[2] = (int)value; break;
+                case StatsType.Defense: PlayerStats[3] = (int)value; break;
+                case StatsType.DefenseBst: Boosts[3] = (int)value; break;
+                case StatsType.Speed: PlayerStats[4] = (int)value; break;
+                case StatsType.SpeedBst: Boosts[4] = (int)value; break;
+                case StatsType.Dexterity: PlayerStats[7] = (int)value; break;
+                case StatsType.DexterityBst: Boosts[7] = (int)value; break;
+                case StatsType.Hp: PlayerStats[0] = (int)value; break;
+                case StatsType.HpBst: Boosts[0] = (int)value; break;
+                case StatsType.Mp: PlayerStats[1] = (int)value; break;
+                case StatsType.MpBst: Boosts[1] = (int)value; break;
+                case StatsType.Vitality: PlayerStats[5] = (int)value; break;
+                case StatsType.VitalityBst: Boosts[5] = (int)value; break;
+                case StatsType.Wisdom: PlayerStats[6] = (int)value; break;
+                case StatsType.WisdomBst: Boosts[6] = (int)value; break;
+                case StatsType.PetId: PlayerStats[8] = (int)value; break;
 
-                case Stats.AccountId: AccountId = (int)value; break;
+                case StatsType.AccountId: AccountId = (int)value; break;
 
-                case Stats.OutfitBigColor:
+                case StatsType.OutfitBigColor:
                     {
                         // -1 turns off the outfit colour in the shader; any other value is read as
                         // a packed RGB.
@@ -93,7 +93,7 @@ internal class ServerPlayer : Character, IDisposable, IContainer
                         }
                         break;
                     }
-                case Stats.OutfitSmallColor:
+                case StatsType.OutfitSmallColor:
                     {
                         int valueInt = (int)value;
                         if (valueInt != -1)

@@ -182,10 +182,10 @@ internal class SimpleEntity : Entity
                 var value = stat.Stats[i].Value;
                 switch (stat.Stats[i].Key)
                 {
-                    case Stats.Condition:
+                    case StatsType.Condition:
                         ConditionEffects.conditionEffects1 = (int)value;
                         break;
-                    case Stats.Condition2:
+                    case StatsType.Condition2:
                         ConditionEffects.conditionEffects2 = (int)value;
                         break;
                 }

@@ -1,6 +1,5 @@
 using core.models;
 using Networking;
-using Networking.Server_Packets;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -103,7 +102,7 @@ public class TitleScreenController:MonoBehaviour
         text.text = "Loading Reign of Gilgor";
         subtext.text = "Contacting server...";
         //Load game data from server
-        UnityWebRequest www = UnityWebRequest.Get("http://203.0.113.52:3000/app/getGameData");
+        UnityWebRequest www = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.52") + ":3000/app/getGameData");
         yield return www.SendWebRequest();
 
         if (www.isNetworkError || www.isHttpError)
@@ -171,7 +170,7 @@ public class TitleScreenController:MonoBehaviour
         {
             text.text = "Logging in to Reign of Gilgor";
             subtext.text = string.Empty;
-            www = UnityWebRequest.Get("http://203.0.113.52:3000/account/verify?username=" + Uri.EscapeDataString(PlayerPrefs.GetString("validUsername", string.Empty)) + "&password=" + Uri.EscapeDataString(PlayerPrefs.GetString("validPassword", string.Empty)));
+            www = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.52") + ":3000/account/verify?username=" + Uri.EscapeDataString(PlayerPrefs.GetString("validUsername", string.Empty)) + "&password=" + Uri.EscapeDataString(PlayerPrefs.GetString("validPassword", string.Empty)));
             yield return www.SendWebRequest();
 
 

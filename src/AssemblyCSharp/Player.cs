@@ -1,7 +1,9 @@
+global using AssemblyCSharp;
 using Networking;
 using System;
 using System.Linq;
 using UnityEngine;
+using StatType = StatsType;
 
 namespace AssemblyCSharp
 {

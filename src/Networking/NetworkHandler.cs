@@ -170,7 +170,7 @@ namespace Networking
             skt = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             try
             {
-                skt.Connect("203.0.113.10", 2060);
+                skt.Connect(CameraScript.IP ?? "203.0.113.10", 2060);
             }
             catch (Exception e)
             {

@@ -13,7 +13,7 @@ namespace Networking
                 return;
             Skill skill;
             // The skill is resolved on the client; unknown skills or owners drop the shot.
-            if (!SkillTree.SkillLookup.TryGetValue((int)packet.Skill, out skill))
+            if (!SkillTree.SkillLookup.TryGetValue(packet.Skill, out skill))
                 return;
 
             if(entity is Character)

@@ -1,0 +1,2 @@
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Server")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]

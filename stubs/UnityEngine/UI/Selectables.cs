@@ -1,0 +1,184 @@
+// Stand-in for the Unity engine (UnityEngine.UI): Selectable, ColorBlock, Button, Toggle, Slider and Scrollbar, holding state and firing their events.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	[Serializable]
+	public struct ColorBlock
+	{
+		public Color normalColor;
+		public Color highlightedColor;
+		public Color pressedColor;
+		public Color selectedColor;
+		public Color disabledColor;
+		public float colorMultiplier;
+		public float fadeDuration;
+
+		public static ColorBlock defaultColorBlock => new ColorBlock
+		{
+			normalColor = new Color32(255, 255, 255, 255),
+			highlightedColor = new Color32(245, 245, 245, 255),
+			pressedColor = new Color32(200, 200, 200, 255),
+			selectedColor = new Color32(245, 245, 245, 255),
+			disabledColor = new Color32(200, 200, 200, 128),
+			colorMultiplier = 1f,
+			fadeDuration = 0.1f
+		};
+	}
+
+	public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
+	{
+		[SerializeField] private bool m_Interactable = true;
+		[SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+		[SerializeField] private Graphic m_TargetGraphic;
+
+		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+		public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
+		public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
+		public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+
+		// Unity: interactable, and no CanvasGroup above forbids it.
+		public virtual bool IsInteractable() => m_Interactable && CanvasGroup.Allows(gameObject, false);
+
+		public virtual void Select()
+		{
+			EventSystem es = EventSystem.current;
+			if (es == null || es.alreadySelecting)
+				return;
+			es.SetSelectedGameObject(gameObject);
+		}
+
+		public virtual void OnSelect(BaseEventData eventData) { }
+		public virtual void OnDeselect(BaseEventData eventData) { }
+	}
+
+	public class Button : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ButtonClickedEvent : UnityEvent { }
+
+		[SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left)
+				return;
+			Press();
+		}
+
+		private void Press()
+		{
+			if (!IsActive() || !IsInteractable())
+				return;
+			m_OnClick.Invoke();
+		}
+	}
+
+	public class ToggleGroup : UIBehaviour
+	{
+		public bool allowSwitchOff;
+	}
+
+	public class Toggle : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool> { }
+
+		public Graphic graphic;
+		public ToggleEvent onValueChanged = new ToggleEvent();
+		[SerializeField] private bool m_IsOn;
+
+		public bool isOn { get => m_IsOn; set => Set(value, true); }
+
+		public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+
+		private void Set(bool value, bool sendCallback)
+		{
+			if (m_IsOn == value)
+				return;
+			m_IsOn = value;
+			if (graphic != null)
+				graphic.enabled = m_IsOn;
+			if (sendCallback)
+				onValueChanged.Invoke(m_IsOn);
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left)
+				return;
+			if (!IsActive() || !IsInteractable())
+				return;
+			isOn = !isOn;
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		[Serializable]
+		public class SliderEvent : UnityEvent<float> { }
+
+		[SerializeField] private float m_MinValue;
+		[SerializeField] private float m_MaxValue = 1f;
+		[SerializeField] private bool m_WholeNumbers;
+		[SerializeField] protected float m_Value;
+		[SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
+
+		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+		public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
+		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
+		public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); } }
+		public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
+
+		public float normalizedValue
+		{
+			get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
+			set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
+		}
+
+		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
+
+		protected virtual void Set(float input, bool sendCallback)
+		{
+			float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
+			if (m_WholeNumbers)
+				newValue = Mathf.Round(newValue);
+			if (m_Value == newValue)
+				return;
+			m_Value = newValue;
+			if (sendCallback)
+				m_OnValueChanged.Invoke(newValue);
+		}
+	}
+
+	public class Scrollbar : Selectable
+	{
+		[Serializable]
+		public class ScrollEvent : UnityEvent<float> { }
+
+		[SerializeField] private float m_Value;
+		[SerializeField] private float m_Size = 0.2f;
+		[SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
+
+		public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+		public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
+
+		public float value
+		{
+			get => m_Value;
+			set
+			{
+				float v = Mathf.Clamp01(value);
+				if (m_Value == v)
+					return;
+				m_Value = v;
+				m_OnValueChanged.Invoke(v);
+			}
+		}
+
+		public virtual void SetValueWithoutNotify(float input) => m_Value = Mathf.Clamp01(input);
+	}
+}

@@ -54,5 +54,6 @@ public static partial class Scene
 		Text slider = Txt("OptionSlider", prefabs, 0, 0, 400, 36, string.Empty);
 		Img("OptionSliderBar", slider.transform, 400, 0, 240, 20).gameObject.AddComponent<Slider>();
 		Prefab(slider.gameObject);
+		Object.DestroyImmediate(prefabs.gameObject);
 	}
 }

@@ -24,7 +24,6 @@ public static partial class Scene
 		audio.AddComponent<AudioHandler>();
 
 		Canvas error = MakeCanvas("ErrorCanvas", null);
-		Img("ErrorBackground", error.transform, 0, 0, 800, 300);
 		Txt("ErrorTitle", error.transform, 0, 80, 760, 60, string.Empty);
 		Txt("ErrorText", error.transform, 0, -20, 760, 140, string.Empty);
 
@@ -170,7 +169,7 @@ public static partial class Scene
 			Image image = b.GetComponent<Image>();
 			image.color = new Color(1, 1, 1, 0);
 			image.raycastTarget = false;
-			b.GetComponentInChildren<Text>().color = new Color(1, 1, 1, 0);
+			b.GetComponentInChildren<Text>(true).color = new Color(1, 1, 1, 0);
 		}
 
 		handler.closeWindowButton = Btn("CreationBackButton", p, -800, 450, 200, 60, "Back", () =>
@@ -183,6 +182,7 @@ public static partial class Scene
 	static void BuildLoginDialog(Transform parent, TitleScreenController controller)
 	{
 		GameObject dialog = Img("LoginDialog", parent, 0, 0, 600, 450).gameObject;
+		dialog.AddComponent<MouseDragBehavior>();
 		Component login = Add(dialog, "LoginDialog");
 		Transform d = dialog.transform;
 		Txt("LoginTitle", d, 0, 180, 500, 50, "Login");
@@ -202,6 +202,7 @@ public static partial class Scene
 	static void BuildRegisterDialog(Transform parent, TitleScreenController controller)
 	{
 		GameObject dialog = Img("RegisterDialog", parent, 0, 0, 600, 500).gameObject;
+		dialog.AddComponent<MouseDragBehavior>();
 		Component register = Add(dialog, "RegisterDialog");
 		Transform d = dialog.transform;
 		Txt("RegisterTitle", d, 0, 210, 500, 50, "Register");
@@ -222,6 +223,7 @@ public static partial class Scene
 	static void BuildQuickDialog(Transform parent)
 	{
 		GameObject dialog = Img("QuickDialog", parent, 0, 0, 700, 400).gameObject;
+		dialog.AddComponent<MouseDragBehavior>();
 		Component quick = Add(dialog, "QuickDialog");
 		Transform d = dialog.transform;
 		Set(quick, "HeaderText", Txt("QuickDialogHeader", d, 0, 160, 600, 50, string.Empty));

@@ -270,6 +270,7 @@ public static partial class Scene
 	static void BuildPainter(Transform c)
 	{
 		GameObject painter = Img("CharacterPainter", c, 0, 0, 600, 420).gameObject;
+		painter.AddComponent<MouseDragBehavior>();
 		Component ui = Add(painter, "CharacterPainterUI");
 		Transform t = painter.transform;
 		Txt("PainterTitle", t, 0, 170, 500, 50, "Character Painter");

@@ -36,7 +36,7 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
         tree = GetComponentsInParent<SkillTreeUI>(true)[0];
         button = gameObject.GetComponent<Button>();
         image = gameObject.GetComponent<Image>();
-        icon = gameObject.GetComponentsInChildren<Image>().Where(x => x.name == "SkillIcon").First();
+        icon = gameObject.GetComponentsInChildren<Image>(true).Where(x => x.name == "SkillIcon").First();
 
         SkillTree.SkillType skillName;
         if (System.Enum.TryParse(gameObject.name, out skillName))

@@ -9,6 +9,8 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // One game, built as host/ builds it, against one server stand-in, for the whole run: the client keeps static state.
 public sealed class GameFixture : IDisposable
 {

@@ -74,7 +74,8 @@ namespace Networking
                         e.SetBuffer(0, len);
                         if (!skt.Connected)
                             return;
-                        skt.SendAsync(e);
+                        if (!skt.SendAsync(e))
+                            IncomingCompleted(this, e);
                         break;
                     case IncomingStage.Sending:
                         // Clears the finished packet so an empty queue leaves no stale message to
@@ -90,7 +91,8 @@ namespace Networking
                             e.SetBuffer(0, len);
                             if (!skt.Connected)
                                 return;
-                            skt.SendAsync(e);
+                            if (!skt.SendAsync(e))
+                                IncomingCompleted(this, e);
                         }
                         break;
                 }
@@ -264,7 +266,8 @@ namespace Networking
                         catch { Debug.LogError(String.Format("Packet ID not found: {0}", e.Buffer[4])); return; }
                         outgoingState = OutgoingState.ReceivingBody;
                         e.SetBuffer(0, len);
-                        skt.ReceiveAsync(e);
+                        if (!skt.ReceiveAsync(e))
+                            OutgoingCompleted(this, e);
                         break;
                     case OutgoingState.ReceivingBody:
                         // Each read lands at offset 0 of the buffer, so its bytes are appended to
@@ -279,7 +282,8 @@ namespace Networking
                             // Asks only for the remaining bytes so that bytes of the next header
                             // are never read into this body.
                             e.SetBuffer(0, token.Length - currHold.Length);
-                            skt.ReceiveAsync(e);
+                            if (!skt.ReceiveAsync(e))
+                                OutgoingCompleted(this, e);
                             return;
                         }
                         var packet = token.Packet;
@@ -294,7 +298,8 @@ namespace Networking
                             outgoingState = OutgoingState.ReceivingHdr;
                             currHold = new byte[0];
                             e.SetBuffer(0, HEADER_SIZE);
-                            skt.ReceiveAsync(e);
+                            if (!skt.ReceiveAsync(e))
+                                OutgoingCompleted(this, e);
                         }
                         break;
                     default:

@@ -295,7 +295,9 @@ namespace GameServer
         {
             if (!World.EnemyBullets.Remove((m.ObjectId, m.BulletId), out int damage))
                 return;
-            Hero.Hp -= Math.Max(damage - Hero.Defense, damage * 15 / 100);
+            int dealt = Math.Max(damage - Hero.Defense, damage * 15 / 100);
+            Hero.Hp -= dealt;
+            World.Broadcast(new Damage { TargetId = Obj.Id, Dmg = (ushort)dealt, Pierce = false });
             World.Broadcast(new ShowEffect { EffectType = EffectType.Flash, TargetId = Obj.Id, PosA = new Position(8, 0.3f), PosB = Position.Zero, Color = new ARGB(0xFFFF0000) });
             if (Hero.Hp > 0)
                 return;

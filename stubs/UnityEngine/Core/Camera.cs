@@ -10,14 +10,18 @@ namespace UnityEngine
 			get
 			{
 				Camera first = null;
-				foreach (var c in Object.FindObjectsOfType<Camera>())
+				all.RemoveAll(c => c.m_Destroyed);
+				foreach (var c in all)
 				{
+					if (c.m_GameObject == null || !c.isActiveAndEnabled) continue;
 					if (c.CompareTag("MainCamera")) return c;
 					if (first == null) first = c;
 				}
 				return first;
 			}
 		}
+		static readonly System.Collections.Generic.List<Camera> all = new System.Collections.Generic.List<Camera>();
+		public Camera() { all.Add(this); }
 		public static Camera current => main;
 
 		public bool orthographic { get; set; } = true;

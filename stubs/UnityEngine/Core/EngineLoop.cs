@@ -23,7 +23,7 @@ namespace UnityEngine
 
 		public static void Step(int frames = 1)
 		{
-			for (int i = 0; i < frames && !quit; i++) Frame();
+			for (int i = 0; i < frames; i++) Frame();
 		}
 
 		static void Frame()
@@ -305,6 +305,7 @@ namespace UnityEngine
 			}) { IsBackground = true };
 			reader.Start();
 			realTime = true;
+			quit = false;
 			pace.Restart();
 			nextFrameAt = 0;
 			try

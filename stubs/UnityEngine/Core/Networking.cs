@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Networking): UnityWebRequest handing on to HttpClient
+// Stand-in for the Unity engine (UnityEngine): UnityWebRequest (UnityEngine.Networking) handing on to HttpClient
 using System;
 using System.Collections.Generic;
 using System.Net.Http;

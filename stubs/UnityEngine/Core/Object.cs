@@ -90,11 +90,11 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type, bool includeInactive)
 		{
 			var res = new List<Object>();
-			foreach (var o in live.Values.ToArray())
+			foreach (var o in live.Values)
 			{
 				if (!type.IsInstanceOfType(o) || o.m_Destroyed) continue;
 				if (o is GameObject g) { if (g.m_IsAsset) continue; if (includeInactive || g.activeInHierarchy) res.Add(o); }
-				else if (o is Component c) { if (c.m_GameObject.m_IsAsset) continue; if (includeInactive || (c.m_GameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled))) res.Add(o); }
+				else if (o is Component c) { if (c.m_GameObject == null || c.m_GameObject.m_IsAsset) continue; if (includeInactive || c.m_GameObject.activeInHierarchy) res.Add(o); }
 			}
 			return res.ToArray();
 		}

@@ -28,9 +28,12 @@ namespace UnityEngine
 		}
 
 		bool playing;
-		public bool isPlaying => playing;
-		public bool isStopped => !playing;
-		public bool isEmitting => playing;
+		float startedAt;
+		// a system that does not loop ends after its duration and the lifetime of its last particles
+		bool Running => playing && (settings.loop || Time.time - startedAt < settings.duration + settings.startLifetime.constantMax);
+		public bool isPlaying => Running;
+		public bool isStopped => !Running;
+		public bool isEmitting => Running;
 		public bool isPaused { get; private set; }
 		public int particleCount => 0;
 		public float time { get; set; }
@@ -40,7 +43,7 @@ namespace UnityEngine
 		public ShapeModule shape => new ShapeModule(this);
 
 		public void Play() => Play(true);
-		public void Play(bool withChildren) { playing = true; isPaused = false; if (withChildren) foreach (var c in GetComponentsInChildren<ParticleSystem>()) if (c != this) c.Play(false); }
+		public void Play(bool withChildren) { if (!Running) startedAt = Time.time; playing = true; isPaused = false; if (withChildren) foreach (var c in GetComponentsInChildren<ParticleSystem>()) if (c != this) c.Play(false); }
 		public void Stop() => Stop(true);
 		public void Stop(bool withChildren) { playing = false; if (withChildren) foreach (var c in GetComponentsInChildren<ParticleSystem>()) if (c != this) c.Stop(false); }
 		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) => Stop(withChildren);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (URP): Light2D, Volume, VolumeProfile, Vignette and other post effects (hold values only)
+// Stand-in for the Unity engine (UnityEngine): URP Light2D, Volume, VolumeProfile, Vignette and post effects (hold values only)
 using System;
 using System.Collections.Generic;
 

@@ -78,7 +78,12 @@ namespace UnityEngine
 				concrete = type.Assembly.GetTypes().Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
 					.OrderBy(t => t.Name == type.Name.Replace("Base", "") ? 0 : 1).FirstOrDefault();
 			if (concrete == null) return null;
-			try { return (Object)Activator.CreateInstance(concrete, true); }
+			try
+			{
+				var asset = (Object)Activator.CreateInstance(concrete, true);
+				if (asset is UnityEngine.Tilemaps.Tile tile) tile.sprite = (Sprite)Create(path, typeof(Sprite), -1);
+				return asset;
+			}
 			catch (MissingMethodException) { return null; }
 		}
 

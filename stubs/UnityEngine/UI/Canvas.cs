@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Canvas and CanvasGroup, holding their values.
+// Stand-in for the Unity engine (UnityEngine): Canvas, holding its values and covering the screen when it is a root overlay canvas.
 namespace UnityEngine
 {
 	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
@@ -10,9 +10,7 @@ namespace UnityEngine
 		public Camera worldCamera;
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
-		public bool overrideSorting;
 		public float scaleFactor = 1f;
-		public float planeDistance = 100f;
 
 		public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
 
@@ -21,24 +19,21 @@ namespace UnityEngine
 			get
 			{
 				Canvas root = this;
-				Transform t = transform.parent;
-				while (t != null)
+				for (Transform t = transform.parent; t != null; t = t.parent)
 				{
 					Canvas c = t.GetComponent<Canvas>();
 					if (c != null)
 						root = c;
-					t = t.parent;
 				}
 				return root;
 			}
 		}
 
-		public static void ForceUpdateCanvases() { }
-
-		// As Unity: a root canvas in screen-space overlay covers the screen, one unit a pixel.
+		// As Unity: a root canvas (none above it) in screen-space overlay covers the screen, one
+		// unit a pixel.
 		internal void DriveRootRect()
 		{
-			if (renderMode != RenderMode.ScreenSpaceOverlay || transform.parent != null || !(transform is RectTransform rt))
+			if (renderMode != RenderMode.ScreenSpaceOverlay || !isRootCanvas || !(transform is RectTransform rt))
 				return;
 			Vector2 size = new Vector2(Screen.width, Screen.height) / scaleFactor;
 			Vector3 center = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
@@ -49,38 +44,8 @@ namespace UnityEngine
 			}
 			if (rt.position != center)
 				rt.position = center;
-			if (rt.localScale != Vector3.one * scaleFactor)
+			if (rt.parent == null && rt.localScale != Vector3.one * scaleFactor)
 				rt.localScale = Vector3.one * scaleFactor;
-			if (rt.rotation != Quaternion.identity)
-				rt.rotation = Quaternion.identity;
-		}
-	}
-
-	public sealed class CanvasGroup : Behaviour
-	{
-		public float alpha = 1f;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
-		public bool ignoreParentGroups;
-
-		// The groups on the object and its parents, up to one that ignores its parents.
-		internal static bool Allows(GameObject go, bool forRaycast)
-		{
-			Transform t = go.transform;
-			while (t != null)
-			{
-				foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-				{
-					if (!g.enabled)
-						continue;
-					if (forRaycast ? !g.blocksRaycasts : !g.interactable)
-						return false;
-					if (g.ignoreParentGroups)
-						return true;
-				}
-				t = t.parent;
-			}
-			return true;
 		}
 	}
 }

@@ -8,21 +8,9 @@ namespace UnityEngine.EventSystems
 	{
 		private static readonly List<EventSystem> systems = new List<EventSystem>();
 
-		public static EventSystem current
-		{
-			get => systems.Count > 0 ? systems[0] : null;
-			set
-			{
-				if (value == null)
-					return;
-				systems.Remove(value);
-				systems.Insert(0, value);
-			}
-		}
+		public static EventSystem current => systems.Count > 0 ? systems[0] : null;
 
 		public int pixelDragThreshold = 10;
-		public bool sendNavigationEvents = true;
-		public GameObject firstSelectedGameObject;
 
 		private GameObject m_CurrentSelected;
 		private bool m_SelectionGuard;
@@ -54,11 +42,12 @@ namespace UnityEngine.EventSystems
 		}
 
 		// Every active Graphic with raycastTarget whose screen rect holds the position; topmost first
-		// (higher canvas sortingOrder, then later in hierarchy order).
+		// (overlay canvases over the others, then higher canvas sortingOrder, then later in
+		// hierarchy order).
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
 		{
 			raycastResults.Clear();
-			List<(Graphic graphic, int order, List<int> path)> hits = new List<(Graphic, int, List<int>)>();
+			List<(Graphic graphic, bool overlay, int order, List<int> path)> hits = new List<(Graphic, bool, int, List<int>)>();
 			foreach (Graphic g in Graphic.All)
 			{
 				if (g == null || !g.raycastTarget || !g.isActiveAndEnabled)
@@ -68,12 +57,13 @@ namespace UnityEngine.EventSystems
 					continue;
 				if (!g.ScreenRect().Contains(eventData.position))
 					continue;
-				if (!CanvasGroup.Allows(g.gameObject, true))
-					continue;
-				hits.Add((g, canvas.rootCanvas.sortingOrder, HierarchyPath(g.transform)));
+				Canvas root = canvas.rootCanvas;
+				hits.Add((g, root.renderMode == RenderMode.ScreenSpaceOverlay, root.sortingOrder, HierarchyPath(g.transform)));
 			}
 			hits.Sort((a, b) =>
 			{
+				if (a.overlay != b.overlay)
+					return a.overlay ? -1 : 1;
 				if (a.order != b.order)
 					return b.order.CompareTo(a.order);
 				return -ComparePaths(a.path, b.path);
@@ -122,8 +112,8 @@ namespace UnityEngine.EventSystems
 			return results.Count > 0;
 		}
 
-		// What the StandaloneInputModule does each frame for the mouse: enter/exit, down/up/click,
-		// drags and scrolling, from the Input state.
+		// What the StandaloneInputModule does each frame for the mouse: enter/exit, down/up/click and
+		// drags, from the Input state.
 		private readonly PointerEventData[] buttons = new PointerEventData[3];
 		private PointerEventData hover;
 		private Vector2 lastMouse;
@@ -153,12 +143,10 @@ namespace UnityEngine.EventSystems
 			for (int b = 0; b < 3; b++)
 			{
 				if (buttons[b] == null)
-					buttons[b] = new PointerEventData(this) { button = (PointerEventData.InputButton)b, pointerId = -1 - b };
+					buttons[b] = new PointerEventData(this) { button = (PointerEventData.InputButton)b };
 				PointerEventData data = buttons[b];
-				data.Reset();
 				data.position = mouse;
 				data.delta = delta;
-				data.scrollDelta = Vector2.zero;
 				data.pointerCurrentRaycast = top;
 				data.pointerEnter = hover.pointerEnter;
 
@@ -168,13 +156,6 @@ namespace UnityEngine.EventSystems
 					Drag(data);
 				if (Input.GetMouseButtonUp(b))
 					Release(data, target);
-			}
-
-			Vector2 scroll = Input.mouseScrollDelta;
-			if (scroll.sqrMagnitude > 0f && target != null)
-			{
-				hover.scrollDelta = scroll;
-				ExecuteEvents.ExecuteHierarchy(target, hover, ExecuteEvents.scrollHandler);
 			}
 		}
 
@@ -254,8 +235,6 @@ namespace UnityEngine.EventSystems
 			GameObject click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
 			if (data.pointerPress != null && data.pointerPress == click && data.eligibleForClick)
 				ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
-			if (data.pointerDrag != null && data.dragging)
-				ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
 			data.eligibleForClick = false;
 			data.pointerPress = null;
 			data.rawPointerPress = null;

@@ -5,11 +5,8 @@ namespace UnityEngine.EventSystems
 {
 	public abstract class UIBehaviour : MonoBehaviour
 	{
-		protected virtual void Awake() { }
 		protected virtual void OnEnable() { }
-		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
 
 		public virtual bool IsActive() => isActiveAndEnabled;
 	}
@@ -22,42 +19,26 @@ namespace UnityEngine.EventSystems
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 
-	public abstract class AbstractEventData
-	{
-		protected bool m_Used;
-		public virtual bool used => m_Used;
-		public virtual void Use() { m_Used = true; }
-		public virtual void Reset() { m_Used = false; }
-	}
-
-	public class BaseEventData : AbstractEventData
+	public class BaseEventData
 	{
 		private readonly EventSystem m_EventSystem;
 		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-		public GameObject selectedObject
-		{
-			get => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
-			set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
-		}
+		public GameObject selectedObject => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
 	}
 
 	public class PointerEventData : BaseEventData
 	{
 		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { eligibleForClick = false; pointerId = -1; }
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public Vector2 scrollDelta { get; set; }
 		public InputButton button { get; set; }
-		public int pointerId { get; set; }
 		public int clickCount { get; set; }
 		public float clickTime { get; set; }
 		public bool eligibleForClick { get; set; }
@@ -69,24 +50,16 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerDrag { get; set; }
 		public GameObject rawPointerPress { get; set; }
 		public List<GameObject> hovered = new List<GameObject>();
-		public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
 	}
 
 	public struct RaycastResult
 	{
-		private GameObject m_GameObject;
-		public GameObject gameObject { get => m_GameObject; set => m_GameObject = value; }
-		public float distance;
+		public GameObject gameObject { get; set; }
 		public float index;
 		public int depth;
-		public int sortingLayer;
 		public int sortingOrder;
 		public Vector3 worldPosition;
-		public Vector3 worldNormal;
 		public Vector2 screenPosition;
-		public bool isValid => m_GameObject != null;
-		public void Clear() { this = default; }
-		public override string ToString() => "Name: " + (m_GameObject != null ? m_GameObject.name : "") + "\nindex: " + index;
 	}
 
 	public static class ExecuteEvents
@@ -100,8 +73,6 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick((PointerEventData)d);
 		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag((PointerEventData)d);
 		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag((PointerEventData)d);
-		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag((PointerEventData)d);
-		public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll((PointerEventData)d);
 		public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
 		public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
 
@@ -113,16 +84,11 @@ namespace UnityEngine.EventSystems
 				return list;
 			foreach (Component c in target.GetComponents<Component>())
 			{
-				if (!(c is T h))
-					continue;
-				if (c is Behaviour b && !b.isActiveAndEnabled)
-					continue;
-				list.Add(h);
+				if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled))
+					list.Add(h);
 			}
 			return list;
 		}
-
-		public static bool CanHandleEvent<T>(GameObject go) where T : class, IEventSystemHandler => Handlers<T>(go).Count > 0;
 
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : class, IEventSystemHandler
 		{
@@ -134,12 +100,10 @@ namespace UnityEngine.EventSystems
 
 		public static GameObject GetEventHandler<T>(GameObject root) where T : class, IEventSystemHandler
 		{
-			Transform t = root != null ? root.transform : null;
-			while (t != null)
+			for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
 			{
-				if (CanHandleEvent<T>(t.gameObject))
+				if (Handlers<T>(t.gameObject).Count > 0)
 					return t.gameObject;
-				t = t.parent;
 			}
 			return null;
 		}

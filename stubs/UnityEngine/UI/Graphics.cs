@@ -12,11 +12,9 @@ namespace UnityEngine.UI
 
 		[SerializeField] protected Color m_Color = Color.white;
 		[SerializeField] private bool m_RaycastTarget = true;
-		protected Material m_Material;
 
 		public virtual Color color { get => m_Color; set => m_Color = value; }
 		public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-		public virtual Material material { get => m_Material; set => m_Material = value; }
 		public RectTransform rectTransform => transform as RectTransform;
 		public Canvas canvas => GetComponentInParent<Canvas>();
 
@@ -31,23 +29,6 @@ namespace UnityEngine.UI
 			All.Remove(this);
 		}
 
-		protected override void OnDestroy()
-		{
-			All.Remove(this);
-		}
-
-		public virtual void SetAllDirty() { }
-		public virtual void SetVerticesDirty() { }
-		public virtual void SetLayoutDirty() { }
-		public virtual void SetNativeSize() { }
-
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-		{
-			Color c = color;
-			c.a = alpha;
-			color = c;
-		}
-
 		// The rect on screen: world corners in a screen-space overlay canvas are screen pixels; other
 		// canvases go through their camera.
 		internal Rect ScreenRect() => ScreenRect(rectTransform, canvas);
@@ -56,11 +37,12 @@ namespace UnityEngine.UI
 		{
 			if (rt == null)
 				return new Rect(0, 0, 0, 0);
-			if (canvas != null)
-				canvas.rootCanvas.DriveRootRect();
+			Canvas root = canvas != null ? canvas.rootCanvas : null;
+			if (root != null)
+				root.DriveRootRect();
 			Vector3[] corners = new Vector3[4];
 			rt.GetWorldCorners(corners);
-			Camera cam = canvas != null && canvas.rootCanvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.rootCanvas.worldCamera : null;
+			Camera cam = root != null && root.renderMode != RenderMode.ScreenSpaceOverlay ? root.worldCamera : null;
 			float xMin = float.MaxValue, yMin = float.MaxValue, xMax = float.MinValue, yMax = float.MinValue;
 			foreach (Vector3 corner in corners)
 			{
@@ -76,34 +58,25 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable = true;
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-		public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
 
 		[SerializeField] private Sprite m_Sprite;
 		[SerializeField] private Type m_Type = Type.Simple;
 		[SerializeField] private float m_FillAmount = 1f;
 
 		public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-		public Sprite overrideSprite { get => m_Sprite; set => m_Sprite = value; }
 		public Type type { get => m_Type; set => m_Type = value; }
 		public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-		public FillMethod fillMethod = FillMethod.Radial360;
-		public int fillOrigin;
-		public bool fillClockwise = true;
-		public bool fillCenter = true;
-		public bool preserveAspect;
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		[SerializeField] private Texture m_Texture;
 		public Texture texture { get => m_Texture; set => m_Texture = value; }
-		public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 	}
 
 	public class Text : MaskableGraphic
@@ -112,16 +85,11 @@ namespace UnityEngine.UI
 		[SerializeField] private Font m_Font;
 		[SerializeField] private int m_FontSize = 14;
 		[SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
-		[SerializeField] private FontStyle m_FontStyle = FontStyle.Normal;
 
 		public virtual string text { get => m_Text; set => m_Text = value ?? string.Empty; }
 		public Font font { get => m_Font; set => m_Font = value; }
 		public int fontSize { get => m_FontSize; set => m_FontSize = value; }
 		public TextAnchor alignment { get => m_Alignment; set => m_Alignment = value; }
-		public FontStyle fontStyle { get => m_FontStyle; set => m_FontStyle = value; }
-		public bool supportRichText = true;
-		public bool resizeTextForBestFit;
-		public float lineSpacing = 1f;
 	}
 
 	public class RectMask2D : UIBehaviour
@@ -132,6 +100,5 @@ namespace UnityEngine.UI
 	{
 		// No layout groups or size fitters run in the stand-in; sizes stay as set.
 		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-		public static void MarkLayoutForRebuild(RectTransform rect) { }
 	}
 }

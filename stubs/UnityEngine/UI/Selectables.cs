@@ -32,15 +32,11 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] private bool m_Interactable = true;
 		[SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-		[SerializeField] private Graphic m_TargetGraphic;
 
 		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
 		public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
-		public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
-		public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
-		// Unity: interactable, and no CanvasGroup above forbids it.
-		public virtual bool IsInteractable() => m_Interactable && CanvasGroup.Allows(gameObject, false);
+		public virtual bool IsInteractable() => m_Interactable;
 
 		public virtual void Select()
 		{
@@ -66,20 +62,10 @@ namespace UnityEngine.UI
 		{
 			if (eventData.button != PointerEventData.InputButton.Left)
 				return;
-			Press();
-		}
-
-		private void Press()
-		{
 			if (!IsActive() || !IsInteractable())
 				return;
 			m_OnClick.Invoke();
 		}
-	}
-
-	public class ToggleGroup : UIBehaviour
-	{
-		public bool allowSwitchOff;
 	}
 
 	public class Toggle : Selectable, IPointerClickHandler
@@ -87,23 +73,19 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
 
-		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		[SerializeField] private bool m_IsOn;
 
-		public bool isOn { get => m_IsOn; set => Set(value, true); }
-
-		public void SetIsOnWithoutNotify(bool value) => Set(value, false);
-
-		private void Set(bool value, bool sendCallback)
+		public bool isOn
 		{
-			if (m_IsOn == value)
-				return;
-			m_IsOn = value;
-			if (graphic != null)
-				graphic.enabled = m_IsOn;
-			if (sendCallback)
+			get => m_IsOn;
+			set
+			{
+				if (m_IsOn == value)
+					return;
+				m_IsOn = value;
 				onValueChanged.Invoke(m_IsOn);
+			}
 		}
 
 		public virtual void OnPointerClick(PointerEventData eventData)
@@ -123,34 +105,21 @@ namespace UnityEngine.UI
 
 		[SerializeField] private float m_MinValue;
 		[SerializeField] private float m_MaxValue = 1f;
-		[SerializeField] private bool m_WholeNumbers;
 		[SerializeField] protected float m_Value;
 		[SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
 		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-		public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
-		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
-		public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); } }
-		public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
+		public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
+		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
+		public virtual float value { get => m_Value; set => Set(value); }
 
-		public float normalizedValue
-		{
-			get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-			set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
-		}
-
-		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
-
-		protected virtual void Set(float input, bool sendCallback)
+		protected virtual void Set(float input)
 		{
 			float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-			if (m_WholeNumbers)
-				newValue = Mathf.Round(newValue);
 			if (m_Value == newValue)
 				return;
 			m_Value = newValue;
-			if (sendCallback)
-				m_OnValueChanged.Invoke(newValue);
+			m_OnValueChanged.Invoke(newValue);
 		}
 	}
 
@@ -160,11 +129,9 @@ namespace UnityEngine.UI
 		public class ScrollEvent : UnityEvent<float> { }
 
 		[SerializeField] private float m_Value;
-		[SerializeField] private float m_Size = 0.2f;
 		[SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
 
 		public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-		public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
 
 		public float value
 		{
@@ -178,7 +145,5 @@ namespace UnityEngine.UI
 				m_OnValueChanged.Invoke(v);
 			}
 		}
-
-		public virtual void SetValueWithoutNotify(float input) => m_Value = Mathf.Clamp01(input);
 	}
 }

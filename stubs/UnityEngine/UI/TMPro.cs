@@ -32,7 +32,6 @@ namespace TMPro
 	public struct TMP_LinkInfo
 	{
 		public TMP_Text textComponent;
-		public int hashCode;
 		public int linkIdFirstCharacterIndex;
 		public int linkIdLength;
 		public int linkTextfirstCharacterIndex;
@@ -47,12 +46,9 @@ namespace TMPro
 	public class TMP_TextInfo
 	{
 		public TMP_Text textComponent;
-		public int characterCount;
-		public int lineCount;
 		public int linkCount;
 		public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
 
-		public TMP_TextInfo() { }
 		public TMP_TextInfo(TMP_Text textComponent) { this.textComponent = textComponent; }
 	}
 
@@ -72,9 +68,6 @@ namespace TMPro
 		public float fontSize { get => m_fontSize; set => m_fontSize = value; }
 		public FontStyles fontStyle { get => m_fontStyle; set => m_fontStyle = value; }
 		public TextAlignmentOptions alignment { get => m_textAlignment; set => m_textAlignment = value; }
-		public bool richText = true;
-		public bool enableWordWrapping = true;
-		public bool enableAutoSizing;
 
 		public float alpha
 		{
@@ -83,9 +76,6 @@ namespace TMPro
 		}
 
 		public void SetText(string sourceText) => text = sourceText;
-		public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
-
-		public void ForceMeshUpdate() { }
 
 		// Built from the text when read: the links are the <link="ID">...</link> tags.
 		public TMP_TextInfo textInfo
@@ -93,11 +83,6 @@ namespace TMPro
 			get
 			{
 				TMP_TextInfo info = new TMP_TextInfo(this);
-				string shown = richText ? Tag.Replace(m_text, string.Empty) : m_text;
-				info.characterCount = shown.Length;
-				info.lineCount = shown.Length == 0 ? 0 : shown.Split('\n').Length;
-				if (!richText)
-					return info;
 				List<TMP_LinkInfo> links = new List<TMP_LinkInfo>();
 				foreach (Match m in Link.Matches(m_text))
 				{
@@ -106,7 +91,6 @@ namespace TMPro
 					links.Add(new TMP_LinkInfo
 					{
 						textComponent = this,
-						hashCode = m.Groups[1].Value.GetHashCode(),
 						linkIdFirstCharacterIndex = m.Groups[1].Index,
 						linkIdLength = m.Groups[1].Length,
 						linkTextfirstCharacterIndex = before.Length,
@@ -121,32 +105,25 @@ namespace TMPro
 			}
 		}
 
-		// No font metrics: each character is taken as 0.55 of the font size wide, each line as 1.2
-		// of it high; with word wrapping the lines break at the rect's width.
-		public Vector2 GetPreferredValues() => GetPreferredValues(m_text, rectTransform != null ? rectTransform.rect.width : 0f, float.PositiveInfinity);
-		public Vector2 GetPreferredValues(string text) => GetPreferredValues(text, float.PositiveInfinity, float.PositiveInfinity);
-		public Vector2 GetPreferredValues(float width, float height) => GetPreferredValues(m_text, width, height);
-
-		public Vector2 GetPreferredValues(string text, float width, float height)
+		// No font metrics: each character is taken as 0.55 of the font size wide and each line as
+		// 1.2 of it high; lines wrap at the rect's width, as with word wrapping on.
+		public Vector2 GetPreferredValues()
 		{
-			string shown = richText ? Tag.Replace(text ?? string.Empty, string.Empty) : (text ?? string.Empty);
+			string shown = Tag.Replace(m_text, string.Empty);
 			if (shown.Length == 0)
 				return Vector2.zero;
 			float charWidth = m_fontSize * 0.55f;
-			int perLine = enableWordWrapping && width > 0f && !float.IsInfinity(width) ? Math.Max(1, (int)(width / charWidth)) : int.MaxValue;
+			float width = rectTransform != null ? rectTransform.rect.width : 0f;
+			int perLine = width > 0f ? Math.Max(1, (int)(width / charWidth)) : int.MaxValue;
 			int lines = 0;
 			int longest = 0;
 			foreach (string line in shown.Split('\n'))
 			{
-				int wrapped = line.Length == 0 ? 1 : (line.Length + perLine - 1) / perLine;
-				lines += wrapped;
+				lines += line.Length == 0 ? 1 : (line.Length + perLine - 1) / perLine;
 				longest = Math.Max(longest, Math.Min(line.Length, perLine));
 			}
 			return new Vector2(longest * charWidth, lines * m_fontSize * 1.2f);
 		}
-
-		public float preferredWidth => GetPreferredValues().x;
-		public float preferredHeight => GetPreferredValues().y;
 	}
 
 	public class TextMeshProUGUI : TMP_Text
@@ -155,28 +132,17 @@ namespace TMPro
 
 	public class TextMeshPro : TMP_Text
 	{
-		public int sortingOrder;
 	}
 
 	public static class TMP_TextUtilities
 	{
-		// No glyph layout: the first link is hit anywhere over the text's rect.
+		// No glyph layout: the first link is hit anywhere over the text's rect on screen (taken
+		// through its canvas's camera, as the camera argument would give).
 		public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)
 		{
 			if (text == null || text.textInfo.linkCount == 0)
 				return -1;
-			Rect rect;
-			if (camera != null)
-			{
-				Vector3[] corners = new Vector3[4];
-				text.rectTransform.GetWorldCorners(corners);
-				Vector3 a = camera.WorldToScreenPoint(corners[0]);
-				Vector3 b = camera.WorldToScreenPoint(corners[2]);
-				rect = Rect.MinMaxRect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y));
-			}
-			else
-				rect = Graphic.ScreenRect(text.rectTransform, text.canvas);
-			return rect.Contains(position) ? 0 : -1;
+			return Graphic.ScreenRect(text.rectTransform, text.canvas).Contains(position) ? 0 : -1;
 		}
 	}
 }

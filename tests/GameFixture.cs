@@ -15,16 +15,18 @@ using Xunit.Sdk;
 public sealed class GameFixture : IDisposable
 {
 	internal static readonly string Root = FindRoot();
+	// The loopback address the server stand-in and the games use (GILGOR_HOST, default 127.0.0.1).
+	internal static readonly string Host = Environment.GetEnvironmentVariable("GILGOR_HOST") ?? "127.0.0.1";
 	internal static readonly string Work = Path.Combine(Path.GetTempPath(), "gilgor-tests-" + Guid.NewGuid().ToString("N").Substring(0, 8));
 	private readonly Process server;
 
 	public GameFixture()
 	{
 		Directory.CreateDirectory(Work);
-		server = Start(Path.Combine(Root, "stubs/Server/bin/Debug/net10.0/Server.dll"), null);
+		server = Start(Path.Combine(Root, "stubs/Server/bin/Debug/net10.0/Server.dll"), null, new Dictionary<string, string> { ["GILGOR_HOST"] = Host });
 		WaitForPort(3000);
 		WaitForPort(2060);
-		Environment.SetEnvironmentVariable("GILGOR_HOST", "127.0.0.1");
+		Environment.SetEnvironmentVariable("GILGOR_HOST", Host);
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Work, "prefs-main.txt"));
 		Environment.SetEnvironmentVariable("UNITY_DATAPATH", Path.Combine(Work, "Assets"));
 		Scene.BuildGame();
@@ -67,7 +69,7 @@ public sealed class GameFixture : IDisposable
 	{
 		var p = Start(Path.Combine(Root, "host/bin/Debug/net10.0/host.dll"), null, new Dictionary<string, string>
 		{
-			["GILGOR_HOST"] = "127.0.0.1",
+			["GILGOR_HOST"] = Host,
 			["UNITY_PLAYERPREFS"] = Path.Combine(Work, prefs),
 			["UNITY_DATAPATH"] = Path.Combine(Work, "Assets"),
 		});
@@ -84,7 +86,7 @@ public sealed class GameFixture : IDisposable
 	{
 		for (int i = 0; i < 600; i++)
 		{
-			try { using var c = new TcpClient("127.0.0.1", port); return; }
+			try { using var c = new TcpClient(Host, port); return; }
 			catch (SocketException) { System.Threading.Thread.Sleep(100); }
 		}
 		throw new TimeoutException("server stand-in did not open port " + port);

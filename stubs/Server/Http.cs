@@ -14,7 +14,7 @@ namespace GameServer
         internal static void Start()
         {
             HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:3000/");
+            listener.Prefixes.Add("http://" + Program.Host + ":3000/");
             listener.Start();
             new Thread(() =>
             {

@@ -13,6 +13,9 @@ namespace GameServer
         internal const int TicksPerSecond = 5;
         internal static readonly object Sync = new object();
 
+        // A loopback address other than 127.0.0.1 (GILGOR_HOST, the client's own setting) lets two servers run on one machine.
+        internal static readonly string Host = Environment.GetEnvironmentVariable("GILGOR_HOST") ?? "127.0.0.1";
+
         static void Main()
         {
             Data.Load(Path.Combine(AppContext.BaseDirectory, "data"));
@@ -21,7 +24,7 @@ namespace GameServer
                 World.All.Add(new World(i, Data.Worlds[i]));
 
             Http.Start();
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 2060);
+            TcpListener listener = new TcpListener(IPAddress.Parse(Host), 2060);
             listener.Start();
             new Thread(() =>
             {
@@ -33,7 +36,7 @@ namespace GameServer
                     new Thread(new Client(tcp).Run) { IsBackground = true }.Start();
                 }
             }) { IsBackground = true }.Start();
-            Console.WriteLine("server stand-in: http://127.0.0.1:3000, game on 127.0.0.1:2060");
+            Console.WriteLine("server stand-in: http://" + Host + ":3000, game on " + Host + ":2060");
 
             while (true)
             {

@@ -47,7 +47,7 @@ public class CharacterSelectionHandler : MonoBehaviour
 
     private IEnumerator GetData()
     {
-        UnityWebRequest request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/verify?username=" + PlayerPrefs.GetString("validUsername", string.Empty) + "&password=" + PlayerPrefs.GetString("validPassword", string.Empty));
+        UnityWebRequest request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/verify?username=" + InterSceneData.Username + "&password=" + InterSceneData.Password);
         yield return request.SendWebRequest();
 
         if (request.isNetworkError || request.isHttpError)

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Collections.Generic;
+using AssemblyCSharp;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -92,7 +93,59 @@ public sealed class GameFixture : IDisposable
 		throw new TimeoutException("server stand-in did not open port " + port);
 	}
 
+	private static int accounts;
+
+	/// <summary>Registers a new account through the start canvas and the register dialog (remember off).</summary>
+	internal static string Register(string prefix = "player")
+	{
+		if (InWorld) ToTitle();
+		if (Text("LoginButtonText") == "Logout") EngineLoop.Click("LoginButton");
+		string name = prefix + (++accounts) + Guid.NewGuid().ToString("N").Substring(0, 4);
+		EngineLoop.Click("LoginButton");
+		Until(() => Active("RegisterButton"), 120, "login dialog");
+		EngineLoop.Click("RegisterButton");
+		Until(() => Active("password2Field"), 120, "register dialog");
+		EngineLoop.Type("usernameField", name);
+		EngineLoop.Type("passwordField", "secret");
+		EngineLoop.Type("password2Field", "secret");
+		EngineLoop.Click("RegisterSubmitButton");
+		Until(() => Text("LoggedInText") == "Logged in as: " + name, 600, "registered " + name);
+		return name;
+	}
+
+	internal static bool InWorld => GameManager.GetInstance?.Map?.Player != null && Scene.GameWorld.activeInHierarchy;
+	internal static Player Player => GameManager.GetInstance.Map.Player;
+
+	/// <summary>A new account's new character of that class, standing in the Nexus.</summary>
+	internal static Player EnterWorld(string className = "Hunter")
+	{
+		Register(className.ToLowerInvariant());
+		EngineLoop.Click("PlayButton");
+		Until(() => Named("CreateCharacterButton") != null, 600, "character list");
+		EngineLoop.Click(Named("CreateCharacterButton").name);
+		Until(() => Active(className + "Button"), 600, "class cards");
+		EngineLoop.Step(2);
+		EngineLoop.Click(className + "Button");
+		Until(() => Active("Create"), 600, "create button");
+		EngineLoop.Step(30);
+		EngineLoop.Click("Create");
+		Until(() => InWorld && !Active("LoadingText"), 1800, "world loaded");
+		return Player;
+	}
+
+	/// <summary>Pause, then back to character select (InterSceneData.GoToTitleScreen).</summary>
+	internal static void ToTitle()
+	{
+		EngineLoop.PressKey(KeyCode.Escape);
+		Until(() => Active("CharacterSelectButton"), 120, "pause menu");
+		EngineLoop.Click("CharacterSelectButton");
+		Until(() => Scene.TitleScreen.activeInHierarchy, 600, "title screen");
+	}
+
 	internal static GameObject Find(string name) => EngineLoop.Find(name);
+	/// <summary>The first active button whose name starts with the prefix.</summary>
+	internal static GameObject Named(string prefix) =>
+		UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Select(b => b.gameObject).FirstOrDefault(o => o.activeInHierarchy && o.name.StartsWith(prefix));
 	internal static bool Active(string name) => EngineLoop.Find(name) != null;
 	internal static string Text(string name)
 	{

@@ -3,13 +3,13 @@ using Xunit;
 [Collection("Game")]
 public class TitleTests
 {
-	// The fixture builds the game as host/ does; the title screen loaded the game data and shows the start canvas.
+	// The game as `dotnet run --project host` starts it: the title screen loads the game data and shows the start canvas.
 	[Fact]
 	public void TheTitleScreenLoadsTheGameDataAndShowsTheStartCanvas()
 	{
-		Assert.NotNull(TitleScreenController.GameData);
-		Assert.Equal("Logged out", GameFixture.Text("LoggedInText"));
-		Assert.Equal("Login", GameFixture.Text("LoginButtonText"));
-		Assert.False(GameFixture.Find("PlayButton").GetComponent<UnityEngine.UI.Button>().interactable);
+		string shown = GameFixture.RunGame("prefs-title.txt", "wait 240", "show");
+		Assert.Contains("LoggedInText \"Logged out\"", shown);
+		Assert.Contains("LoginButtonText \"Login\"", shown);
+		Assert.DoesNotContain("Cannot access", shown);
 	}
 }

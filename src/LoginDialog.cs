@@ -81,6 +81,10 @@ sealed class LoginDialog : BaseDialog, IInitializable
                 Close();
             }
         }
+
+        loginButton.interactable = true;
+        closeButton.interactable = true;
+        registerButton.interactable = true;
     }
 
     internal override void Open()

@@ -73,8 +73,7 @@ public class SkillTreeUI : MonoBehaviour, IInitializable
 
     internal Dictionary<Skill, SkillNode> GetNodeLookup()
     {
-        // Only the exact names "Hunter" and "Deceiver" are handled. Any other name yields null
-        // here and leaves both holders unchanged in RefreshHolders.
+        // Only "Hunter" and "Deceiver" have a tree; any other class gets an empty lookup.
         switch (player.ObjectDesc.Name)
         {
             case "Hunter":
@@ -84,7 +83,7 @@ public class SkillTreeUI : MonoBehaviour, IInitializable
                 return DeceiverNodeLookup;
         }
 
-        return null;
+        return new Dictionary<Skill, SkillNode>();
     }
 
     private void RefreshHolders()

@@ -235,6 +235,9 @@ namespace Networking
             IncomingToken token;
             try
             {
+                // The receive our own Dispose cancels is no lost connection.
+                if (e.SocketError == SocketError.OperationAborted)
+                    return;
                 if (!skt.Connected || (token = e.UserToken as IncomingToken) == null)
                 {
                     // A lost connection or a missing token sends the player back to the title

@@ -99,6 +99,7 @@ public sealed class GameFixture : IDisposable
 	internal static string Register(string prefix = "player")
 	{
 		if (InWorld) ToTitle();
+		if (Active("SelectBackButton")) EngineLoop.Click("SelectBackButton");
 		if (Text("LoginButtonText") == "Logout") EngineLoop.Click("LoginButton");
 		string name = prefix + (++accounts) + Guid.NewGuid().ToString("N").Substring(0, 4);
 		EngineLoop.Click("LoginButton");
@@ -124,6 +125,7 @@ public sealed class GameFixture : IDisposable
 		Until(() => Named("CreateCharacterButton") != null, 600, "character list");
 		EngineLoop.Click(Named("CreateCharacterButton").name);
 		Until(() => Active(className + "Button"), 600, "class cards");
+		EngineLoop.Click("CloseSelection"); // the card expanded at the last creation stays so until closed
 		EngineLoop.Step(2);
 		EngineLoop.Click(className + "Button");
 		Until(() => Active("Create"), 600, "create button");

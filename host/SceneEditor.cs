@@ -1,6 +1,8 @@
 // The map editor's scene (src/Editor.cs): its camera, the three tilemaps, the palettes and the buttons.
+using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 
@@ -9,6 +11,13 @@ public static partial class Scene
 	/// <summary>The map editor's scene (`dotnet run --project host -- editor`).</summary>
 	public static void BuildEditor()
 	{
+		// The game data comes from the title scene's own loading (TitleScreenController.LoadGame), then that scene goes.
+		BuildGame();
+		EngineLoop.WaitUntil(() => EngineLoop.Find("LoginButton") != null, 3600);
+		foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+			Object.DestroyImmediate(root);
+		Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources/Maps/Backups"));
+
 		Root("EventSystem", true).AddComponent<EventSystem>();
 
 		GameObject grid = Root("Grid", true);

@@ -223,6 +223,7 @@ public class Editor : MonoBehaviour
         if (Input.GetMouseButton(0) && results.Count == 0)
         {
             Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            mousePos.z = 0;
             Vector3Int gridPos = groundTileMap.WorldToCell(mousePos);
             if (currentDrawMode == DrawMode.Draw && selected != null)
             {
@@ -311,7 +312,7 @@ public class Editor : MonoBehaviour
                 continue;
             }
             tooltip.Move(Input.mousePosition);
-            tooltip.GetComponentInChildren<Text>().text = (currentType == List.Ground ? data.tiles[results[i].gameObject.name.UShortParseFast()].Name : results[i].gameObject.name);
+            tooltip.GetComponentInChildren<Text>(true).text = (currentType == List.Ground ? data.tiles[results[i].gameObject.name.UShortParseFast()].Name : results[i].gameObject.name);
             tooltip.SetActive(true);
             break;
         }
@@ -562,11 +563,12 @@ public class Editor : MonoBehaviour
     }
 
     /// <summary>
-    /// Bounds cover only ground and objects. Regions outside them are dropped on save. When the map
-    /// is empty, the min and max values stay at their extremes and the width overflows.
+    /// Bounds cover only ground and objects. Regions outside them are dropped on save.
     /// </summary>
     private RectInt GetMapRect()
     {
+        if (mapObjects.Count == 0 && mapTiles.Count == 0)
+            return new RectInt();
         int minX = int.MaxValue;
         int minY = int.MaxValue;
         int maxX = int.MinValue;

@@ -66,9 +66,12 @@ public sealed class GameFixture : IDisposable
 	}
 
 	/// <summary>A second game process (host), fed typed commands; returns all it printed.</summary>
-	internal static string RunGame(string prefs, params string[] commands)
+	internal static string RunGame(string prefs, params string[] commands) => RunGame(prefs, null, commands);
+
+	/// <summary>The same with host arguments ("editor": the map editor's scene).</summary>
+	internal static string RunGame(string prefs, string args, string[] commands)
 	{
-		var p = Start(Path.Combine(Root, "host/bin/Debug/net10.0/host.dll"), null, new Dictionary<string, string>
+		var p = Start(Path.Combine(Root, "host/bin/Debug/net10.0/host.dll"), args, new Dictionary<string, string>
 		{
 			["GILGOR_HOST"] = Host,
 			["UNITY_PLAYERPREFS"] = Path.Combine(Work, prefs),

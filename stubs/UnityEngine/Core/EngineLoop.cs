@@ -78,6 +78,7 @@ namespace UnityEngine
 		// input
 		public static void HoldKey(KeyCode key, int frames)
 		{
+			if (Input.GetKey(key)) Step(1); // a press right after a press of the same key: its release frame first
 			Input.held.Add(key);
 			Input.pendingString += KeyChar(key);
 			Step(Math.Max(1, frames));
@@ -158,7 +159,7 @@ namespace UnityEngine
 			}
 			if (down != null) foreach (var h in down.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
 			if (data.pointerPress != null) foreach (var h in data.pointerPress.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-			if (clickGo != null) foreach (var h in clickGo.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+			if (clickGo != null) foreach (var h in clickGo.GetComponents<IPointerClickHandler>()) try { h.OnPointerClick(data); } catch (Exception ex) { Debug.LogException(ex); }
 			foreach (var h in Handlers<IPointerExitHandler>(g)) h.OnPointerExit(data);
 			data.pointerEnter = null;
 			return true;

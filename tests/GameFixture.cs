@@ -99,7 +99,7 @@ public sealed class GameFixture : IDisposable
 	internal static string Register(string prefix = "player")
 	{
 		if (InWorld) ToTitle();
-		if (Active("SelectBackButton")) EngineLoop.Click("SelectBackButton");
+		if (Active("SelectBackButton")) { EngineLoop.Click("SelectBackButton"); Until(() => !Active("CharacterSelectCanvas"), 600, "start canvas"); }
 		if (Text("LoginButtonText") == "Logout") EngineLoop.Click("LoginButton");
 		string name = prefix + (++accounts) + Guid.NewGuid().ToString("N").Substring(0, 4);
 		EngineLoop.Click("LoginButton");
@@ -132,6 +132,7 @@ public sealed class GameFixture : IDisposable
 		EngineLoop.Step(30);
 		EngineLoop.Click("Create");
 		Until(() => InWorld && !Active("LoadingText"), 1800, "world loaded");
+		Until(() => !Active("LoadingScreen"), 600, "loading overlay gone");
 		return Player;
 	}
 

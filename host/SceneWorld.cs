@@ -45,6 +45,8 @@ public static partial class Scene
 		Transform c = canvas.transform;
 		canvas.gameObject.AddComponent<PartyManager>();
 
+		// Built first so that its Update (hiding it each frame) runs before the panels' that show it; drawn on top below.
+		BuildEquipmentTooltip(c);
 		BuildSidebar(c);
 		BuildChat(c, inputHandler);
 		BuildInventory(c);
@@ -57,7 +59,7 @@ public static partial class Scene
 		BuildPlayerTooltip(c);
 		BuildQuestPopup(c);
 		BuildSkillTooltip(c);
-		BuildEquipmentTooltip(c);
+		c.Find("EquipmentTooltip").SetAsLastSibling();
 		Add(Img("HeldItem", c, 0, 0, 80, 80, false).gameObject, "HeldItemHandler");
 		BuildLoading(c);
 

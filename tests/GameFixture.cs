@@ -99,6 +99,8 @@ public sealed class GameFixture : IDisposable
 	internal static string Register(string prefix = "player")
 	{
 		if (InWorld) ToTitle();
+		if (Active("SelectBackButton")) EngineLoop.Click("SelectBackButton");
+		Until(() => Active("LoggedInText"), 600, "start canvas");
 		if (Text("LoginButtonText") == "Logout") EngineLoop.Click("LoginButton");
 		string name = prefix + (++accounts) + Guid.NewGuid().ToString("N").Substring(0, 4);
 		EngineLoop.Click("LoginButton");
@@ -107,6 +109,7 @@ public sealed class GameFixture : IDisposable
 		Until(() => Active("password2Field"), 120, "register dialog");
 		EngineLoop.Type("usernameField", name);
 		EngineLoop.Type("passwordField", "secret");
+		Find("password2Field").GetComponent<UnityEngine.UI.InputField>().text = string.Empty; // the dialog keeps the last confirmation
 		EngineLoop.Type("password2Field", "secret");
 		EngineLoop.Click("RegisterSubmitButton");
 		Until(() => Text("LoggedInText") == "Logged in as: " + name, 600, "registered " + name);

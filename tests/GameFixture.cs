@@ -25,6 +25,7 @@ public sealed class GameFixture : IDisposable
 	{
 		Directory.CreateDirectory(Work);
 		server = Start(Path.Combine(Root, "stubs/Server/bin/Debug/net10.0/Server.dll"), null, new Dictionary<string, string> { ["GILGOR_HOST"] = Host });
+		server.BeginOutputReadLine(); // read, so that the server never waits on a full pipe
 		WaitForPort(3000);
 		WaitForPort(2060);
 		Environment.SetEnvironmentVariable("GILGOR_HOST", Host);
@@ -133,6 +134,7 @@ public sealed class GameFixture : IDisposable
 		EngineLoop.Step(30);
 		EngineLoop.Click("Create");
 		Until(() => InWorld && !Active("LoadingText"), 1800, "world loaded");
+		Until(() => InputHandler.Focus == typeof(Map), 6000, "input on the map"); // once the loading overlay is gone
 		return Player;
 	}
 

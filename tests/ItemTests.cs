@@ -26,13 +26,6 @@ public class ItemTests
 		EngineLoop.Step(1);
 	}
 
-	// A fresh character, once the loading overlay has handed input to the map.
-	static void Enter()
-	{
-		EnterWorld();
-		Until(() => InputHandler.Focus == typeof(Map), 6000, "input on the map");
-	}
-
 	static string Item(int slot) => Me.Inventory[slot]?.BaseItem.Name;
 
 	static void OpenInventory()
@@ -71,7 +64,7 @@ public class ItemTests
 	[Fact]
 	public void InventorySwapsDropsVaultsUsesAndShowsTheTooltip()
 	{
-		Enter();
+		EnterWorld();
 		OpenInventory();
 		Point(Slot("InventoryDisplay", "6"));
 		Assert.Equal("T1 Ring of Health", Text("Name"));
@@ -101,7 +94,7 @@ public class ItemTests
 	[Fact]
 	public void EquipmentMovesGearAndRefusesAnotherType()
 	{
-		Enter();
+		EnterWorld();
 		OpenInventory();
 		ClickOn(Find("WeaponSlot"));
 		ClickOn(Find("RingSlot"));
@@ -123,7 +116,7 @@ public class ItemTests
 	[Fact]
 	public void LootBagClaimsAllOneOrADraggedItem()
 	{
-		Enter();
+		EnterWorld();
 		// Away from the bags that others leave at the spawn.
 		WalkTo(18.5f, 6.5f);
 		OpenInventory();
@@ -153,10 +146,10 @@ public class ItemTests
 	[Fact]
 	public void QuickEquipPutsTheAimedItemOn()
 	{
-		Enter();
+		EnterWorld();
 		EngineLoop.Execute("keydown Alpha3");
 		EngineLoop.Step(2);
-		Assert.True(Active("TopItem") && Active("TopRightItem") && !Active("BottomRightItem"), EngineLoop.Show());
+		Assert.True(Active("TopItem") && Active("TopRightItem") && !Active("BottomRightItem"));
 		// Top holds the first ring of the backpack, top right the second.
 		Position p = Me.RenderedPosition;
 		EngineLoop.SetMouse(CameraScript.self.WorldToScreenPoint(new Vector3(p.X + 2, p.Y + 1.2f, 0)));
@@ -170,7 +163,7 @@ public class ItemTests
 	[Fact]
 	public void VaultPagesSearchesAndMovesItemsBothWays()
 	{
-		Enter();
+		EnterWorld();
 		Interact(10.5f, 10.5f, "Vault Terminal");
 		Func<int> shown = () => Enumerable.Range(0, 55).Count(i => Slot("VaultDisplay", "vault_" + i).transform.Find("BaseItem(Clone)").gameObject.activeSelf);
 		Until(() => shown() == 55 && Find("VaultRightButton").GetComponent<Button>().interactable, 600, "vault open");
@@ -197,7 +190,7 @@ public class ItemTests
 	[Fact]
 	public void BlacksmithPolishesOnceThenHasNothingToPolish()
 	{
-		Enter();
+		EnterWorld();
 		Assert.Equal(0, Me.Inventory[7].Level);
 		Interact(14.5f, 10.5f, "Old Blacksmith");
 		Until(() => Text("QuickDialogHeader") == "Old Blacksmith" && Text("QuickDialogButtonText") == "Polish 10 <sprite=6>", 60, "dialog");
@@ -219,7 +212,7 @@ public class ItemTests
 	[Fact]
 	public void PainterSetsAndRemovesTheOutfitColours()
 	{
-		Enter();
+		EnterWorld();
 		Interact(12.5f, 12.5f, "Character Painter");
 		Until(() => Active("CharacterPainter"), 60, "painter");
 		EngineLoop.Type("PainterRedField", "255");

@@ -217,13 +217,13 @@ namespace Networking
 
         public void Dispose()
         {
-            skt.Dispose();
-
             incoming.Completed -= IncomingCompleted;
             incoming.Dispose();
 
             outgoing.Completed -= OutgoingCompleted;
             outgoing.Dispose();
+
+            skt.Dispose();
         }
 
         /// <summary>

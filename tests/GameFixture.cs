@@ -25,6 +25,7 @@ public sealed class GameFixture : IDisposable
 	{
 		Directory.CreateDirectory(Work);
 		server = Start(Path.Combine(Root, "stubs/Server/bin/Debug/net10.0/Server.dll"), null, new Dictionary<string, string> { ["GILGOR_HOST"] = Host });
+		server.BeginOutputReadLine(); // read, so that the server never waits on a full pipe
 		WaitForPort(3000);
 		WaitForPort(2060);
 		Environment.SetEnvironmentVariable("GILGOR_HOST", Host);
@@ -103,6 +104,7 @@ public sealed class GameFixture : IDisposable
 	{
 		if (InWorld) ToTitle();
 		if (Active("SelectBackButton")) { EngineLoop.Click("SelectBackButton"); Until(() => !Active("CharacterSelectCanvas"), 600, "start canvas"); }
+		Until(() => Active("LoggedInText"), 600, "start canvas");
 		if (Text("LoginButtonText") == "Logout") EngineLoop.Click("LoginButton");
 		string name = prefix + (++accounts) + Guid.NewGuid().ToString("N").Substring(0, 4);
 		EngineLoop.Click("LoginButton");
@@ -111,6 +113,7 @@ public sealed class GameFixture : IDisposable
 		Until(() => Active("password2Field"), 120, "register dialog");
 		EngineLoop.Type("usernameField", name);
 		EngineLoop.Type("passwordField", "secret");
+		Find("password2Field").GetComponent<UnityEngine.UI.InputField>().text = string.Empty; // the dialog keeps the last confirmation
 		EngineLoop.Type("password2Field", "secret");
 		EngineLoop.Click("RegisterSubmitButton");
 		Until(() => Text("LoggedInText") == "Logged in as: " + name, 600, "registered " + name);
@@ -136,6 +139,7 @@ public sealed class GameFixture : IDisposable
 		EngineLoop.Click("Create");
 		Until(() => InWorld && !Active("LoadingText"), 1800, "world loaded");
 		Until(() => !Active("LoadingScreen"), 600, "loading overlay gone");
+		Until(() => InputHandler.Focus == typeof(Map), 6000, "input on the map");
 		return Player;
 	}
 

@@ -113,7 +113,6 @@ public sealed class GameFixture : IDisposable
 		Until(() => Active("password2Field"), 120, "register dialog");
 		EngineLoop.Type("usernameField", name);
 		EngineLoop.Type("passwordField", "secret");
-		Find("password2Field").GetComponent<UnityEngine.UI.InputField>().text = string.Empty; // the dialog keeps the last confirmation
 		EngineLoop.Type("password2Field", "secret");
 		EngineLoop.Click("RegisterSubmitButton");
 		Until(() => Text("LoggedInText") == "Logged in as: " + name, 600, "registered " + name);

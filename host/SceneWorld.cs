@@ -26,6 +26,8 @@ public static partial class Scene
 		Light2D pointLight = Obj("BasePointLight", globalLight.transform).AddComponent<Light2D>();
 		pointLight.lightType = Light2D.LightType.Point;
 		pointLight.pointLightOuterRadius = 3;
+		// the template of the entities' lights stays off, so the world's light level (NewTick) reaches the global light
+		pointLight.gameObject.SetActive(false);
 		Set(Add(globalLight, "LightContainer"), "BasePointLight", pointLight);
 
 		Set(Add(Obj("EntityPool", root), "EntityPool"), "basePointLight", pointLight);

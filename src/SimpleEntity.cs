@@ -168,10 +168,10 @@ internal class SimpleEntity : Entity
         // the same.
         if (!(this is Character))
         {
-            Child.SetScale(Size / 100, Size / 100);
+            Child.SetScale(Size / 100f, Size / 100f);
             if (HasCanvas())
             {
-                Canvas.SetScale(1/ (Size/ 100), 1/ (Size / 100));
+                Canvas.SetScale(1/ (Size/ 100f), 1/ (Size / 100f));
             }
         }
 

@@ -99,6 +99,8 @@ public sealed class GameFixture : IDisposable
 	internal static string Register(string prefix = "player")
 	{
 		if (InWorld) ToTitle();
+		if (Active("SelectBackButton")) EngineLoop.Click("SelectBackButton");
+		Until(() => Active("LoginButton"), 600, "main menu");
 		if (Text("LoginButtonText") == "Logout") EngineLoop.Click("LoginButton");
 		string name = prefix + (++accounts) + Guid.NewGuid().ToString("N").Substring(0, 4);
 		EngineLoop.Click("LoginButton");
@@ -124,12 +126,13 @@ public sealed class GameFixture : IDisposable
 		Until(() => Named("CreateCharacterButton") != null, 600, "character list");
 		EngineLoop.Click(Named("CreateCharacterButton").name);
 		Until(() => Active(className + "Button"), 600, "class cards");
+		if (Active("CloseSelection")) EngineLoop.Click("CloseSelection"); // the card chosen last time is still open
 		EngineLoop.Step(2);
 		EngineLoop.Click(className + "Button");
 		Until(() => Active("Create"), 600, "create button");
 		EngineLoop.Step(30);
 		EngineLoop.Click("Create");
-		Until(() => InWorld && !Active("LoadingText"), 1800, "world loaded");
+		Until(() => InWorld && !Active("LoadingScreen"), 1800, "world loaded");
 		return Player;
 	}
 

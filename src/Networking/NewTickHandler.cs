@@ -13,13 +13,12 @@ namespace Networking
 
             LightContainer.StaticBasePointLight.GetComponentInParent<UnityEngine.Experimental.Rendering.Universal.Light2D>().intensity = packet.LightLevel;
 
+            // With no player, no status is applied and RenderStaticView is skipped for this tick.
+            if (manager.Map.Player == null)
+                return;
+
             foreach (var status in packet.UpdateStatuses)
             {
-                // This exits the whole method rather than skipping one entry. With no player, no
-                // status is applied and RenderStaticView is skipped for this tick.
-                if (manager.Map.Player == null)
-                    return;
-
                 SimpleEntity entity;
                 // Statuses for unknown ids are skipped.
                 if (!manager.Map.Entities.TryGetValue(status.Id, out entity))

@@ -27,6 +27,7 @@ namespace GameServer
         public List<string> Loot = new List<string>();
         public List<int> PlayerHitPoint, PlayerMagicPoint, PlayerAttack, PlayerDefense, PlayerSpeed, PlayerVitality, PlayerWisdom, PlayerDexterity;
         public int MaxHitPoints;
+        public int Size = 100;
         public int Exp;
         public List<JsonItem.CustomProjectile> Projectiles;
     }

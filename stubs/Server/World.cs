@@ -31,7 +31,7 @@ namespace GameServer
         {
             if (Owner != null)
                 return Owner.Stats();
-            Dictionary<StatsType, object> ret = new Dictionary<StatsType, object> { [StatsType.Name] = Desc.Name, [StatsType.Size] = 100 };
+            Dictionary<StatsType, object> ret = new Dictionary<StatsType, object> { [StatsType.Name] = Desc.Name, [StatsType.Size] = Desc.Size };
             if (Desc.Enemy)
             {
                 ret[StatsType.MaximumHP] = Desc.MaxHitPoints;

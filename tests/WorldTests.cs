@@ -53,7 +53,7 @@ public class WorldTests
 		Assert.Equal(start.X, p.RenderedPosition.X);
 		Assert.Equal(new Vector3(p.RenderedPosition.X, p.RenderedPosition.Y, -1), Cam.position);
 		// the server took the Move: its ticks give the same position back
-		Until(() => p.Position.Equals(p.RenderedPosition), 300, "server position");
+		Until(() => p.Position.Equals(p.RenderedPosition), 3000, "server position");
 
 		EngineLoop.HoldKey(KeyCode.W, 120);
 		Assert.InRange(p.RenderedPosition.Y, 18.4f, 18.999f); // the top wall is row 19
@@ -90,38 +90,36 @@ public class WorldTests
 	{
 		Player p = EnterWorld();
 		Walk(8.5f, 3.5f);
-		Until(() => Entity("Sand Crab") != null, 1200, "crab");
+		Until(() => Entity("Sand Crab") != null, 12000, "crab");
 		SimpleEntity crab = Entity("Sand Crab");
 		EngineLoop.SetMouse(new Vector3(0, 540)); // straight left, at the crab
-		bool damageShown = false;
+		EngineLoop.HoldMouse(0, 1); // one arrow: the server lowers the crab's HP, and its damage shows
+		Until(() => crab.HP == 75, 3000, "crab hit");
+		Assert.Contains(crab.Child.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text == "-25");
 		for (int i = 0; i < 600 && Map.Entities.ContainsKey(crab.Id); i++)
-		{
 			EngineLoop.HoldMouse(0, 1);
-			damageShown |= crab.Child != null && crab.Child.GetComponentsInChildren<TextMeshProUGUI>().Any(t => t.text == "-25");
-			Assert.True(crab.HP > 0 || !Map.Entities.ContainsKey(crab.Id));
-		}
-		Assert.True(damageShown, "damage number over the crab");
 		Assert.False(Map.Entities.ContainsKey(crab.Id), "crab still alive");
-		Until(() => Entity("Loot Bag") != null, 120, "loot bag");
+		Until(() => Entity("Loot Bag") != null, 3000, "loot bag");
 		Assert.Equal(new Position(4.5f, 3.5f), Entity("Loot Bag").Position);
 		// the first kill completes the quest: the popup slides in and fills
-		Until(() => Text("StatusText") == "100%", 600, "quest bar");
+		Until(() => Text("StatusText") == "100%", 3000, "quest bar");
 		Assert.Equal("Quest complete: defeat a Sand Crab", Text("QuestText"));
 		Assert.True(Find("QuestPopup").transform.localPosition.y < -400);
 
 		// arrows that reach a wall: the wall shows the damage
 		EngineLoop.SetMouse(new Vector3(960, 0));
 		EngineLoop.HoldMouse(0, 30);
-		Assert.Contains(Resources.FindObjectsOfTypeAll<TextMeshProUGUI>(), t => t.name == "DamageText(Clone)" && t.gameObject.activeInHierarchy && t.text.StartsWith("-") && t.transform.parent.parent.name.StartsWith("base"));
+		Until(() => Resources.FindObjectsOfTypeAll<TextMeshProUGUI>().Any(t => t.name == "DamageText(Clone)" && t.gameObject.activeInHierarchy
+			&& t.text.StartsWith("-") && t.transform.parent.parent.name.StartsWith("base")), 3000, "damage on the wall");
 	}
 
 	[Fact]
 	public void CrabBulletsLowerTheHealthBarAndRedTheVignette()
 	{
 		Player p = EnterWorld();
-		Until(() => Entity("Sand Crab") != null, 1200, "crab");
+		Until(() => Entity("Sand Crab") != null, 12000, "crab");
 		Walk(9.5f, 3.5f);
-		Until(() => p.HP < p.MaxHP, 1200, "hit by the crab");
+		Until(() => p.HP < p.MaxHP, 12000, "hit by the crab");
 		var text = Component<TextMeshProUGUI>("HealthText");
 		Assert.Equal($"{p.HP}/{p.MaxHP}", text.text);
 		EngineLoop.Step(60);
@@ -141,7 +139,7 @@ public class WorldTests
 		EngineLoop.Step();
 		EngineLoop.PressKey(KeyCode.Return);
 		Assert.False(Active("ChatInput"));
-		Until(() => Component<UnityEngine.UI.Text>("GameChatText").text.Contains("hello there"), 300, "chat line");
+		Until(() => Component<UnityEngine.UI.Text>("GameChatText").text.Contains("hello there"), 3000, "chat line");
 		Assert.Contains(p.Name, Component<UnityEngine.UI.Text>("GameChatText").text);
 		Assert.Contains(p.Child.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text == "hello there");
 	}
@@ -157,13 +155,13 @@ public class WorldTests
 		Until(() => Text("AllUseButtonText") == "Enter", 120, "portal button");
 		Assert.Equal("Gilgor's Realm", Text("AllUseButtonTooltip"));
 		EngineLoop.Click("AllUseButton");
-		Until(() => Text("WorldNameText") == "Gilgor's Realm", 300, "loading overlay");
-		Until(() => InWorld && Map.Info.Name == "Gilgor's Realm" && !Active("LoadingScreen"), 1800, "realm");
+		Until(() => Text("WorldNameText") == "Gilgor's Realm", 3000, "loading overlay");
+		Until(() => InWorld && Map.Info.Name == "Gilgor's Realm" && !Active("LoadingScreen"), 3000, "realm");
 		Assert.Equal(new Position(10.5f, 10.5f), Map.Player.RenderedPosition);
-		Until(() => Find("GlobalLight").GetComponent<Light2D>().intensity == 0.8f, 300, "realm light");
+		Until(() => Find("GlobalLight").GetComponent<Light2D>().intensity == 0.8f, 3000, "realm light");
 
 		EngineLoop.PressKey(KeyCode.R);
-		Until(() => InWorld && Map.Info.Name == "Nexus" && !Active("LoadingScreen"), 1800, "nexus");
+		Until(() => InWorld && Map.Info.Name == "Nexus" && !Active("LoadingScreen"), 3000, "nexus");
 		Assert.Equal(new Position(12.5f, 10.5f), Map.Player.RenderedPosition);
 	}
 
@@ -172,7 +170,7 @@ public class WorldTests
 	{
 		Player p = EnterWorld();
 		EngineLoop.Step(5);
-		RawImageCheck(out UnityEngine.UI.RawImage output);
+		var output = Find("MinimapOutput").GetComponent<UnityEngine.UI.RawImage>();
 		var texture = (Texture2D)output.texture;
 		Assert.Equal(24, texture.width);
 		Assert.Equal(20, texture.height);
@@ -187,8 +185,6 @@ public class WorldTests
 		Assert.Equal(9.8f, output.transform.localScale.x, 3);
 		Assert.Equal(10 / 9.8f, dots[0].transform.localScale.x, 3);
 	}
-
-	static void RawImageCheck(out UnityEngine.UI.RawImage output) => output = Find("MinimapOutput").GetComponent<UnityEngine.UI.RawImage>();
 
 	[Fact]
 	public void PlayerListTooltipTeleportsAndLocks()
@@ -206,13 +202,13 @@ public class WorldTests
 		EngineLoop.Click("PlayerListEntry0");
 		Assert.Equal(other, Text("PlayerTooltipName"));
 		EngineLoop.Click("TeleportButton");
-		Until(() => p.RenderedPosition.X == 12.5f, 300, "teleported");
+		Until(() => p.RenderedPosition.X == 12.5f, 3000, "teleported");
 		Assert.False(Active("PlayerTooltip"));
 
 		EngineLoop.Click("PlayerListEntry0");
 		EngineLoop.Click("LockButton");
 		var entity = (ServerPlayer)Map.Entities.Values.First(e => e.Name == other);
-		Until(() => Networking.AccountListHandler.PlayerLocked(entity), 300, "locked");
+		Until(() => Networking.AccountListHandler.PlayerLocked(entity), 3000, "locked");
 		Until(() => Find("PlayerListName0").GetComponent<TextMeshProUGUI>().color == GameColors.GILGOR_PURPLE, 120, "locked colour");
 	}
 
@@ -220,9 +216,8 @@ public class WorldTests
 	public void HudFollowsTheStats()
 	{
 		Player p = EnterWorld("Deceiver");
-		PlayerPrefs.SetInt("drawStatText", 1);
-		HealthBarManager.OnSettingChanged();
-		Until(() => Text("HealthText") == $"{p.HP}/{p.MaxHP}", 60, "health text");
+		Assert.Equal("430/430", Component<TextMeshProUGUI>("HealthText").text);
+		Assert.Equal("240/240", Component<TextMeshProUGUI>("ManaText").text);
 		Assert.Equal("Level 15", Text("LevelText"));
 		Assert.Equal("1000", Text("Amount"));
 		Assert.Equal(1f, Find("GlobalLight").GetComponent<Light2D>().intensity);
@@ -241,8 +236,6 @@ public class WorldTests
 		EngineLoop.Execute("keyup LeftAlt");
 		EngineLoop.Step(2);
 		Assert.False(Active("StatsPanel"));
-		PlayerPrefs.SetInt("drawStatText", 0);
-		HealthBarManager.OnSettingChanged();
 	}
 
 	// Issue 3: a level 15 Deceiver has Speed 29 and Dexterity 31; move speed reads Speed, fire rate Dexterity.

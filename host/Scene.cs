@@ -20,7 +20,7 @@ public static partial class Scene
 
 		GameObject audio = Root("AudioHandler", true);
 		for (int i = 0; i < 4; i++)
-			audio.AddComponent<AudioSource>();
+			audio.AddComponent<AudioSource>().loop = true;
 		audio.AddComponent<AudioHandler>();
 
 		Canvas error = MakeCanvas("ErrorCanvas", null);

@@ -61,7 +61,7 @@ public class AudioHandler : MonoBehaviour, IInitializable
 			GameObject gm = new GameObject("AudioPlayer");
 			gm.transform.SetParent(getInstance.transform);
 			AudioSource source = gm.AddComponent<AudioSource>();
-			source.volume = PlayerPrefs.GetFloat("masterVolume", 1);
+			source.volume = PlayerPrefs.GetFloat("masterVolume", 1) * PlayerPrefs.GetFloat("sfxVolume", 1);
 			audios.Add(source);
 
 			return source;

@@ -74,6 +74,8 @@ public class CameraScript : MonoBehaviour
         {
             return;
         }
+        // The last connection's socket, closed on leaving, may have raised the flag since.
+        GoToTitleScreen = false;
         LoadingHandler.GetInstance.Load("Nexus", manager);
         CurrentNetwork = new NetworkHandler(manager);
         CurrentNetwork.BeginHandling();

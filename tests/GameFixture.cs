@@ -99,6 +99,11 @@ public sealed class GameFixture : IDisposable
 	internal static string Register(string prefix = "player")
 	{
 		if (InWorld) ToTitle();
+		if (Active("SelectBackButton"))
+		{
+			EngineLoop.Click("SelectBackButton");
+			Until(() => Active("LoginButton"), 300, "start canvas");
+		}
 		if (Text("LoginButtonText") == "Logout") EngineLoop.Click("LoginButton");
 		string name = prefix + (++accounts) + Guid.NewGuid().ToString("N").Substring(0, 4);
 		EngineLoop.Click("LoginButton");
@@ -129,7 +134,7 @@ public sealed class GameFixture : IDisposable
 		Until(() => Active("Create"), 600, "create button");
 		EngineLoop.Step(30);
 		EngineLoop.Click("Create");
-		Until(() => InWorld && !Active("LoadingText"), 1800, "world loaded");
+		Until(() => InWorld && !Active("LoadingText") && InputHandler.Focus == typeof(Map), 1800, "world loaded");
 		return Player;
 	}
 

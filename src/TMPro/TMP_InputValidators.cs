@@ -13,6 +13,7 @@ namespace TMPro
             // accepted digit.
             if (ch >= '0' && ch <= '9')
             {
+                text += ch;
                 pos += 1;
                 return ch;
             }

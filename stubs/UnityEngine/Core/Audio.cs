@@ -16,7 +16,8 @@ namespace UnityEngine
 		bool playing;
 		float startedAt;
 		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1f;
+		float vol = 1f;
+		public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool mute { get; set; }

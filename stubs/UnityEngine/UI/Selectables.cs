@@ -98,7 +98,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Slider : Selectable
+	public class Slider : Selectable, IPointerDownHandler, IDragHandler
 	{
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
@@ -120,6 +120,19 @@ namespace UnityEngine.UI
 				return;
 			m_Value = newValue;
 			m_OnValueChanged.Invoke(newValue);
+		}
+
+		// As Unity's (left to right): a press or drag on the slider sets the value from the pointer's x across its rect.
+		public virtual void OnPointerDown(PointerEventData eventData) => OnDrag(eventData);
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			if (!IsActive() || !IsInteractable() || eventData.button != PointerEventData.InputButton.Left)
+				return;
+			Vector3[] corners = new Vector3[4];
+			((RectTransform)transform).GetWorldCorners(corners);
+			if (corners[2].x > corners[0].x)
+				value = Mathf.Lerp(m_MinValue, m_MaxValue, (eventData.position.x - corners[0].x) / (corners[2].x - corners[0].x));
 		}
 	}
 

@@ -69,10 +69,36 @@ public class MultiplayerTests
 
 	static IEnumerable<TextMeshProUGUI> Texts(Character c) => c.Canvas.GetComponentsInChildren<TextMeshProUGUI>();
 
-	static void Key(KeyCode key)
+	static void Key(KeyCode key) => OptionsTests.Key(key);
+
+	// Walks with W/A/S/D until the player stands at (x, y).
+	static void WalkTo(Player me, float x, float y)
 	{
+		var keys = new Dictionary<string, Func<float, float, bool>>
+		{
+			["A"] = (dx, dy) => dx < -0.1f, ["D"] = (dx, dy) => dx > 0.1f, ["S"] = (dx, dy) => dy < -0.1f, ["W"] = (dx, dy) => dy > 0.1f,
+		};
+		for (int i = 0; i < 900 && Vector2.Distance(new Vector2(me.RenderedPosition.X, me.RenderedPosition.Y), new Vector2(x, y)) > 0.15f; i++)
+		{
+			foreach (var k in keys)
+				EngineLoop.Execute((k.Value(x - me.RenderedPosition.X, y - me.RenderedPosition.Y) ? "keydown " : "keyup ") + k.Key);
+			EngineLoop.Step(1);
+		}
+		foreach (string k in keys.Keys)
+			EngineLoop.Execute("keyup " + k);
 		EngineLoop.Step(1);
-		EngineLoop.PressKey(key);
+		Assert.True(Vector2.Distance(new Vector2(me.RenderedPosition.X, me.RenderedPosition.Y), new Vector2(x, y)) < 0.5f, "walked to " + x + "," + y + " but at " + me.RenderedPosition.X + "," + me.RenderedPosition.Y);
+	}
+
+	// Holds the left button aimed at a world point until the condition holds (a bound in frames).
+	static bool ShootAt(Vector3 world, Func<bool> until)
+	{
+		EngineLoop.SetMouse(Camera.main.WorldToScreenPoint(world));
+		EngineLoop.Execute("keydown Mouse0");
+		bool seen = EngineLoop.WaitUntil(until, 240);
+		EngineLoop.Execute("keyup Mouse0");
+		EngineLoop.Step(1);
+		return seen;
 	}
 
 	[Fact]
@@ -117,5 +143,92 @@ public class MultiplayerTests
 		Wait(() => GameManager.GetInstance.Map.Projectiles.Keys.Any(k => k.Item1 == them.Id), "the other's arrows");
 		other.Do("show");
 		Wait(() => other.Output.Contains("MessagePopupText \"hi back\""), "this player's chat at the other");
+	}
+
+	[Fact]
+	public void TheServersEventsReachTheScreen()
+	{
+		Player me = EnterWorld();
+		OptionsTests.OpenOptions("Video");
+		OptionsTests.ClickRow("Particle Master");
+		OptionsTests.CloseOptions();
+		try
+		{
+			WalkTo(me, 8.5f, 6.5f);
+			// An arrow into the wall west of here: SquareHit comes back as ObjectDamage, a number on that wall.
+			Assert.True(ShootAt(new Vector3(6.5f, 7.5f, 0), () => UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>()
+				.Any(t => t.name == "DamageText(Clone)" && t.text.StartsWith("-") && t.transform.root.name == "baseFace(Clone)")), "damage on the wall");
+
+			// Arrows into the crab: EnemyHit comes back as Damage, a number on the crab.
+			Wait(() => GameManager.GetInstance.Map.Entities.Values.OfType<Character>().Any(e => e.Name == "Sand Crab"), "the crab", 30);
+			Character crab = GameManager.GetInstance.Map.Entities.Values.OfType<Character>().First(e => e.Name == "Sand Crab");
+			Assert.True(ShootAt(crab.Child.transform.position, () => crab.HasCanvas() && Texts(crab).Any(t => t.text.StartsWith("-"))), "damage on the crab");
+
+			// Its bubbles hit this player: Damage and a red flash (ShowEffect).
+			Wait(() => Texts(me).Any(t => t.name == "DamageText(Clone)" && t.text.StartsWith("-")) && me.SpriteChild.material.GetFloat("_FlashRate") == 8, "damage and a flash on this player", 30);
+
+			// A potion (middle button on its inventory slot): the heal effect and a Notification of the health gained.
+			Key(KeyCode.T);
+			Until(() => Active("InventoryDisplay") && Mathf.Round(Find("InventoryDisplay").transform.localPosition.y) == 325, 300, "inventory");
+			GameObject slot = Find("InventoryDisplay").GetComponentsInChildren<Transform>().First(t => t.name == "4").gameObject;
+			EngineLoop.SetMouse(OptionsTests.Point(slot));
+			EngineLoop.Step(1);
+			EngineLoop.HoldMouse(2, 1);
+			Wait(() => Texts(me).Any(t => t.text.StartsWith("+")), "the heal notification", 30);
+			Assert.Contains(me.Child.GetComponentsInChildren<ParticleSystem>(), p => p.name.StartsWith("InstantHealParticle"));
+			Key(KeyCode.T);
+		}
+		finally
+		{
+			OptionsTests.OpenOptions("Video");
+			OptionsTests.ClickRow("Particle Master");
+			OptionsTests.CloseOptions();
+		}
+	}
+
+	[Fact]
+	public void AHelloWithABadLoginShowsTheErrorCanvas()
+	{
+		if (InWorld) ToTitle();
+		Register("failure");
+		EngineLoop.Click("PlayButton");
+		Until(() => Named("CreateCharacterButton") != null, 600, "character list");
+		// The password the game's Hello carries no longer matches the account's.
+		InterSceneData.Password = "not the password";
+		EngineLoop.Click(Named("CreateCharacterButton").name);
+		Until(() => Active("HunterButton"), 600, "class cards");
+		EngineLoop.Step(2);
+		EngineLoop.Click("HunterButton");
+		Until(() => Active("Create"), 600, "create button");
+		EngineLoop.Step(30);
+		EngineLoop.Click("Create");
+		Wait(() => Active("ErrorCanvas"), "the error canvas", 30);
+		Assert.Equal(("Login failed", "Incorrect username or password."), (Text("ErrorTitle"), Text("ErrorText")));
+		Assert.Equal(Color.red, Find("ErrorTitle").GetComponent<UnityEngine.UI.Text>().color);
+		Assert.Null(GameManager.GetInstance.Map.Player);
+		Find("ErrorCanvas").SetActive(false);
+		InterSceneData.GoToTitleScreen();
+		EngineLoop.Step(10);
+	}
+
+	[Fact]
+	public void TheOtherSeesThisPlayersSkillShot()
+	{
+		Player me = EnterWorld();
+		using var other = new OtherGame();
+		WalkTo(me, 12.5f, 8.5f);
+		Key(KeyCode.LeftShift);
+		Until(() => Active("SkillTree"), 120, "skill tree from the Skill Manager");
+		EngineLoop.Click("PowerArrow1");
+		EngineLoop.Click("SkillTreeCloseButton");
+		Until(() => !Active("SkillTree"), 300, "skill tree closed");
+		Wait(() => Other(other) != null, "the other player");
+		other.Do("wait 300", "show");
+		Wait(() => other.Output.Contains("GameEntityNameText(Clone) \"" + me.Name + "\"") && me.MP >= 30, "the other in the world, and mana");
+		EngineLoop.SetMouse(Camera.main.WorldToScreenPoint(me.Child.transform.position + new Vector3(2, 0, 0)));
+		Key(KeyCode.Space);
+		Assert.Contains(GameManager.GetInstance.Map.Projectiles.Keys, k => k.Item1 == me.Id);
+		other.Do(Enumerable.Repeat(new[] { "wait 2", "show" }, 30).SelectMany(c => c).ToArray());
+		Wait(() => other.Output.Contains("projectile_" + me.Id + "_"), "this player's skill shot at the other");
 	}
 }

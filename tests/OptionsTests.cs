@@ -14,13 +14,13 @@ public class OptionsTests
 {
 	static AudioSource Music => Find("AudioHandler").GetComponents<AudioSource>()[0];
 
-	static void Key(KeyCode key)
+	internal static void Key(KeyCode key)
 	{
 		EngineLoop.Step(1);
 		EngineLoop.PressKey(key);
 	}
 
-	static void OpenOptions(string tab)
+	internal static void OpenOptions(string tab)
 	{
 		if (!Active("OptionsBackground"))
 			Key(KeyCode.O);
@@ -29,14 +29,14 @@ public class OptionsTests
 		EngineLoop.Step(90);
 	}
 
-	static void CloseOptions()
+	internal static void CloseOptions()
 	{
 		Key(KeyCode.O);
 		Until(() => !Active("OptionsBackground"), 300, "options closed");
 	}
 
 	// The options row (or slider) with that label, once it has slid into place.
-	static GameObject Row(string label)
+	internal static GameObject Row(string label)
 	{
 		GameObject row = UnityEngine.Object.FindObjectsOfType<Text>().Select(t => t.gameObject)
 			.First(o => o.activeInHierarchy && o.name.StartsWith("Option") && o.GetComponent<Text>().text == label);
@@ -44,10 +44,10 @@ public class OptionsTests
 		return row;
 	}
 
-	static string Value(string label) => Row(label).GetComponentsInChildren<Text>().First(t => t.name == "OptionLineValue").text;
+	internal static string Value(string label) => Row(label).GetComponentsInChildren<Text>().First(t => t.name == "OptionLineValue").text;
 
 	// A press and release of the left button at a point of the screen, through the EventSystem.
-	static void Press(Vector3 at)
+	internal static void Press(Vector3 at)
 	{
 		EngineLoop.SetMouse(at);
 		EngineLoop.Step(1);
@@ -55,17 +55,17 @@ public class OptionsTests
 		EngineLoop.Step(1);
 	}
 
-	static Vector3 Point(GameObject g, float along = 0.5f)
+	internal static Vector3 Point(GameObject g, float along = 0.5f)
 	{
 		var c = new Vector3[4];
 		((RectTransform)g.transform).GetWorldCorners(c);
 		return new Vector3(c[0].x + (c[2].x - c[0].x) * along, (c[0].y + c[2].y) / 2, 0);
 	}
 
-	static void ClickRow(string label) => Press(Point(Row(label).GetComponentInChildren<Button>().gameObject));
+	internal static void ClickRow(string label) => Press(Point(Row(label).GetComponentInChildren<Button>().gameObject));
 
 	// A press at one point, moved with the button held to another, then released.
-	static void Drag(Vector3 from, Vector3 to)
+	internal static void Drag(Vector3 from, Vector3 to)
 	{
 		EngineLoop.SetMouse(from);
 		EngineLoop.Step(1);

@@ -74,8 +74,6 @@ public class CameraScript : MonoBehaviour
         {
             return;
         }
-        // The socket of the last session may have flagged its own close after the title screen took over.
-        GoToTitleScreen = false;
         LoadingHandler.GetInstance.Load("Nexus", manager);
         CurrentNetwork = new NetworkHandler(manager);
         CurrentNetwork.BeginHandling();

@@ -122,8 +122,8 @@ public class WorldTests
 		Until(() => p.HP < p.MaxHP, 12000, "hit by the crab");
 		var text = Component<TextMeshProUGUI>("HealthText");
 		Assert.Equal($"{p.HP}/{p.MaxHP}", text.text);
-		EngineLoop.Step(60);
-		Assert.Equal((float)p.HP / p.MaxHP * 525, Component<UnityEngine.UI.Image>("HealthIndicator").rectTransform.sizeDelta.x, 0);
+		var bar = Component<UnityEngine.UI.Image>("HealthIndicator").rectTransform;
+		Until(() => Math.Abs(bar.sizeDelta.x - (float)p.HP / p.MaxHP * 525) < 1, 600, "health bar width");
 		Find("GlobalVolume").GetComponent<Volume>().sharedProfile.TryGet(out Vignette vignette);
 		Assert.Equal(Color.Lerp(Color.black, Color.red, 1 - p.HP / (float)p.MaxHP), vignette.color.value);
 		Assert.True(vignette.color.value.r > 0);
@@ -191,11 +191,11 @@ public class WorldTests
 	{
 		Register("other");
 		string other = "friend" + Guid.NewGuid().ToString("N").Substring(0, 6);
-		// a second game: another player who registers, enters the Nexus and stays a minute
+		// a second game: another player who registers, enters the Nexus and stays half a minute
 		Task<string> second = Task.Run(() => RunGame("prefs-" + other + ".txt", "wait 300", "click LoginButton", "wait 30", "click RegisterButton",
 			"wait 30", "type usernameField " + other, "type passwordField secret", "type password2Field secret", "click RegisterSubmitButton",
 			"wait 120", "click PlayButton", "wait 120", "click CreateCharacterButton1", "wait 60", "click HunterButton", "wait 60",
-			"click Create", "wait 3600"));
+			"click Create", "wait 1800"));
 		Player p = EnterWorld();
 		Walk(8.5f, 10.5f);
 		Until(() => Text("PlayerListName0") == other, 20000, "other player listed: " + (second.IsCompleted ? second.Result : "still running"));

@@ -107,6 +107,7 @@ internal sealed class RegisterDialog : BaseDialog, IInitializable
 
 		usernameField.text = string.Empty;
 		passwordField.text = string.Empty;
+		password2Field.text = string.Empty;
 		confirmButton.interactable = true;
 		closeButton.interactable = true;
 	}

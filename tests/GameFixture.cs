@@ -102,6 +102,11 @@ public sealed class GameFixture : IDisposable
 	internal static string Register(string prefix = "player")
 	{
 		if (InWorld) ToTitle();
+		if (Active("SelectBackButton"))
+		{
+			EngineLoop.Click("SelectBackButton");
+			Until(() => !Active("SelectBackButton"), 600, "start screen"); // the character list reloads when shown again
+		}
 		if (Text("LoginButtonText") == "Logout") EngineLoop.Click("LoginButton");
 		string name = prefix + (++accounts) + Guid.NewGuid().ToString("N").Substring(0, 4);
 		EngineLoop.Click("LoginButton");
@@ -123,16 +128,18 @@ public sealed class GameFixture : IDisposable
 	internal static Player EnterWorld(string className = "Hunter")
 	{
 		Register(className.ToLowerInvariant());
+		var before = new HashSet<GameObject>(Resources.FindObjectsOfTypeAll<UnityEngine.UI.Button>().Select(b => b.gameObject)); // an earlier account's list shows until this one's arrives
 		EngineLoop.Click("PlayButton");
-		Until(() => Named("CreateCharacterButton") != null, 600, "character list");
+		Until(() => Named("CreateCharacterButton") is GameObject b && !before.Contains(b), 600, "character list");
 		EngineLoop.Click(Named("CreateCharacterButton").name);
 		Until(() => Active(className + "Button"), 600, "class cards");
+		EngineLoop.Click("CloseSelection"); // a card picked earlier in this session stays open
 		EngineLoop.Step(2);
 		EngineLoop.Click(className + "Button");
 		Until(() => Active("Create"), 600, "create button");
 		EngineLoop.Step(30);
 		EngineLoop.Click("Create");
-		Until(() => InWorld && !Active("LoadingText"), 1800, "world loaded");
+		Until(() => InWorld && !Active("LoadingText") && !Active("LoadingScreen"), 1800, "world loaded");
 		return Player;
 	}
 

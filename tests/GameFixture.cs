@@ -126,8 +126,9 @@ public sealed class GameFixture : IDisposable
 	internal static Player EnterWorld(string className = "Hunter")
 	{
 		Register(className.ToLowerInvariant());
+		var before = new HashSet<GameObject>(Resources.FindObjectsOfTypeAll<UnityEngine.UI.Button>().Select(b => b.gameObject)); // an earlier account's list shows until this one's arrives
 		EngineLoop.Click("PlayButton");
-		Until(() => Named("CreateCharacterButton") != null, 600, "character list");
+		Until(() => Named("CreateCharacterButton") is GameObject b && !before.Contains(b), 600, "character list");
 		EngineLoop.Click(Named("CreateCharacterButton").name);
 		Until(() => Active(className + "Button"), 600, "class cards");
 		EngineLoop.Click("CloseSelection"); // the card expanded at the last creation stays so until closed

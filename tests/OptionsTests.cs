@@ -13,6 +13,13 @@ using static GameFixture;
 public class OptionsTests
 {
 	static AudioSource Music => Find("AudioHandler").GetComponents<AudioSource>()[0];
+	// The Realm's grounds blend the tracks (Player.Tick) and the blend stays after leaving: start from the first track alone.
+	static void FirstTrackOnly()
+	{
+		AudioHandler.musicVolumes[0] = 1;
+		for (int i = 1; i < AudioHandler.musicVolumes.Length; i++) AudioHandler.musicVolumes[i] = 0;
+		AudioHandler.UpdateVolume();
+	}
 
 	internal static void Key(KeyCode key)
 	{
@@ -134,6 +141,7 @@ public class OptionsTests
 	public void VolumeSlidersSetTheMusicAndSoundVolumes()
 	{
 		EnterWorld();
+		FirstTrackOnly();
 		Until(() => Music.clip.name == "SafeZone" && Music.volume == 1, 300, "world music");
 		OpenOptions("Audio");
 		SetSlider("Master Volume", 0.5f);
@@ -216,6 +224,7 @@ public class OptionsTests
 	public void MusicFollowsTheScreenAndClicksPlaySounds()
 	{
 		if (!InWorld) EnterWorld();
+		FirstTrackOnly();
 		ToTitle();
 		Until(() => Music.clip.name == "FirstSong" && Music.isPlaying && Music.volume == 1, 300, "title song after the fade");
 		Until(() => Named("1") != null, 600, "character list");

@@ -19,6 +19,7 @@ public class CharacterSelectionHandler : MonoBehaviour
 
     public Sprite CharacterBackground;
     public Text Header;
+    private string headerTemplate;
     public TitleScreenController Controller;
     public RectTransform BuyCharacterSlotButton;
     public Canvas CharacterCreationCanvas;
@@ -90,7 +91,8 @@ public class CharacterSelectionHandler : MonoBehaviour
 
         maxChars = Utils.IntParseFast(xml.Element("Chars").Attribute("maxNumChars").Value);
 
-        Header.text = Header.text.Replace("$USER", xml.Element("Name").Value);
+        headerTemplate = headerTemplate ?? Header.text;
+        Header.text = headerTemplate.Replace("$USER", xml.Element("Name").Value);
         selections.ForEach(selection => Destroy(selection));
         selections.Clear();
         XElement[] chars = xml.Element("Chars").XPathSelectElements("//Char").ToArray();

@@ -12,6 +12,8 @@ public class CharacterTests
 	static string[] Rows() => Find("Selections").transform.Cast<Transform>().Where(t => t.name != "BuySlotButton")
 		.Select(t => t.GetComponentInChildren<Text>().text).ToArray();
 
+	static string Header() => Find("Header").GetComponent<Text>().text;
+
 	static string Silver() => Find("Header").transform.Find("SilverCoin/Amount").GetComponent<TMPro.TMP_Text>().text;
 
 	static void Play()
@@ -26,9 +28,12 @@ public class CharacterTests
 	public void PlayListsTheCharactersTheFreeSlotsAndTheSilver()
 	{
 		EnterWorld("Hunter");
+		string name = InterSceneData.Username;
 		ToTitle();
 		Play();
 		Until(() => Rows().SequenceEqual(new[] { "Level 15 Hunter", "Create Character" }) && Silver() == "1000", 600, "character list");
+		Assert.Equal(name + "'s Characters", Header()); // the account's own name, also after another's
+
 	}
 
 	[Fact]
@@ -73,9 +78,9 @@ public class CharacterTests
 	[Fact]
 	public void BuyingASlotWithAndWithoutEnoughSilver()
 	{
-		Register("buyer");
+		string name = Register("buyer");
 		EngineLoop.Click("PlayButton");
-		Until(() => Rows().Length == 2 && Silver() == "1000", 600, "character list");
+		Until(() => Header() == name + "'s Characters" && Rows().Length == 2 && Silver() == "1000", 600, "character list");
 		EngineLoop.Click("BuySlotButton");
 		Until(() => Rows().Length == 3, 600, "slot bought");
 		EngineLoop.Click("BuySlotButton");

@@ -74,8 +74,6 @@ public class CameraScript : MonoBehaviour
         {
             return;
         }
-        // The closed socket of the last session has set the flag; it must not send this one back.
-        GoToTitleScreen = false;
         LoadingHandler.GetInstance.Load("Nexus", manager);
         CurrentNetwork = new NetworkHandler(manager);
         CurrentNetwork.BeginHandling();

@@ -30,6 +30,7 @@ internal class AnimatedEntityHandler
     private readonly AnimationStyle type;
 
     private Direction lastFace;
+    private bool lastFaceOnScreen;
     private int shootStep;
     private int moveStep;
 
@@ -161,10 +162,12 @@ internal class AnimatedEntityHandler
                 break;
         }
 
-        lastFace = newFace;
         // Player input is already in screen space, so only derived facings are corrected for the
-        // map rotation.
-        if (!(newState == State.Moving && type == AnimationStyle.Detailed && self is Player))
+        // map rotation; standing still keeps the space of the last facing.
+        if (newState != State.Still)
+            lastFaceOnScreen = newState == State.Moving && type == AnimationStyle.Detailed && self is Player;
+        lastFace = newFace;
+        if (!lastFaceOnScreen)
             newFace = AdjustFacing(newFace);
         // Side sprites face right; left is produced by flipping.
         self.SpriteChild.flipX = newFace == Direction.Left;

@@ -37,7 +37,7 @@ public class CameraScript : MonoBehaviour
 
     /// <summary>
     /// The first instance becomes the shared one; later instances only log a warning but still
-    /// reconnect and overwrite the static network and manager.
+    /// reconnect, closing the connection before, and overwrite the static network and manager.
     /// </summary>
     void Start()
     {
@@ -52,6 +52,7 @@ public class CameraScript : MonoBehaviour
         self = gameObject.GetComponent<Camera>();
         manager = GameManager.Initialize(this);
         LoadingHandler.GetInstance.Load("Nexus", manager);
+        CurrentNetwork?.Dispose();
         CurrentNetwork = new NetworkHandler(manager);
         CurrentNetwork.BeginHandling();
         CurrentNetwork.SendMessage(new Hello
@@ -66,7 +67,7 @@ public class CameraScript : MonoBehaviour
 
     /// <summary>
     /// Skips the first enable, because Start has not yet run and self is still null; later
-    /// re-enables open a new connection.
+    /// re-enables close any connection left open and open a new one.
     /// </summary>
     private void OnEnable()
     {
@@ -75,6 +76,7 @@ public class CameraScript : MonoBehaviour
             return;
         }
         LoadingHandler.GetInstance.Load("Nexus", manager);
+        CurrentNetwork?.Dispose();
         CurrentNetwork = new NetworkHandler(manager);
         CurrentNetwork.BeginHandling();
         CurrentNetwork.SendMessage(new Hello

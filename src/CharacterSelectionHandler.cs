@@ -48,7 +48,7 @@ public class CharacterSelectionHandler : MonoBehaviour
 
     private IEnumerator GetData()
     {
-        UnityWebRequest request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/verify?username=" + InterSceneData.Username + "&password=" + InterSceneData.Password);
+        using UnityWebRequest request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/verify?username=" + InterSceneData.Username + "&password=" + InterSceneData.Password);
         yield return request.SendWebRequest();
 
         if (request.isNetworkError || request.isHttpError)
@@ -223,7 +223,7 @@ public class CharacterSelectionHandler : MonoBehaviour
 
     private IEnumerator BuySlot()
     {
-        var request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/purchaseCharSlot?username=" + InterSceneData.Username + "&password=" + InterSceneData.Password);
+        using var request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/purchaseCharSlot?username=" + InterSceneData.Username + "&password=" + InterSceneData.Password);
         yield return request.SendWebRequest();
 
         if (request.isNetworkError || request.isHttpError)

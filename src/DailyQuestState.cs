@@ -32,10 +32,9 @@ internal sealed class DailyQuestState
 		}
 		set
 		{
-			// The assigned value is not read, and any assignment sets Status to the threshold.
-			// Unlike the getter, a type missing from DailyQuestDict throws KeyNotFoundException
-			// here.
-			this.Status = DailyQuestState.DailyQuestDict[this.Type].NeededForCompletion;
+			// true sets Status to the threshold, false back to 0. Unlike the getter, a type missing
+			// from DailyQuestDict throws KeyNotFoundException here.
+			this.Status = value ? DailyQuestState.DailyQuestDict[this.Type].NeededForCompletion : (ushort)0;
 		}
 	}
 

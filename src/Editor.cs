@@ -403,6 +403,8 @@ public class Editor : MonoBehaviour
                 break;
         }
         ModeButton.GetComponentInChildren<Text>().text = currentType.ToString();
+        // A selection names an entry of the old palette, so it does not carry over.
+        selected = null;
         SetList();
     }
 

@@ -48,9 +48,9 @@ internal class HpBar
         else if (test >= 0.25f)
         {
             // From half down to a quarter it blends orange to red: at test 0.375 the factor is
-            // (0.5-0.375)*2 = 0.25.
-            indicatorImage.color = Color.Lerp(GameColors.HP_ORANGE, GameColors.HP_RED, (0.5f - test) * 2);
-            outlineImage.color = Color.Lerp(GameColors.HP_OUT_ORANGE, GameColors.HP_OUT_RED, (0.5f - test) * 2);
+            // (0.5-0.375)*4 = 0.5.
+            indicatorImage.color = Color.Lerp(GameColors.HP_ORANGE, GameColors.HP_RED, (0.5f - test) * 4);
+            outlineImage.color = Color.Lerp(GameColors.HP_OUT_ORANGE, GameColors.HP_OUT_RED, (0.5f - test) * 4);
         }
         else
         {

@@ -79,19 +79,23 @@ internal class IntPosition : IEquatable<IntPosition>
 	// Token: 0x060013AA RID: 5034 RVA: 0x000A39FE File Offset: 0x000A1BFE
 	public override bool Equals(object obj)
 	{
-		return obj.GetType() == base.GetType() && this.Equals((IntPosition)obj);
+		return obj != null && obj.GetType() == base.GetType() && this.Equals((IntPosition)obj);
 	}
 
 	// Token: 0x060013AB RID: 5035 RVA: 0x000A3A1B File Offset: 0x000A1C1B
 	public static bool operator ==(IntPosition a, IntPosition b)
 	{
-		// Both operands are dereferenced, so neither may be null.
+		// A null operand is equal only to another null.
+		if (a is null || b is null)
+			return a is null && b is null;
 		return a.x == b.x && a.y == b.y;
 	}
 
 	// Token: 0x060013AC RID: 5036 RVA: 0x000A3A3D File Offset: 0x000A1C3D
 	public static bool operator !=(IntPosition a, IntPosition b)
 	{
+		if (a is null || b is null)
+			return !(a is null && b is null);
 		return a.x != b.x || a.y != b.y;
 	}
 

@@ -110,12 +110,11 @@ internal class InventoryDisplay : MonoBehaviour, IInitializable, IDisposable {
                     continue;
 
                 keybindTip.SetActive(true);
-                // Drop fires once per key press, while vault uses GetKey and sends every frame the
-                // key is held.
+                // Drop and vault each fire once per key press.
                 if (Input.GetKeyDown(KeyCode.X))
                     CameraScript.CurrentNetwork.SendMessage(new Networking.InvDrop { SlotId = slotId });
 
-                if (Input.GetKey(KeyCode.C))
+                if (Input.GetKeyDown(KeyCode.C))
                     CameraScript.CurrentNetwork.SendMessage(new Networking.InvVault { SlotId = slotId });
 
                 if (Input.GetMouseButtonDown(2))

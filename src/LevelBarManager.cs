@@ -17,7 +17,7 @@ public class LevelBarManager : MonoBehaviour, IInitializable {
     internal static void OnUpdate(Player stats) {
         // Bar width is the experience fraction times 300; e.g. 150 of 600 gives 75. ExperienceGoal
         // of zero divides by zero in floating point.
-        indicator.AnimateSizeDelta(new Vector2(stats.Experience / (float)stats.ExperienceGoal * FullLevelAmount, indicator.transform.position.y));
+        indicator.AnimateSizeDelta(new Vector2(stats.Experience / (float)stats.ExperienceGoal * FullLevelAmount, indicator.GetComponent<RectTransform>().sizeDelta.y));
         levelText.text = $"Level {stats.Level}";
     }
 }

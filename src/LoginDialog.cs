@@ -49,7 +49,8 @@ sealed class LoginDialog : BaseDialog, IInitializable
 
     protected override void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Return))
+        // Invoke skips the interactable check, so Return does nothing while a login is pending.
+        if (Input.GetKeyDown(KeyCode.Return) && loginButton.interactable)
             loginButton.onClick.Invoke();
     }
 
@@ -59,7 +60,7 @@ sealed class LoginDialog : BaseDialog, IInitializable
         closeButton.interactable = false;
         registerButton.interactable = false;
 
-        UnityWebRequest request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/verify?username=" + UnityWebRequest.EscapeURL(usernameField.text)
+        using UnityWebRequest request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/verify?username=" + UnityWebRequest.EscapeURL(usernameField.text)
             + "&password=" + Utils.GetHashSha256(passwordField.text, usernameField.text.ToUpperInvariant()));
         yield return request.SendWebRequest();
 

@@ -74,7 +74,7 @@ public class ManaBarManager : MonoBehaviour, IInitializable {
             return;
 
         // Width is the MP fraction of max plus boost, scaled to 300; e.g. 50 of 200 gives 75.
-        indicator.AnimateSizeDelta(new Vector2(player.MP / (float)(player.MaxMP + player.MPBoost) * FullManaAmount, indicator.transform.position.y));
+        indicator.AnimateSizeDelta(new Vector2(player.MP / (float)(player.MaxMP + player.MPBoost) * FullManaAmount, indicator.GetComponent<RectTransform>().sizeDelta.y));
 
         float? mouseAngle = null;
         Vector3? mouseP = null;

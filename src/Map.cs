@@ -155,16 +155,17 @@ internal sealed class Map : IDisposable {
         CurrentRaycast = new List<RaycastResult>();
         EventSystem.current.RaycastAll(pointerEventData, CurrentRaycast);
         PartyManager.PreTick();
+        // UpdateWalls is set by a camera rotation or by a finished background wall-side pass. It is
+        // taken before the loop, so a pass that finishes during it redraws every wall next tick.
+        bool updateWalls = UpdateWalls;
+        UpdateWalls = false;
         foreach (Wall wall in Walls.Values) {
-            // UpdateWalls is set by a camera rotation or by a finished background wall-side pass.
-            // The redraw is done here on the main thread, and the flag is cleared only after every
-            // wall has been visited.
-            if (UpdateWalls) {
+            // The redraw is done here on the main thread.
+            if (updateWalls) {
                 wall.Update();
             }
             wall.Tick();
         }
-        UpdateWalls = false;
         // Until the server confirms the player entity, only walls tick. Distances and entity ticks
         // need a Player to measure against.
         if (Player != null) {

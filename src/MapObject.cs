@@ -27,7 +27,7 @@ internal class MapObject : IEquatable<MapObject>
 
     public override bool Equals(object obj)
     {
-        if (obj.GetType() != GetType())
+        if (obj is null || obj.GetType() != GetType())
             return false;
         return Equals((MapObject)obj);
     }

@@ -16,7 +16,7 @@ public class MouseDragBehavior : MonoBehaviour, IDragHandler, IBeginDragHandler
         Vector2 diff = currentMousePosition - lastMousePosition;
         RectTransform rectTransform = GetComponent<RectTransform>();
 
-        Vector3 new_pos = rectTransform.position + new Vector3(diff.x, diff.y, transform.position.z);
+        Vector3 new_pos = rectTransform.position + new Vector3(diff.x, diff.y, 0);
         rectTransform.position = new_pos;
         lastMousePosition = currentMousePosition;
     }

@@ -4,7 +4,7 @@ using System.Net;
 using System.Text;
 
 /// <summary>
-/// Reads what NWriter writes: integers big-endian, float in host order, double reversed, UTF as an
+/// Reads what NWriter writes: integers big-endian, float and double reversed, UTF as an
 /// int16 byte count then UTF-8.
 /// </summary>
 public class NReader : BinaryReader
@@ -45,7 +45,9 @@ public class NReader : BinaryReader
 
 	public override float ReadSingle()
 	{
-		return BitConverter.ToSingle(base.ReadBytes(4), 0);
+		byte[] bytes = base.ReadBytes(4);
+		Array.Reverse(bytes);
+		return BitConverter.ToSingle(bytes, 0);
 	}
 
 	public override double ReadDouble()

@@ -54,7 +54,10 @@ public class NWriter : BinaryWriter
 	// Token: 0x06001054 RID: 4180 RVA: 0x0007BF29 File Offset: 0x0007A129
 	public override void Write(float value)
 	{
-		base.Write(BitConverter.GetBytes(value));
+		byte[] bytes = BitConverter.GetBytes(value);
+		// Reversed like double, so floats are big-endian too.
+		Array.Reverse(bytes);
+		base.Write(bytes);
 	}
 
 	// Token: 0x06001055 RID: 4181 RVA: 0x0007BF3C File Offset: 0x0007A13C

@@ -81,7 +81,8 @@ public class OptionsHandler : MonoBehaviour
             if (Input.GetKeyDown(KeyCode.O) || Input.GetKeyDown(KeyCode.Escape))
                 Toggle();
 
-            if (currentKeyOption != null)
+            // A key that closed the menu this frame is not taken as the binding.
+            if (open && currentKeyOption != null)
             {
                 // Scans every KeyCode each frame while a rebind is pending; the first one held is
                 // stored and the pending rebind ends. Mouse0 is skipped so the click that started
@@ -104,8 +105,13 @@ public class OptionsHandler : MonoBehaviour
                 }
             }
         }
-        else
+        else if (currentKeyOption != null)
+        {
+            // Closing drops the pending rebind and shows the row's stored key again.
+            currentKeyOption.Item2.GetComponentsInChildren<UnityEngine.UI.Text>().First(x => x.gameObject.name == "OptionLineValue").text = ((KeyCode)PlayerPrefs.GetInt(currentKeyOption.Item1.internalName, (int)currentKeyOption.Item1.defaultKey)).ToString();
+            currentKeyOption.Item2.GetComponentInChildren<UnityEngine.UI.Image>().color = GameColors.GILGOR_PURPLE;
             currentKeyOption = null;
+        }
     }
 
     internal static bool ToggleOption(string internalOptionName)

@@ -21,7 +21,7 @@ public class PartyManager : MonoBehaviour
         
         allUseButton.onClick.AddListener(() =>
         {
-            callback();
+            callback?.Invoke();
         });
     }
 

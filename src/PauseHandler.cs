@@ -73,6 +73,6 @@ public sealed class PauseHandler : MonoBehaviour, IInitializable
 		returnButton.onClick.RemoveAllListeners();
 		optionsButton.onClick.RemoveAllListeners();
 		inventoryButton.onClick.RemoveAllListeners();
-		returnButton.onClick.RemoveAllListeners();
+		characterButton.onClick.RemoveAllListeners();
 	}
 }

@@ -214,7 +214,7 @@ internal sealed class Projectile
         var phase = Id.Item2 % 2 == 0 ? 0 : Math.PI;
         if (customDesc.Wavy)
         {
-            var theta = Angle + 64 * Math.PI * Math.Sin(phase + 6 * Math.PI * (elapsedMSPT / 1000));
+            var theta = Angle + Math.PI / 64 * Math.Sin(phase + 6 * Math.PI * (elapsedMSPT / 1000));
             x += dist * Math.Cos(theta);
             y += dist * Math.Sin(theta);
         }

@@ -24,6 +24,8 @@ public class RecentChatHandler : MonoBehaviour
 
     private void Start()
     {
+        // The list is static: an earlier instance's lines are dropped before this one's are taken.
+        children.Clear();
         for (int i = 0; i < children.Capacity; i++)
         {
             children.Add(GetComponentsInChildren<TextMeshProUGUI>().First(x => x.gameObject.name == (i).ToString()));
@@ -53,7 +55,7 @@ public class RecentChatHandler : MonoBehaviour
             TextMeshProUGUI textObject = raycastResult.gameObject.GetComponent<TextMeshProUGUI>();
             long owner = data[children.IndexOf(textObject)].owner;
             if (!GameManager.GetInstance.Map.Entities.TryGetValue(owner, out SimpleEntity entity) || !(entity is ServerPlayer player))
-                break;
+                continue;
             PlayerTooltip.GetInstance.SetPivot(Vector2.zero);
             PlayerTooltip.GetInstance.Enable(player);
         }
@@ -78,14 +80,14 @@ public class RecentChatHandler : MonoBehaviour
         StringBuilder builder = new StringBuilder();
         if (!Utils.IsNullOrWhiteSpace(packet.Name))
         {
-            // Colors are written as uppercase hex, so the values must already be in the hex form
-            // the color tag expects.
-            builder.Append($"<color=#{packet.NameColor:X}>");
+            // Colors are written as uppercase hex padded to six digits, so the values must already
+            // be in the hex form the color tag expects.
+            builder.Append($"<color=#{packet.NameColor:X6}>");
             builder.Append(packet.Name);
             builder.Append("</color>");
             builder.Append(": ");
         }
-        builder.Append($"<color=#{packet.TextColor:X}>");
+        builder.Append($"<color=#{packet.TextColor:X6}>");
         builder.Append(packet.Message);
         builder.Append("</color>");
         builder.Append("\n");

@@ -55,7 +55,7 @@ internal sealed class RegisterDialog : BaseDialog, IInitializable
 
 	protected override void Update()
 	{
-		if (Input.GetKeyDown(KeyCode.Return))
+		if (Input.GetKeyDown(KeyCode.Return) && confirmButton.interactable)
 		{
 			confirmButton.onClick.Invoke();
 		}
@@ -72,7 +72,7 @@ internal sealed class RegisterDialog : BaseDialog, IInitializable
 		confirmButton.interactable = false;
 		closeButton.interactable = false;
 
-		UnityWebRequest request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/register?username=" + UnityWebRequest.EscapeURL(usernameField.text) + "&password=" + UnityWebRequest.EscapeURL(Utils.GetHashSha256(passwordField.text, usernameField.text.ToUpperInvariant())));
+		using UnityWebRequest request = UnityWebRequest.Get("http://" + (CameraScript.IP ?? "203.0.113.10") + ":3000/account/register?username=" + UnityWebRequest.EscapeURL(usernameField.text) + "&password=" + UnityWebRequest.EscapeURL(Utils.GetHashSha256(passwordField.text, usernameField.text.ToUpperInvariant())));
 		yield return request.SendWebRequest();
 
 		if (request.isNetworkError || request.isHttpError)

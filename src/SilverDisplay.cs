@@ -65,6 +65,9 @@ internal class SilverDisplay
             var p = Utils.IntParseFast(text);
             p += this.amount - oldAmount;
             statusText.text = $"{(p > 0 ? "+" : string.Empty)}{p}";
+            Color color = p > 0 ? Color.green : Color.red;
+            color.a = statusText.color.a;
+            statusText.color = color;
         }
         else
             textComponent.StartCoroutine(StatusText(this.amount - oldAmount));

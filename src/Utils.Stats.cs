@@ -39,14 +39,14 @@ internal static class StatUtils
             speed *= 1.5f;
         }
 
-        if (player.ConditionEffects.HasConditionEffect(ConditionEffectIndex.Slowed))
-        {
-            return (6 + GetStats(player, (int)PlayerStats.SPD) / 14f) / 4;
-        }
-
         if (player.ConditionEffects.HasConditionEffect(ConditionEffectIndex.Paralyzed))
         {
             return 0;
+        }
+
+        if (player.ConditionEffects.HasConditionEffect(ConditionEffectIndex.Slowed))
+        {
+            return (6 + GetStats(player, (int)PlayerStats.SPD) / 14f) / 4;
         }
 
         return speed;

@@ -337,7 +337,8 @@ internal class VaultDisplay : MonoBehaviour, IDisposable, IInitializable
     public void Dispose()
     {
         // Clearing the static instance lets a later VaultDisplay register itself in Initialize.
-        GetInstance = null;
+        if (GetInstance == this)
+            GetInstance = null;
         inventory = null;
         inventoryBackgrounds = null;
         vault = null;

@@ -327,6 +327,11 @@ internal class Wall : Entity {
 	/// The sides are parented to topFace, and destroying topFace also removes the damage canvas.
 	/// </summary>
 	internal void Dispose() {
+		// The faces' own material copies and rotated textures go with them.
+		UnityEngine.Object.Destroy(xRenderer.material.mainTexture);
+		UnityEngine.Object.Destroy(xRenderer.material);
+		UnityEngine.Object.Destroy(yRenderer.material.mainTexture);
+		UnityEngine.Object.Destroy(yRenderer.material);
 		UnityEngine.Object.Destroy(topFace);
 		UnityEngine.Object.Destroy(xFace);
 		UnityEngine.Object.Destroy(yFace);

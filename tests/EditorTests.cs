@@ -21,6 +21,7 @@ public class EditorTests
 		{
 			Entry(0), Press, Cell(0, 0), Press, Cell(1, 0), Press,        // Forest Grass
 			Entry(2), Press, Cell(2, 1), Press,                          // Stone Floor
+			"click ModeButton", "click ModeButton", Cell(1, 1), Press, "click ModeButton", // Region with no pick paints nothing
 			"click DrawButton", Cell(1, 0), Press,                         // Erase
 			"click DrawButton", Cell(0, 0), Press, Cell(0, 1), Press,      // Select picks Forest Grass, then draws it
 			"click ModeButton", Entry(4), Press, Cell(0, 0), Press,      // Object: Stone Wall

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using AssemblyCSharp;
 using TMPro;
@@ -230,5 +234,45 @@ public class MultiplayerTests
 		Assert.Contains(GameManager.GetInstance.Map.Projectiles.Keys, k => k.Item1 == me.Id);
 		other.Do(Enumerable.Repeat(new[] { "wait 2", "show" }, 30).SelectMany(c => c).ToArray());
 		Wait(() => other.Output.Contains("projectile_" + me.Id + "_"), "this player's skill shot at the other");
+	}
+
+	// The game's receive goes on through a header split over two segments, a message of an unknown id and frames already waiting.
+	[Fact]
+	public void SplitHeadersUnknownIdsAndWaitingFramesAreAllRead()
+	{
+		if (InWorld) ToTitle();
+		var listener = new TcpListener(IPAddress.Parse(Host), 0);
+		listener.Start();
+		var handler = new Networking.NetworkHandler(GameManager.GetInstance);
+		handler.skt.Dispose();
+		var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+		socket.Connect((IPEndPoint)listener.LocalEndpoint);
+		typeof(Networking.NetworkHandler).GetField("skt", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(handler, socket);
+		using Socket server = listener.AcceptSocket();
+		listener.Stop();
+		server.NoDelay = true;
+		var pendings = (ConcurrentQueue<Networking.Message>)typeof(Networking.NetworkHandler).GetField("pendings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		pendings.Clear();
+		handler.BeginHandling();
+
+		byte[] Frame(string message)
+		{
+			var buff = new byte[256];
+			return buff.Take(new Networking.Text { Name = "", Recipient = "", Message = message }.Write(buff)).ToArray();
+		}
+		byte unknown = Enumerable.Range(1, 255).Select(i => (byte)i).First(i => !Networking.Message.Packets.ContainsKey((Networking.Message.MessageID)i));
+		server.Send(new byte[] { 0, 0, 0, 3, unknown, 1, 2, 3 });
+		byte[] one = Frame("one");
+		server.Send(one.Take(2).ToArray());
+		System.Threading.Thread.Sleep(300);
+		server.Send(one.Skip(2).ToArray());
+		server.Send(Frame("two").Concat(Frame("three")).ToArray());
+
+		var got = new List<string>();
+		for (int i = 0; i < 100 && got.Count < 3; i++, System.Threading.Thread.Sleep(50))
+			while (pendings.TryDequeue(out Networking.Message m))
+				if (m is Networking.Text t) got.Add(t.Message);
+		handler.Dispose();
+		Assert.Equal(new[] { "one", "two", "three" }, got);
 	}
 }

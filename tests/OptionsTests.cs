@@ -126,9 +126,12 @@ public class OptionsTests
 		OpenOptions("General");
 		ClickRow("HP Bars");
 		ClickRow("Offset Camera");
-		Key(KeyCode.Escape);
+		OpenOptions("Controls");
+		ClickRow("Inventory");
+		Key(KeyCode.Escape); // with the rebind pending: it closes, and Escape is no binding
 		Until(() => !Active("OptionsBackground"), 300, "closed on Escape");
 		OpenOptions("Controls");
+		Assert.Equal("I", Value("Inventory"));
 		ClickRow("Inventory");
 		Key(KeyCode.T);
 		Assert.Equal("T", Value("Inventory"));

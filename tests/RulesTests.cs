@@ -38,7 +38,22 @@ public class RulesTests
 		Assert.Equal((1.5f, -2.25f), (p.X, p.Y));
 		Assert.Equal(-2, reader.ReadInt16());
 		Assert.Equal(3.5d, reader.ReadDouble());
-		Assert.Equal(BitConverter.GetBytes(1.5f), new ArraySegment<byte>(data.ToArray(), 0, 4).ToArray());
+		Assert.Equal(new byte[] { 0x3F, 0xC0, 0, 0 }, new ArraySegment<byte>(data.ToArray(), 0, 4).ToArray());
+	}
+
+	// An empty quest list still carries the daily quests, and their expiry keeps its kind.
+	[Fact]
+	public void QuestCompleteReadsBackTheDailyQuests()
+	{
+		var expiry = new DateTime(2026, 12, 15, 6, 0, 0, DateTimeKind.Utc);
+		var sent = new QuestComplete { PercentDone = 40, Text = "q", Quests = new QuestState[0],
+			DailyQuests = new[] { new DailyQuestState(DailyQuestState.DailyQuests.DRINK_3_POTION, 2, expiry) } };
+		byte[] buff = new byte[1024];
+		int length = sent.Write(buff);
+		var got = new QuestComplete();
+		got.Read(new ArraySegment<byte>(buff, 5, length - 5).ToArray());
+		DailyQuestState daily = Assert.Single(got.DailyQuests);
+		Assert.Equal((DailyQuestState.DailyQuests.DRINK_3_POTION, (ushort)2, expiry, DateTimeKind.Utc), (daily.Type, daily.Status, daily.ExpireTime, daily.ExpireTime.Kind));
 	}
 
 	[Fact]

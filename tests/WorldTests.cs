@@ -70,6 +70,10 @@ public class WorldTests
 		EngineLoop.Step();
 		Assert.Equal(75, Map.Rotation, 1); // 150 degrees a second for half a second
 		Assert.Equal(75, Cam.eulerAngles.z, 1);
+		// Walking left on the screen with the map turned, then standing: the sprite still faces left.
+		EngineLoop.HoldKey(KeyCode.A, 10);
+		EngineLoop.Step(2);
+		Assert.True(p.SpriteChild.flipX);
 		EngineLoop.HoldKey(KeyCode.E, 10);
 		EngineLoop.Step();
 		Assert.Equal(50, Map.Rotation, 1);
@@ -83,6 +87,16 @@ public class WorldTests
 		EngineLoop.PressKey(KeyCode.X);
 		EngineLoop.Step();
 		Assert.Equal(p.RenderedPosition.Y, Cam.position.y, 2);
+
+		// The camera turned off and on again connects anew, closing the connection before.
+		var before = CameraScript.CurrentNetwork;
+		GameObject cam = CameraScript.GetInstance.gameObject;
+		cam.SetActive(false);
+		cam.SetActive(true);
+		Assert.NotSame(before, CameraScript.CurrentNetwork);
+		Assert.Throws<ObjectDisposedException>(() => before.skt.Available);
+		InterSceneData.GoToTitleScreen();
+		EngineLoop.Step(10);
 	}
 
 	[Fact]
@@ -142,6 +156,9 @@ public class WorldTests
 		Until(() => Component<UnityEngine.UI.Text>("GameChatText").text.Contains("hello there"), 3000, "chat line");
 		Assert.Contains(p.Name, Component<UnityEngine.UI.Text>("GameChatText").text);
 		Assert.Contains(p.Child.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text == "hello there");
+		// A colour whose high byte is zero keeps all six hex digits.
+		Networking.TextHandler.AddText(new Networking.Text { Name = "", Recipient = "", Message = "green", TextColor = 0x00FF00 });
+		Assert.Contains("<color=#00FF00>green</color>", Component<UnityEngine.UI.Text>("GameChatText").text);
 	}
 
 	[Fact]
@@ -222,6 +239,9 @@ public class WorldTests
 		Assert.Equal("1000", Text("Amount"));
 		Assert.Equal(1f, Find("GlobalLight").GetComponent<Light2D>().intensity);
 		Assert.Matches(@"Client: .* ms \(60 fps\) Server: .* ms \(\d+ tps\)", GUI.lastLabel);
+		// The mana and level bars change their width only.
+		EngineLoop.Step(30);
+		Assert.Equal((36f, 24f), (Component<RectTransform>("ManaIndicator").sizeDelta.y, Component<RectTransform>("LevelIndicator").sizeDelta.y));
 
 		// Left Alt with the pointer held on the stats button shows the panel while held
 		EngineLoop.SetMouse(ScreenOf("StatsButton"));
@@ -247,6 +267,12 @@ public class WorldTests
 		Assert.Equal(31, p.PlayerStats[(int)StatUtils.PlayerStats.DEX]);
 		Assert.Equal(6 + 29 / 14f, StatUtils.GetSpeed(p), 4);
 		Assert.Equal(.0015f + 31 / 75f * (.008f - .0015f), StatUtils.GetAttackFrequency(p), 6);
+		// Paralyzed stops a slowed player too.
+		p.ConditionEffects.conditionEffects1 = (int)(ConditionEffects.Slowed | ConditionEffects.Paralyzed);
+		p.ConditionEffects.OnUpdate();
+		Assert.Equal(0, StatUtils.GetSpeed(p));
+		p.ConditionEffects.conditionEffects1 = 0;
+		p.ConditionEffects.OnUpdate();
 	}
 
 	// A NewTick with no statuses while no player is in the map (after a reconnect, before the new player) is skipped.

@@ -163,17 +163,17 @@ namespace AssemblyCSharp
 
                     case "Dead Grass":
                         AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Low] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Low] - Time.deltaTime / 3f, 0f, 1f);
-                        AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Grass] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Grass] + Time.deltaTime / 3f, 0f, 1f);
-                        AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.DeepJungle] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.DeepJungle] - Time.deltaTime / 3f, 0f, 1f);
+                        AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Grass] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Grass] - Time.deltaTime / 3f, 0f, 1f);
+                        AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.DeepJungle] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.DeepJungle] + Time.deltaTime / 3f, 0f, 1f);
                         AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Rim] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Rim] - Time.deltaTime / 3f, 0f, 1f);
                         AudioHandler.UpdateVolume();
                         break;
 
                     case "Mountain Rock":
                         AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Low] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Low] - Time.deltaTime / 3f, 0f, 1f);
-                        AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Grass] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Grass] + Time.deltaTime / 3f, 0f, 1f);
+                        AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Grass] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Grass] - Time.deltaTime / 3f, 0f, 1f);
                         AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.DeepJungle] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.DeepJungle] - Time.deltaTime / 3f, 0f, 1f);
-                        AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Rim] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Rim] - Time.deltaTime / 3f, 0f, 1f);
+                        AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Rim] = Mathf.Clamp(AudioHandler.musicVolumes[(int)AudioHandler.SongTypes.Rim] + Time.deltaTime / 3f, 0f, 1f);
                         AudioHandler.UpdateVolume();
                         break;
                 }

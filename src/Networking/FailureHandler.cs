@@ -50,9 +50,9 @@ namespace Networking
                 errorTitle.GetComponent<UnityEngine.UI.Text>().text = contents.title;
 
                 Color color;
-                // The hex has no zero padding: 0xFF0000FF gives "#FF0000FF", read as RRGGBBAA. If
-                // parsing fails, the title keeps its current colour.
-                if (ColorUtility.TryParseHtmlString("#" + contents.titleColor.ToString("X"), out color))
+                // The hex is padded to eight digits: 0x00FF00FF gives "#00FF00FF", read as RRGGBBAA.
+                // If parsing fails, the title keeps its current colour.
+                if (ColorUtility.TryParseHtmlString("#" + contents.titleColor.ToString("X8"), out color))
                     errorTitle.GetComponent<UnityEngine.UI.Text>().color = color;
 
                 GameObject errorText = GameObject.Find("ErrorText");

@@ -250,8 +250,17 @@ namespace Networking
                 switch (outgoingState)
                 {
                     case OutgoingState.ReceivingHdr:
-                        if (e.BytesTransferred < HEADER_SIZE)
+                        // A header split over segments is read on into the rest of its 5 bytes; an
+                        // empty read (the peer closed) ends the loop.
+                        if (e.Offset + e.BytesTransferred < HEADER_SIZE)
+                        {
+                            if (e.BytesTransferred == 0)
+                                return;
+                            e.SetBuffer(e.Offset + e.BytesTransferred, HEADER_SIZE - e.Offset - e.BytesTransferred);
+                            if (!skt.ReceiveAsync(e))
+                                OutgoingCompleted(this, e);
                             return;
+                        }
                         // The length arrives in network byte order, so the bytes 00 00 01 00 give
                         // 256. It counts only the body, not the 5-byte header.
                         var len = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(e.Buffer, 0));
@@ -263,10 +272,10 @@ namespace Networking
                         try
                         {
                             // Byte 4 is the message id. The registered prototype creates a fresh
-                            // instance to fill; an unknown id is logged.
+                            // instance to fill; an unknown id is logged and its body skipped.
                             token.Packet = Message.Packets[(Message.MessageID)e.Buffer[4]].CreateInstance();
                         }
-                        catch { Debug.LogError(String.Format("Packet ID not found: {0}", e.Buffer[4])); return; }
+                        catch { Debug.LogError(String.Format("Packet ID not found: {0}", e.Buffer[4])); token.Packet = null; }
                         outgoingState = OutgoingState.ReceivingBody;
                         e.SetBuffer(0, len);
                         if (!skt.ReceiveAsync(e))
@@ -290,14 +299,15 @@ namespace Networking
                             return;
                         }
                         var packet = token.Packet;
-                        packet.Read(currHold);
+                        packet?.Read(currHold);
                         outgoingState = OutgoingState.Processing;
 
                         if (skt.Connected)
                         {
                             // Handlers never run on the socket callback; the message waits until
                             // ProcessMessages takes it.
-                            pendings.Enqueue(packet);
+                            if (packet != null)
+                                pendings.Enqueue(packet);
                             outgoingState = OutgoingState.ReceivingHdr;
                             currHold = new byte[0];
                             e.SetBuffer(0, HEADER_SIZE);

@@ -27,9 +27,8 @@ namespace Networking
             TPS = rdr.ReadSingle();
             MSPT = rdr.ReadSingle();
             PlayersInWorld = rdr.ReadUInt16();
-            // The count is read as a signed short but written as unsigned, so counts above 32767
-            // read back negative and the array allocation throws.
-            UpdateStatuses = new ObjectStats[rdr.ReadInt16()];
+            // The count is written and read as unsigned.
+            UpdateStatuses = new ObjectStats[rdr.ReadUInt16()];
             for (int i = 0; i < UpdateStatuses.Length; i++)
                 UpdateStatuses[i] = ObjectStats.Read(rdr);
             // LightLevel follows the variable-length status list, so it can only be read after

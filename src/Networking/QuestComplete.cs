@@ -27,14 +27,16 @@ namespace Networking
             PercentDone = rdr.ReadByte();
             Text = rdr.ReadUTF();
             var questCount = rdr.ReadByte();
-            if (questCount == 0) return;
+            // A null quest list is written as a lone zero count; an empty one still carries the
+            // daily quests.
+            if (questCount == 0 && rdr.BaseStream.Position == rdr.BaseStream.Length) return;
             Quests = new QuestState[questCount];
             for (int i = 0; i < Quests.Length; i++)
             {
                 Quests[i] = new QuestState((QuestState.Quests)rdr.ReadByte(), rdr.ReadInt32());
             }
 
-            var time = new DateTime(rdr.ReadInt64());
+            var time = DateTime.FromBinary(rdr.ReadInt64());
             DailyQuests = new DailyQuestState[rdr.ReadByte()];
 
             for (int i = 0; i < DailyQuests.Length; i++)

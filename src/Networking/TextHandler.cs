@@ -37,13 +37,13 @@ namespace Networking
             // Blank names get no "name: " prefix, only the coloured message.
             if (!Utils.IsNullOrWhiteSpace(packet.Name))
             {
-                // Hex is written without padding: 0xFF0000 becomes "<color=#FF0000>".
-                builder.Append(string.Format("<color=#{0:X}>", (int)packet.NameColor));
+                // Hex is padded to six digits: 0x00FF00 becomes "<color=#00FF00>".
+                builder.Append(string.Format("<color=#{0:X6}>", (int)packet.NameColor));
                 builder.Append(packet.Name);
                 builder.Append("</color>");
                 builder.Append(": ");
             }
-            builder.Append(string.Format("<color=#{0:X}>", (int)packet.TextColor));
+            builder.Append(string.Format("<color=#{0:X6}>", (int)packet.TextColor));
             builder.Append(packet.Message);
             builder.Append("</color>");
             // Each message becomes one line appended to the existing text.

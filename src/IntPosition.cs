@@ -94,9 +94,7 @@ internal class IntPosition : IEquatable<IntPosition>
 	// Token: 0x060013AC RID: 5036 RVA: 0x000A3A3D File Offset: 0x000A1C3D
 	public static bool operator !=(IntPosition a, IntPosition b)
 	{
-		if (a is null || b is null)
-			return !(a is null && b is null);
-		return a.x != b.x || a.y != b.y;
+		return !(a == b);
 	}
 
 	// Token: 0x060013AD RID: 5037 RVA: 0x000A3A61 File Offset: 0x000A1C61

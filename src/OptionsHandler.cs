@@ -108,10 +108,18 @@ public class OptionsHandler : MonoBehaviour
         else if (currentKeyOption != null)
         {
             // Closing drops the pending rebind and shows the row's stored key again.
-            currentKeyOption.Item2.GetComponentsInChildren<UnityEngine.UI.Text>().First(x => x.gameObject.name == "OptionLineValue").text = ((KeyCode)PlayerPrefs.GetInt(currentKeyOption.Item1.internalName, (int)currentKeyOption.Item1.defaultKey)).ToString();
-            currentKeyOption.Item2.GetComponentInChildren<UnityEngine.UI.Image>().color = GameColors.GILGOR_PURPLE;
+            ResetKeyRow();
             currentKeyOption = null;
         }
+    }
+
+    /// <summary>
+    /// Shows the pending key row's stored binding again, in the row's normal colour.
+    /// </summary>
+    private void ResetKeyRow()
+    {
+        currentKeyOption.Item2.GetComponentsInChildren<UnityEngine.UI.Text>().First(x => x.gameObject.name == "OptionLineValue").text = ((KeyCode)PlayerPrefs.GetInt(currentKeyOption.Item1.internalName, (int)currentKeyOption.Item1.defaultKey)).ToString();
+        currentKeyOption.Item2.GetComponentInChildren<UnityEngine.UI.Image>().color = GameColors.GILGOR_PURPLE;
     }
 
     internal static bool ToggleOption(string internalOptionName)
@@ -157,10 +165,7 @@ public class OptionsHandler : MonoBehaviour
             // Only one key row can wait for input; the previous one is reset to its stored binding
             // before this row takes over.
             if (currentKeyOption != null)
-            {
-                currentKeyOption.Item2.GetComponentsInChildren<UnityEngine.UI.Text>().First(x => x.gameObject.name == "OptionLineValue").text = ((KeyCode)PlayerPrefs.GetInt(currentKeyOption.Item1.internalName, (int)currentKeyOption.Item1.defaultKey)).ToString();
-                currentKeyOption.Item2.GetComponentInChildren<UnityEngine.UI.Image>().color = GameColors.GILGOR_PURPLE;
-            }
+                ResetKeyRow();
 
             obj.GetComponentsInChildren<UnityEngine.UI.Text>().First(x => x.gameObject.name == "OptionLineValue").text =
                 "Press Key...";

@@ -1,29 +1,22 @@
 using System.Collections.Generic;
 
-// Token: 0x0200046C RID: 1132
 internal class ClassData
 {
-	// Token: 0x06001ABC RID: 6844 RVA: 0x000F00B7 File Offset: 0x000EE2B7
-	internal ClassData(string description, WeaponType firstSlot, GarmentType thirdSlot)
+	internal ClassData(string description, WeaponType weapon, GarmentType garment)
 	{
-		// firstSlot is stored as the weapon and thirdSlot as the garment. CharacterDescriptions is
-		// keyed by button name such as "WizardButton", and its indexer throws KeyNotFoundException
-		// for names not listed.
+		// CharacterDescriptions is keyed by button name such as "WizardButton", and its indexer
+		// throws KeyNotFoundException for names not listed.
 		this.Description = description;
-		this.Weapon = firstSlot;
-		this.Garment = thirdSlot;
+		this.Weapon = weapon;
+		this.Garment = garment;
 	}
 
-	// Token: 0x04002614 RID: 9748
 	internal string Description;
 
-	// Token: 0x04002615 RID: 9749
 	internal WeaponType Weapon;
 
-	// Token: 0x04002616 RID: 9750
 	internal GarmentType Garment;
 
-	// Token: 0x04002617 RID: 9751
 	internal static readonly Dictionary<string, ClassData> CharacterDescriptions = new Dictionary<string, ClassData>
 	{
 		{

@@ -154,7 +154,7 @@ public class Editor : MonoBehaviour
         groundTileMap.SetTile(Vector3Int.zero, null);
 
         i = 0;
-        foreach (ObjectDescription xml in data.betterObjects.Values)
+        foreach (ObjectDescription xml in data.objectsByName.Values)
         {
             GameObject holder = new GameObject(xml.Name);
             holder.transform.parent = GameObject.Find("ObjectContent").transform;
@@ -236,7 +236,7 @@ public class Editor : MonoBehaviour
                         break;
 
                     case List.Object:
-                        SetObject(gridPos, data.betterObjects[selected]);
+                        SetObject(gridPos, data.objectsByName[selected]);
                         break;
 
                     case List.Region:
@@ -557,8 +557,8 @@ public class Editor : MonoBehaviour
                     mapData[x, y] = tiles[reader.ReadInt16()];
                     if (this.data.tiles[mapData[x, y].TileId].Name != "Nothing")
                         SetTile(new Vector3Int(x, y, 0), this.data.tiles[mapData[x, y].TileId]);
-                    if (mapData[x, y].TileObj != null && this.data.betterObjects.ContainsKey(mapData[x, y].TileObj))
-                        SetObject(new Vector3Int(x, y, 0), this.data.betterObjects[mapData[x, y].TileObj]);
+                    if (mapData[x, y].TileObj != null && this.data.objectsByName.ContainsKey(mapData[x, y].TileObj))
+                        SetObject(new Vector3Int(x, y, 0), this.data.objectsByName[mapData[x, y].TileObj]);
                     if (mapData[x, y].Region != TileRegion.None)
                         SetRegion(new Vector3Int(x, y, 0), mapData[x, y].Region);
                 }

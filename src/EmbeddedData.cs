@@ -17,7 +17,7 @@ internal class EmbeddedData
 
     [Obsolete]
     internal readonly Dictionary<string, ushort> id2type_object;
-    internal readonly Dictionary<string, ObjectDescription> betterObjects; //Doesn't have the ID like the other 'betterObjects'
+    internal readonly Dictionary<string, ObjectDescription> objectsByName;
     [Obsolete]
     internal readonly Dictionary<ushort, ObjectDescription> objects;
 
@@ -50,12 +50,12 @@ internal class EmbeddedData
             { "BagCookie", Resources.LoadAll<Sprite>("Sprites/BagCookie")},
         };
         Sprites = new Dictionary<string, Sprite>();
-        foreach (KeyValuePair<string, Sprite[]> item in SpriteSheets)
+        foreach (KeyValuePair<string, Sprite[]> sheet in SpriteSheets)
         {
-            for (int i = 0; i < item.Value.Length; i++)
+            for (int i = 0; i < sheet.Value.Length; i++)
             {
                 // Sprites are keyed "Sheet index", e.g. "Items 3"; GetSprite builds the same key.
-                Sprites.Add($"{item.Key} {i}", item.Value[i]);
+                Sprites.Add($"{sheet.Key} {i}", sheet.Value[i]);
             }
         }
         // Each dictionary is created even when its JSON is missing, so lookups find nothing
@@ -74,7 +74,7 @@ internal class EmbeddedData
 
         id2type_object = new Dictionary<string, ushort>();
         objects = new Dictionary<ushort, ObjectDescription>();
-        betterObjects = new Dictionary<string, ObjectDescription>();
+        objectsByName = new Dictionary<string, ObjectDescription>();
         // Grounds are loaded before objects, and objects before projectiles and items, since
         // PostInitialization receives this partly filled instance.
         if (OBJECTJSON != null)
@@ -131,7 +131,7 @@ internal class EmbeddedData
             desc.ObjectType = i;
             desc.PostInitialization(this);
             id2type_object[desc.Name] = desc.ObjectType;
-            betterObjects[desc.Name] = desc;
+            objectsByName[desc.Name] = desc;
             objects[desc.ObjectType] = desc;
         }
     }

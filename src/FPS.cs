@@ -23,7 +23,7 @@ public class FPS : MonoBehaviour
 		style.normal.textColor = Color.white;
 		float msec = deltaTime * 1000.0f;
 		float fps = 1.0f / deltaTime;
-		string text = string.Format("Client: {0:0.0} ms ({1:0.} fps) Server: {2:0.0} ms ({3:0.} tps)", msec, fps, NewTickHandler.MPST, NewTickHandler.TPS);
+		string text = string.Format("Client: {0:0.0} ms ({1:0.} fps) Server: {2:0.0} ms ({3:0.} tps)", msec, fps, NewTickHandler.MSPT, NewTickHandler.TPS);
 		GUI.Label(rect, text, style);
 	}
 }

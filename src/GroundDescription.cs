@@ -4,47 +4,33 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 
-// Token: 0x020003B8 RID: 952
 [Serializable]
 public sealed class GroundDescription
 {
-	// Token: 0x04001E24 RID: 7716
 	public ushort ObjectType;
 
-	// Token: 0x04001E25 RID: 7717
 	public string Name;
 
-	// Token: 0x04001E26 RID: 7718
 	public List<string> TextureIndex;
 
-	// Token: 0x04001E27 RID: 7719
 	public bool NoWalk;
 
-	// Token: 0x04001E28 RID: 7720
 	public int Damage;
 
-	// Token: 0x04001E29 RID: 7721
 	public float PushX;
 
-	// Token: 0x04001E2A RID: 7722
 	public float PushY;
 
-	// Token: 0x04001E2B RID: 7723
 	public bool Liquid;
 
-	// Token: 0x04001E2C RID: 7724
 	public bool RandomOrientation;
 
-	// Token: 0x04001E2D RID: 7725
 	internal List<TileBase> Textures;
 
-	// Token: 0x04001E2E RID: 7726
 	internal List<Color32> AverageColors;
 
-	// Token: 0x04001E30 RID: 7728
 	public float Speed = 1f;
 
-	// Token: 0x060013E8 RID: 5096 RVA: 0x000A44AC File Offset: 0x000A26AC
 	internal void PostInitialization(Tilemap tileMap)
 	{
 		// Textures and AverageColors are parallel: entry i of each belongs to TextureIndex[i].
@@ -67,24 +53,24 @@ public sealed class GroundDescription
 				Sprite sprite = tileMap.GetSprite(Vector3Int.zero);
 				// GetPixels needs the texture to be readable, or Unity throws.
 				Color[] pixels = sprite.texture.GetPixels((int)sprite.rect.x, (int)sprite.rect.y, (int)sprite.rect.width, (int)sprite.rect.height);
-				Dictionary<Color32, int> dictionary = new Dictionary<Color32, int>();
+				Dictionary<Color32, int> counts = new Dictionary<Color32, int>();
 				foreach (Color c in pixels)
 				{
 					// Each Color converts to Color32 as a key here, so pixels that are equal at
 					// byte precision are counted together.
-					if (dictionary.ContainsKey(c))
+					if (counts.ContainsKey(c))
 					{
-						dictionary[c]++;
+						counts[c]++;
 					}
 					else
 					{
-						dictionary.Add(c, 1);
+						counts.Add(c, 1);
 					}
 				}
 				// This picks the most frequent colour, not a mean. OrderByDescending is stable, so
 				// a tie goes to the colour seen first in GetPixels order, which starts at the
 				// bottom row.
-				this.AverageColors.Add(dictionary.OrderByDescending((KeyValuePair<Color32, int> x) => x.Value).First<KeyValuePair<Color32, int>>().Key);
+				this.AverageColors.Add(counts.OrderByDescending((KeyValuePair<Color32, int> x) => x.Value).First<KeyValuePair<Color32, int>>().Key);
 			}
 		}
 	}

@@ -14,12 +14,11 @@ internal struct ObjectDef
 
     internal static ObjectDef Read(NReader rdr)
     {
-        ObjectDef ret = new ObjectDef()
+        return new ObjectDef()
         {
             ObjectType = rdr.ReadUInt16(),
             Stats = ObjectStats.Read(rdr),
         };
-        return ret;
     }
 
     internal void Write(NWriter wtr)

@@ -49,19 +49,19 @@ internal struct ObjectStats
         // that follow. More than 255 stats would wrap the count byte.
         var stats = Stats.Where(i => i.Value != null);
         wtr.Write((byte)stats.Count());
-        foreach (var i in stats)
+        foreach (var stat in stats)
         {
-            wtr.Write((byte)i.Key);
-            if (i.Key.IsUTF())
-                wtr.WriteUTF(i.Value.ToString());
-            else if (i.Key.IsByteArray())
+            wtr.Write((byte)stat.Key);
+            if (stat.Key.IsUTF())
+                wtr.WriteUTF(stat.Value.ToString());
+            else if (stat.Key.IsByteArray())
             {
-                byte[] value = (byte[])i.Value;
+                byte[] value = (byte[])stat.Value;
                 wtr.Write((ushort)value.Length);
                 wtr.Write(value);
             }
             else
-                wtr.Write((int)i.Value);
+                wtr.Write((int)stat.Value);
         }
     }
 }

@@ -98,12 +98,12 @@ internal sealed class Projectile
 
         switch (desc.TextureType)
         {
+            case TextureTypes.Random:
             case TextureTypes.Cycle:
-            case TextureTypes.Animated:
                 SpriteChild.sprite = desc.Textures[manager.GlobalRandom.Next(0, desc.Textures.Count)];
                 break;
-            case TextureTypes.Static:
-            case TextureTypes.RandomSquare:
+            case TextureTypes.Animated:
+            case TextureTypes.RandomCycle:
             default:
                 SpriteChild.sprite = desc.Textures.FirstOrDefault();
                 break;

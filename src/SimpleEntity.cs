@@ -115,17 +115,17 @@ internal class SimpleEntity : Entity
         SpriteChild.material = Material();
         switch (ObjectDesc.Texture.Type)
         {
-            case TextureTypes.Animated:
+            case TextureTypes.Cycle:
                 CoroutineLoader.StartSpriteCycle();
                 break;
-            case TextureTypes.Cycle:
+            case TextureTypes.Random:
                 SpriteChild.sprite = ObjectDesc.Textures[Manager.GlobalRandom.Next(0, ObjectDesc.Textures.Count)];
                 break;
-            case TextureTypes.Static:
+            case TextureTypes.Animated:
                 SpriteChild.sprite = ObjectDesc.Textures.FirstOrDefault();
                 Debug.LogError("SimpleEntities cannot use animated textures. Entity: " + ObjectDesc.Name);
                 break;
-            case TextureTypes.RandomSquare:
+            case TextureTypes.RandomCycle:
                 CoroutineLoader.StartSpriteCycle();
                 break;
             default:

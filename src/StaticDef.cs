@@ -8,7 +8,7 @@ internal struct StaticDef
     {
         StaticDef ret = new StaticDef();
 
-        ret.ObjectType = (ushort)rdr.ReadInt16();
+        ret.ObjectType = rdr.ReadUInt16();
         ret.Stats = StaticStats.Read(rdr);
         ret.Position = new IntPosition(rdr);
 

@@ -9,8 +9,7 @@ internal struct StaticStats
     {
         StaticStats ret = new StaticStats();
 
-        int len = rdr.ReadByte();
-        ret.Stats = new KeyValuePair<StatsType, object>[len];
+        ret.Stats = new KeyValuePair<StatsType, object>[rdr.ReadByte()];
         for (int i = 0; i < ret.Stats.Length; i++)
         {
             StatsType key = (StatsType)rdr.ReadByte();
@@ -26,13 +25,13 @@ internal struct StaticStats
     {
         IEnumerable<KeyValuePair<StatsType, object>> stats = Stats.Where(x => x.Value != null);
         wtr.Write((byte)stats.Count());
-        foreach (KeyValuePair<StatsType, object> i in stats)
+        foreach (KeyValuePair<StatsType, object> stat in stats)
         {
-            wtr.Write((byte)i.Key);
-            if (i.Key.IsUTF())
-                wtr.WriteUTF(i.Value.ToString());
+            wtr.Write((byte)stat.Key);
+            if (stat.Key.IsUTF())
+                wtr.WriteUTF(stat.Value.ToString());
             else
-                wtr.Write((int)i.Value);
+                wtr.Write((int)stat.Value);
         }
     }
 }

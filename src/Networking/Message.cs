@@ -123,12 +123,12 @@ namespace Networking
         /// </summary>
         internal static void InitMessagePackets()
         {
-            Type t = typeof(Message);
-            var exportedTypes = from x in t.Assembly.GetTypes()
-                                       where t.IsAssignableFrom(x) && x != t && !x.IsAbstract && t.IsAssignableFrom(x)
+            Type messageType = typeof(Message);
+            var messageTypes = from x in messageType.Assembly.GetTypes()
+                                       where messageType.IsAssignableFrom(x) && x != messageType && !x.IsAbstract
                                        select x;
             int count = 0;
-            foreach (var type in exportedTypes)
+            foreach (var type in messageTypes)
             {
                 Message packet = (Message)Activator.CreateInstance(type);
                 count++;
@@ -154,21 +154,20 @@ namespace Networking
         internal int Write(byte[] buff)
         {
             MemoryStream data = new MemoryStream();
-            NWriter wtr;
-            wtr = new NWriter(data);
+            NWriter wtr = new NWriter(data);
             Write(wtr);
             var raw = data.ToArray();
             data.Dispose();
             wtr.Dispose();
 
-            data = new MemoryStream(buff, 0, raw.Length + 5);
+            data = new MemoryStream(buff, 0, raw.Length + NetworkHandler.HEADER_SIZE);
             wtr = new NWriter(data);
             wtr.Write(raw.Length);
             wtr.Write((byte)ID);
             wtr.Write(raw);
             data.Dispose();
             wtr.Dispose();
-            return raw.Length + 5;
+            return raw.Length + NetworkHandler.HEADER_SIZE;
         }
         protected abstract void Write(NWriter wtr);
 

@@ -10,9 +10,8 @@ using UnityEngine.Events;
 namespace Networking
 {
     /// <summary>
-    /// Keeps one TCP connection to the game server. The incoming args and buffer carry the send
-    /// side; the outgoing args and buffer carry the receive side. Each frame is a 5-byte header
-    /// (4-byte length, 1-byte message id) followed by the body.
+    /// Keeps one TCP connection to the game server. Each frame is a 5-byte header (4-byte length,
+    /// 1-byte message id) followed by the body.
     /// </summary>
     class NetworkHandler : IDisposable
     {
@@ -37,13 +36,13 @@ namespace Networking
         /// </summary>
         internal readonly object sendLock = new object();
 
-        internal SocketAsyncEventArgs incoming = new SocketAsyncEventArgs();
-        internal byte[] incomingBuff = new byte[BUFFER_SIZE];
-        private IncomingStage incomingState = IncomingStage.Awaiting;
-
         internal SocketAsyncEventArgs outgoing = new SocketAsyncEventArgs();
         internal byte[] outgoingBuff = new byte[BUFFER_SIZE];
-        private OutgoingState outgoingState = OutgoingState.Awaiting;
+        private OutgoingStage outgoingState = OutgoingStage.Awaiting;
+
+        internal SocketAsyncEventArgs incoming = new SocketAsyncEventArgs();
+        internal byte[] incomingBuff = new byte[BUFFER_SIZE];
+        private IncomingState incomingState = IncomingState.Awaiting;
         /// <summary>
         /// Holds the body bytes gathered over partial receives. It is reset after each complete
         /// message.
@@ -54,7 +53,7 @@ namespace Networking
         /// Send completion. In Sending it means the previous send finished, so it takes the next
         /// queued message and sends it. When nothing is queued, the state returns to Awaiting.
         /// </summary>
-        private void IncomingCompleted(object sender, SocketAsyncEventArgs e)
+        private void OutgoingCompleted(object sender, SocketAsyncEventArgs e)
         {
             OutgoingToken token;
             try
@@ -65,34 +64,34 @@ namespace Networking
                     return;
                 }
                 int len;
-                switch (incomingState)
+                switch (outgoingState)
                 {
-                    case IncomingStage.Ready:
-                        len = token.Packet.Write(incomingBuff);
+                    case OutgoingStage.Ready:
+                        len = token.Packet.Write(outgoingBuff);
 
-                        incomingState = IncomingStage.Sending;
+                        outgoingState = OutgoingStage.Sending;
                         e.SetBuffer(0, len);
                         if (!skt.Connected)
                             return;
                         if (!skt.SendAsync(e))
-                            IncomingCompleted(this, e);
+                            OutgoingCompleted(this, e);
                         break;
-                    case IncomingStage.Sending:
+                    case OutgoingStage.Sending:
                         // Clears the finished packet so an empty queue leaves no stale message to
                         // send again.
                         token.Packet = null;
                         // ignoreSending lets this completion take the next message while the state
                         // still reads Sending.
-                        if (IncomingMessage(e, true) && token.Packet != null)
+                        if (OutgoingMessage(e, true) && token.Packet != null)
                         {
-                            len = token.Packet.Write(incomingBuff);
+                            len = token.Packet.Write(outgoingBuff);
 
-                            incomingState = IncomingStage.Sending;
+                            outgoingState = OutgoingStage.Sending;
                             e.SetBuffer(0, len);
                             if (!skt.Connected)
                                 return;
                             if (!skt.SendAsync(e))
-                                IncomingCompleted(this, e);
+                                OutgoingCompleted(this, e);
                         }
                         break;
                 }
@@ -108,22 +107,22 @@ namespace Networking
         /// pending (unless called with ignoreSending) or when the queue is empty; an empty queue
         /// also resets the state to Awaiting so the next enqueue starts a send.
         /// </summary>
-        private bool IncomingMessage(SocketAsyncEventArgs e, bool ignoreSending)
+        private bool OutgoingMessage(SocketAsyncEventArgs e, bool ignoreSending)
         {
             lock (sendLock)
             {
-                if (incomingState == IncomingStage.Ready ||
-                    (!ignoreSending && incomingState == IncomingStage.Sending))
+                if (outgoingState == OutgoingStage.Ready ||
+                    (!ignoreSending && outgoingState == OutgoingStage.Sending))
                     return false;
 
                 OutgoingToken token;
                 if (!pendingPackets.TryDequeue(out Message packet) || (token = e.UserToken as OutgoingToken) == null)
                 {
-                    incomingState = IncomingStage.Awaiting;
+                    outgoingState = OutgoingStage.Awaiting;
                     return false;
                 }
                 token.Packet = packet;
-                incomingState = IncomingStage.Ready;
+                outgoingState = OutgoingStage.Ready;
                 return true;
             }
         }
@@ -133,34 +132,34 @@ namespace Networking
         /// completion chain picks the message up. Nothing is queued while the socket is
         /// disconnected.
         /// </summary>
-        public void IncomingMessage(Message msg)
+        public void OutgoingMessage(Message msg)
         {
             if (!skt.Connected)
                 return;
 
             pendingPackets.Enqueue(msg);
-            if (IncomingMessage(incoming, false) &&
-                (incoming.UserToken as OutgoingToken) != null &&
-                (incoming.UserToken as OutgoingToken).Packet != null)
+            if (OutgoingMessage(outgoing, false) &&
+                (outgoing.UserToken as OutgoingToken) != null &&
+                (outgoing.UserToken as OutgoingToken).Packet != null)
             {
-                var token = (OutgoingToken)incoming.UserToken;
-                var len = token.Packet.Write(incomingBuff);
-                incomingState = IncomingStage.Sending;
-                incoming.SetBuffer(incomingBuff, 0, len);
+                var token = (OutgoingToken)outgoing.UserToken;
+                var len = token.Packet.Write(outgoingBuff);
+                outgoingState = OutgoingStage.Sending;
+                outgoing.SetBuffer(outgoingBuff, 0, len);
                 // A false return means the send finished synchronously and no Completed event
                 // fires, so the completion runs inline.
-                if (!skt.SendAsync(incoming))
-                    IncomingCompleted(this, incoming);
+                if (!skt.SendAsync(outgoing))
+                    OutgoingCompleted(this, outgoing);
             }
         }
 
-        public void IncomingMessage(IEnumerable<Message> msgs)
+        public void OutgoingMessage(IEnumerable<Message> msgs)
         {
             if (!skt.Connected)
                 return;
 
             foreach (var msg in msgs)
-                IncomingMessage(msg);
+                OutgoingMessage(msg);
         }
 
         /// <summary>
@@ -187,7 +186,7 @@ namespace Networking
 
         /// <summary>
         /// Wires both args objects and starts reading the first 5-byte header. The send side also
-        /// goes through the incoming args, so messages sent before this call use it before its
+        /// goes through the outgoing args, so messages sent before this call use it before its
         /// handler and token are set.
         /// </summary>
         internal void BeginHandling()
@@ -195,42 +194,42 @@ namespace Networking
             // Disables Nagle so small game messages go out at once.
             skt.NoDelay = true;
             skt.UseOnlyOverlappedIO = true;
-            //incoming
-            incoming.Completed += IncomingCompleted;
-            incoming.UserToken = new OutgoingToken();
-            incoming.SetBuffer(incomingBuff, 0, BUFFER_SIZE);
             //outgoing
             outgoing.Completed += OutgoingCompleted;
-            outgoing.UserToken = new IncomingToken();
+            outgoing.UserToken = new OutgoingToken();
             outgoing.SetBuffer(outgoingBuff, 0, BUFFER_SIZE);
+            //incoming
+            incoming.Completed += IncomingCompleted;
+            incoming.UserToken = new IncomingToken();
+            incoming.SetBuffer(incomingBuff, 0, BUFFER_SIZE);
 
-            outgoingState = OutgoingState.ReceivingHdr;
+            incomingState = IncomingState.ReceivingHdr;
             // Narrows the receive window to exactly one header.
-            outgoing.SetBuffer(0, HEADER_SIZE);
-            if (!skt.ReceiveAsync(outgoing))
-                OutgoingCompleted(this, outgoing);
+            incoming.SetBuffer(0, HEADER_SIZE);
+            if (!skt.ReceiveAsync(incoming))
+                IncomingCompleted(this, incoming);
         }
 
         internal void OnError(Exception ex) => Debug.LogError(String.Format("Socket error detected: {0}", ex));
 
-        internal void SendMessage(Message msg) => IncomingMessage(msg);
+        internal void SendMessage(Message msg) => OutgoingMessage(msg);
 
         public void Dispose()
         {
-            incoming.Completed -= IncomingCompleted;
-            incoming.Dispose();
-
             outgoing.Completed -= OutgoingCompleted;
             outgoing.Dispose();
+
+            incoming.Completed -= IncomingCompleted;
+            incoming.Dispose();
 
             skt.Dispose();
         }
 
         /// <summary>
-        /// Receive completion, driven by outgoingState: read the header, read the body until
+        /// Receive completion, driven by incomingState: read the header, read the body until
         /// complete, queue the message, then rearm for the next header.
         /// </summary>
-        private void OutgoingCompleted(object sender, SocketAsyncEventArgs e)
+        private void IncomingCompleted(object sender, SocketAsyncEventArgs e)
         {
             IncomingToken token;
             try
@@ -247,9 +246,9 @@ namespace Networking
                 }
                 if (e.SocketError != SocketError.Success)
                     throw new SocketException((int)e.SocketError);
-                switch (outgoingState)
+                switch (incomingState)
                 {
-                    case OutgoingState.ReceivingHdr:
+                    case IncomingState.ReceivingHdr:
                         // A header split over segments is read on into the rest of its 5 bytes; an
                         // empty read (the peer closed) ends the loop.
                         if (e.Offset + e.BytesTransferred < HEADER_SIZE)
@@ -258,7 +257,7 @@ namespace Networking
                                 return;
                             e.SetBuffer(e.Offset + e.BytesTransferred, HEADER_SIZE - e.Offset - e.BytesTransferred);
                             if (!skt.ReceiveAsync(e))
-                                OutgoingCompleted(this, e);
+                                IncomingCompleted(this, e);
                             return;
                         }
                         // The length arrives in network byte order, so the bytes 00 00 01 00 give
@@ -276,12 +275,12 @@ namespace Networking
                             token.Packet = Message.Packets[(Message.MessageID)e.Buffer[4]].CreateInstance();
                         }
                         catch { Debug.LogError(String.Format("Packet ID not found: {0}", e.Buffer[4])); token.Packet = null; }
-                        outgoingState = OutgoingState.ReceivingBody;
+                        incomingState = IncomingState.ReceivingBody;
                         e.SetBuffer(0, len);
                         if (!skt.ReceiveAsync(e))
-                            OutgoingCompleted(this, e);
+                            IncomingCompleted(this, e);
                         break;
-                    case OutgoingState.ReceivingBody:
+                    case IncomingState.ReceivingBody:
                         // Each read lands at offset 0 of the buffer, so its bytes are appended to
                         // currHold. For example, a 300-byte body may arrive as 200 bytes and then
                         // 100.
@@ -295,12 +294,12 @@ namespace Networking
                             // are never read into this body.
                             e.SetBuffer(0, token.Length - currHold.Length);
                             if (!skt.ReceiveAsync(e))
-                                OutgoingCompleted(this, e);
+                                IncomingCompleted(this, e);
                             return;
                         }
                         var packet = token.Packet;
                         packet?.Read(currHold);
-                        outgoingState = OutgoingState.Processing;
+                        incomingState = IncomingState.Processing;
 
                         if (skt.Connected)
                         {
@@ -308,11 +307,11 @@ namespace Networking
                             // ProcessMessages takes it.
                             if (packet != null)
                                 pendings.Enqueue(packet);
-                            outgoingState = OutgoingState.ReceivingHdr;
+                            incomingState = IncomingState.ReceivingHdr;
                             currHold = new byte[0];
                             e.SetBuffer(0, HEADER_SIZE);
                             if (!skt.ReceiveAsync(e))
-                                OutgoingCompleted(this, e);
+                                IncomingCompleted(this, e);
                         }
                         break;
                     default:
@@ -357,14 +356,14 @@ namespace Networking
             public Message Packet;
         }
 
-        private enum IncomingStage
+        private enum OutgoingStage
         {
             Awaiting,
             Ready,
             Sending
         }
 
-        private enum OutgoingState
+        private enum IncomingState
         {
             Awaiting,
             ReceivingHdr,

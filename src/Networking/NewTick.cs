@@ -47,8 +47,8 @@ namespace Networking
             wtr.Write(MSPT);
             wtr.Write(PlayersInWorld);
             wtr.Write((ushort)UpdateStatuses.Length);
-            foreach (ObjectStats i in UpdateStatuses)
-                i.Write(wtr);
+            foreach (ObjectStats status in UpdateStatuses)
+                status.Write(wtr);
             wtr.Write(LightLevel);
         }
     }

@@ -6,7 +6,7 @@ namespace Networking
 
         protected override void HandlePacket(NewTick packet, GameManager manager)
         {
-            MPST = packet.MSPT;
+            MSPT = packet.MSPT;
             TPS = packet.TPS;
             manager.Map.CurrentPlayers = packet.PlayersInWorld;
             DiscordController.GetInstance.OnNewTick(packet);
@@ -32,7 +32,7 @@ namespace Networking
         /// <summary>
         /// Values from the most recent tick, kept for other code to read.
         /// </summary>
-        internal static float MPST;
+        internal static float MSPT;
         internal static float TPS;
     }
 }

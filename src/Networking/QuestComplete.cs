@@ -55,20 +55,20 @@ namespace Networking
             {
                 var quests = Quests.Where(x => QuestState.QuestDict.ContainsKey(x.Type)).OrderBy(x => x.Complete ? -1 : x.Status);
                 wtr.Write((byte)quests.Count());
-                foreach (QuestState i in quests)
+                foreach (QuestState quest in quests)
                 {
-                    wtr.Write((byte)i.Type);
-                    wtr.Write(i.Status);
+                    wtr.Write((byte)quest.Type);
+                    wtr.Write(quest.Status);
                 }
 
 
                 wtr.Write(DailyQuests.FirstOrDefault().ExpireTime.ToBinary());
                 var dailyQuests = DailyQuests.Where(x => DailyQuestState.DailyQuestDict.ContainsKey(x.Type));
                 wtr.Write((byte)dailyQuests.Count());
-                foreach (DailyQuestState i in dailyQuests)
+                foreach (DailyQuestState dailyQuest in dailyQuests)
                 {
-                    wtr.Write((byte)i.Type);
-                    wtr.Write(i.Status);
+                    wtr.Write((byte)dailyQuest.Type);
+                    wtr.Write(dailyQuest.Status);
                 }
             }
         }

@@ -24,8 +24,8 @@ namespace Networking
             SimpleEntity entity;
             if (manager.Map.Entities.TryGetValue((int)packet.ObjectId, out entity) && entity is Character)
             {
-                Character player = entity as Character;
-                player.OnText(packet);
+                Character character = entity as Character;
+                character.OnText(packet);
             }
         }
 
@@ -38,12 +38,12 @@ namespace Networking
             if (!Utils.IsNullOrWhiteSpace(packet.Name))
             {
                 // Hex is padded to six digits: 0x00FF00 becomes "<color=#00FF00>".
-                builder.Append(string.Format("<color=#{0:X6}>", (int)packet.NameColor));
+                builder.Append(string.Format("<color=#{0:X6}>", packet.NameColor));
                 builder.Append(packet.Name);
                 builder.Append("</color>");
                 builder.Append(": ");
             }
-            builder.Append(string.Format("<color=#{0:X6}>", (int)packet.TextColor));
+            builder.Append(string.Format("<color=#{0:X6}>", packet.TextColor));
             builder.Append(packet.Message);
             builder.Append("</color>");
             // Each message becomes one line appended to the existing text.

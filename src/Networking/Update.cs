@@ -73,21 +73,21 @@ namespace Networking
             }
 
             wtr.Write((ushort)NewObjects.Length);
-            foreach (ObjectDef t in NewObjects)
-                t.Write(wtr);
+            foreach (ObjectDef def in NewObjects)
+                def.Write(wtr);
 
             wtr.Write((ushort)RemovedObjectIds.Length);
 
-            foreach (long obj in RemovedObjectIds)
-                wtr.Write(obj);
+            foreach (long objectId in RemovedObjectIds)
+                wtr.Write(objectId);
 
             wtr.Write((ushort)NewStatics.Length);
-            foreach (ObjectDef t in NewStatics)
-                t.Write(wtr);
+            foreach (ObjectDef def in NewStatics)
+                def.Write(wtr);
 
             wtr.Write((ushort)RemovedStatics.Length);
-            foreach (IntPosition t in RemovedStatics)
-                t.Write(wtr);
+            foreach (IntPosition position in RemovedStatics)
+                position.Write(wtr);
         }
     }
 }

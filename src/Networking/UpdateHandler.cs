@@ -44,8 +44,7 @@ namespace Networking
                     {
                         // Sets an identity transform so a reused cell does not keep the rotation
                         // of an earlier tile.
-                        var randOr = Quaternion.Euler(Vector3.zero);
-                        manager.Map.TileMap.SetTransformMatrix(new Vector3Int(tile.X, tile.Y, 0), Matrix4x4.TRS(Vector3.zero, randOr, Vector3.one));
+                        manager.Map.TileMap.SetTransformMatrix(new Vector3Int(tile.X, tile.Y, 0), Matrix4x4.TRS(Vector3.zero, Quaternion.Euler(Vector3.zero), Vector3.one));
                     }
                 }
             }

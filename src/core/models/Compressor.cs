@@ -20,12 +20,12 @@ namespace core.models
             gz.Dispose();
             stream.Position = 0;
 
-            var ret = new byte[stream.Length];
-            stream.Read(ret, 0, ret.Length);
-            var ret2 = new byte[ret.Length + 4];
-            Buffer.BlockCopy(ret, 0, ret2, 4, ret.Length);
-            Buffer.BlockCopy(BitConverter.GetBytes(buffer.Length), 0, ret2, 0, 4);
-            return ret2;
+            var compressed = new byte[stream.Length];
+            stream.Read(compressed, 0, compressed.Length);
+            var output = new byte[compressed.Length + 4];
+            Buffer.BlockCopy(compressed, 0, output, 4, compressed.Length);
+            Buffer.BlockCopy(BitConverter.GetBytes(buffer.Length), 0, output, 0, 4);
+            return output;
         }
 
         public static byte[] Decompress(byte[] gzBuffer)

@@ -18,7 +18,7 @@ public class AudioHandler : MonoBehaviour, IInitializable
 	private static AudioHandler getInstance;
 
 	private static AudioSource[] musicPlayers;
-	private static Coroutine fadeCouroutine;
+	private static Coroutine fadeCoroutine;
 	internal static float[] musicVolumes;
 
 	public void Initialize()
@@ -36,10 +36,10 @@ public class AudioHandler : MonoBehaviour, IInitializable
 		// Load settings
 		musicPlayers = gameObject.GetComponents<AudioSource>();
 		musicVolumes = new float[musicPlayers.Length];
-		musicVolumes[0] = 1.0f;
-		musicVolumes[1] = 0.0f;
-		musicVolumes[2] = 0.0f;
-		musicVolumes[3] = 0.0f;
+		musicVolumes[(int)SongTypes.Low] = 1.0f;
+		musicVolumes[(int)SongTypes.Grass] = 0.0f;
+		musicVolumes[(int)SongTypes.DeepJungle] = 0.0f;
+		musicVolumes[(int)SongTypes.Rim] = 0.0f;
 
 		UpdateVolume();
 
@@ -52,8 +52,7 @@ public class AudioHandler : MonoBehaviour, IInitializable
 
 		if (emptySources.Count() > 0)
 		{
-			AudioSource source = emptySources.First();
-			return source;
+			return emptySources.First();
 		}
 
 		if (audios.Count < audios.Capacity)
@@ -143,9 +142,9 @@ public class AudioHandler : MonoBehaviour, IInitializable
 		{
 			musicPlayers[i].clip = Resources.Load<AudioClip>("Sounds/Music/" + musicName[i]);
 
-			if (fadeCouroutine != null)
+			if (fadeCoroutine != null)
 			{
-				getInstance.StopCoroutine(fadeCouroutine);
+				getInstance.StopCoroutine(fadeCoroutine);
 			}
 
 			musicPlayers[i].volume = PlayerPrefs.GetFloat("masterVolume", 1) * PlayerPrefs.GetFloat("musicVolume", 1) * musicVolumes[i];
@@ -159,12 +158,12 @@ public class AudioHandler : MonoBehaviour, IInitializable
 			return;
 		}
 
-		if (fadeCouroutine != null)
+		if (fadeCoroutine != null)
 		{
-			getInstance.StopCoroutine(fadeCouroutine);
+			getInstance.StopCoroutine(fadeCoroutine);
 		}
 
-		fadeCouroutine = getInstance.StartCoroutine(getInstance.FadeOut(musicPlayers[0], fadeSeconds, string.IsNullOrWhiteSpace(playAfter) ? new UnityAction(() => { }) : new UnityAction(() => SetMusic(playAfter))));
+		fadeCoroutine = getInstance.StartCoroutine(getInstance.FadeOut(musicPlayers[0], fadeSeconds, string.IsNullOrWhiteSpace(playAfter) ? new UnityAction(() => { }) : new UnityAction(() => SetMusic(playAfter))));
 	}
 	private IEnumerator FadeOut(AudioSource source, float fadeSeconds, UnityAction onComplete)
 	{

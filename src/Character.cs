@@ -57,27 +57,27 @@ internal class Character : SimpleEntity
         SpriteChild = Child.GetComponent<SpriteRenderer>();
         SpriteChild.sortingLayerName = "Entity";
         SpriteChild.material = Material();
-        // Texture type 1 gets a per-frame animation handler, 2 picks a random texture once, 3 and
-        // 4 hand off to the sprite cycle, and anything else uses the first texture.
+        // The animated type gets a per-frame animation handler, random picks a texture once, cycle
+        // and random cycle hand off to the sprite cycle, and anything else uses the first texture.
         switch (ObjectDesc.Texture.Type)
         {
-            case 4:
+            case ObjectDescription.TextureData.TEXTURETYPE_RANDOMCYCLE:
                 CoroutineLoader.StartSpriteCycle();
                 break;
-            case 2:
+            case ObjectDescription.TextureData.TEXTURETYPE_RANDOM:
                 // Random.Next has an exclusive upper bound, so every texture can be picked; an
                 // empty list throws here.
                 SpriteChild.sprite = ObjectDesc.Textures[Manager.GlobalRandom.Next(0, ObjectDesc.Textures.Count)];
                 break;
-            case 1: //Animated
+            case ObjectDescription.TextureData.TEXTURETYPE_ANIMATED:
                 SpriteChild.sprite = ObjectDesc.Textures.FirstOrDefault();
                 animation = new AnimatedEntityHandler(this);
                 break;
-            case 3:
+            case ObjectDescription.TextureData.TEXTURETYPE_CYCLE:
                 CoroutineLoader.StartSpriteCycle();
                 break;
             default:
-            case 0:
+            case ObjectDescription.TextureData.TEXTURETYPE_FIRST:
                 SpriteChild.sprite = ObjectDesc.Textures.FirstOrDefault();
                 break;
         }
@@ -183,11 +183,10 @@ internal class Character : SimpleEntity
         for (int i = 0; i < stat.Stats.Length; i++)
         {
             object value = stat.Stats[i].Value;
-            switch ((StatsType)stat.Stats[i].Key)
+            switch (stat.Stats[i].Key)
             {
                 case StatsType.TintColor:
-                    int color = (int)value;
-                    tint?.SetColor(color);
+                    tint?.SetColor((int)value);
                     break;
             }
         }
@@ -341,10 +340,10 @@ internal class Character : SimpleEntity
         return component;
     }
 
-    private static void AnimateDamageTextScale(Transform child, Vector2 desiredPosition)
+    private static void AnimateDamageTextScale(Transform child, Vector2 desiredScale)
     {
-        float xDif = desiredPosition.x - child.localScale.x;
-        float yDif = desiredPosition.y - child.localScale.y;
+        float xDif = desiredScale.x - child.localScale.x;
+        float yDif = desiredScale.y - child.localScale.y;
         // Moves 7.5 * deltaTime of the remaining gap each frame, so the scale eases toward the
         // target rather than reaching it.
         child.localScale = new Vector3(child.localScale.x + xDif * 7.5f * Time.deltaTime, child.localScale.y + yDif * 7.5f * Time.deltaTime, 0);

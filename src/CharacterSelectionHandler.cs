@@ -99,15 +99,15 @@ public class CharacterSelectionHandler : MonoBehaviour
 
         ColorBlock buttonColor = BuyCharacterSlotButton.GetComponent<Button>().colors;
 
-        int u = 0;
-        foreach (XElement i in chars)
+        int row = 0;
+        foreach (XElement charElement in chars)
         {
-            GameObject selection = new GameObject(i.Attribute("id").Value);
+            GameObject selection = new GameObject(charElement.Attribute("id").Value);
             RectTransform selectionRect = selection.AddComponent<RectTransform>();
             selectionRect.SetParent(SelectionsMask.transform);
             selectionRect.anchorMin = new Vector2(0.5f, 1);
             selectionRect.anchorMax = new Vector2(0.5f, 1);
-            selectionRect.anchoredPosition = new Vector2(0, (u++ * -50) - DISTANCE_FROM_HEADER);
+            selectionRect.anchoredPosition = new Vector2(0, (row++ * -50) - DISTANCE_FROM_HEADER);
             selectionRect.sizeDelta = new Vector2(500, 44);
 
             Image background = selection.AddComponent<Image>();
@@ -120,11 +120,11 @@ public class CharacterSelectionHandler : MonoBehaviour
 
             button.colors = buttonColor;
 
-            GameObject texture = new GameObject("icon");
-            Image image = texture.AddComponent<Image>();
-            texture.transform.SetParent(selection.transform);
-            texture.transform.localPosition = new Vector2(-185, 0);
-            (texture.transform as RectTransform).sizeDelta = new Vector2(24, 24);
+            GameObject icon = new GameObject("icon");
+            Image image = icon.AddComponent<Image>();
+            icon.transform.SetParent(selection.transform);
+            icon.transform.localPosition = new Vector2(-185, 0);
+            (icon.transform as RectTransform).sizeDelta = new Vector2(24, 24);
 
             GameObject nameText = new GameObject("nameText");
             nameText.transform.SetParent(selection.transform);
@@ -134,11 +134,11 @@ public class CharacterSelectionHandler : MonoBehaviour
             GameFonts.Configure(text, TextAnchor.MiddleLeft, 12);
             (nameText.transform as RectTransform).sizeDelta = new Vector2(250, 20);
 
-            if (ushort.TryParse(i.Element("ObjectType").Value, out ushort num) && TitleScreenController.GameData.objects.ContainsKey(num))
+            if (ushort.TryParse(charElement.Element("ObjectType").Value, out ushort objectType) && TitleScreenController.GameData.objects.ContainsKey(objectType))
             {
-                ObjectDescription description = TitleScreenController.GameData.objects[num];
+                ObjectDescription description = TitleScreenController.GameData.objects[objectType];
                 image.sprite = description.Textures[0];
-                text.text = "Level " + i.Element("Level").Value + " " + description.Name;
+                text.text = "Level " + charElement.Element("Level").Value + " " + description.Name;
             }
 
             GameObjectUtils.SetScale(selection, 1, 1, 0);
@@ -167,8 +167,7 @@ public class CharacterSelectionHandler : MonoBehaviour
         characterCreationButton.onClick.AddListener(() => { this.Controller.SwipeRightTo(this.CharacterCreationCanvas); });
         characterCreationButton.onClick.AddListener(() => { AudioHandler.PlaySound("Fantasy/Special Click 03", 0.33f); });
 
-        ColorBlock buttonColor = BuyCharacterSlotButton.GetComponent<Button>().colors;
-        characterCreationButton.colors = buttonColor;
+        characterCreationButton.colors = BuyCharacterSlotButton.GetComponent<Button>().colors;
 
         GameObject nameText = new GameObject("text");
         nameText.transform.SetParent(characterCreationSelection.transform);

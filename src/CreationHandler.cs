@@ -20,7 +20,7 @@ public class CreationHandler : MonoBehaviour {
 
     Transform selected;
 
-    bool update;
+    bool animating;
 
     /// <summary>
     /// Registers every child whose name contains "Button", keyed by name; two children with the
@@ -38,7 +38,7 @@ public class CreationHandler : MonoBehaviour {
     void Update() {
         // Animation runs every frame until OnCloseWindow clears the flag; a later ButtonClicked
         // sets it again.
-        if (!update) return;
+        if (!animating) return;
 
         if (selected != null) {
             Utils.ChangeUIAlpha(closeWindowButton.gameObject, -7.5f);
@@ -127,7 +127,7 @@ public class CreationHandler : MonoBehaviour {
                 image.gameObject.name == "Artifact" ||
                 image.gameObject.name == ClassData.CharacterDescriptions[buttonName].Weapon.ToString() ||
                 image.gameObject.name == ClassData.CharacterDescriptions[buttonName].Garment.ToString());
-        update = true;
+        animating = true;
         closeWindowButton.interactable = false;
     }
 
@@ -138,7 +138,7 @@ public class CreationHandler : MonoBehaviour {
             item.Value.GetComponent<Button>().interactable = true;
     }
 
-    public void OnCloseWindow() => update = false;
+    public void OnCloseWindow() => animating = false;
 
     public void OnCreateClicked() {
         // Stripping "Button" from the card's name must leave the key used by id2type_object; this

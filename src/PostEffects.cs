@@ -25,8 +25,8 @@ public class PostEffects : MonoBehaviour, IInitializable
 		}
 	}
 
-	internal void OnUpdate(Player stats)
+	internal void OnUpdate(Player player)
 	{
-		vig.color.Override(Color.Lerp(Color.black, Color.red, (1 - (stats.HP / (float)stats.MaxHP))));
+		vig.color.Override(Color.Lerp(Color.black, Color.red, (1 - (player.HP / (float)player.MaxHP))));
 	}
 }

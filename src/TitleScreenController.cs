@@ -22,7 +22,7 @@ public class TitleScreenController:MonoBehaviour
         CharacterSelect,
         CharacterCreation,
         Blank,
-        Credtis,
+        Credits,
         Loading
     }
 
@@ -32,9 +32,9 @@ public class TitleScreenController:MonoBehaviour
     public Canvas CreditCanvas;
 
     private readonly Dictionary<TitleScreenCanvas, List<Vector3>> ComponentOrigins = new Dictionary<TitleScreenCanvas, List<Vector3>>();
-    private readonly Dictionary<Canvas, TitleScreenCanvas> classToEnum = new Dictionary<Canvas, TitleScreenCanvas>();
+    private readonly Dictionary<Canvas, TitleScreenCanvas> canvasToEnum = new Dictionary<Canvas, TitleScreenCanvas>();
 
-    private float SPAWN_DISTANCE() => Screen.width + 100;
+    private float SpawnDistance() => Screen.width + 100;
     internal TitleScreenCanvas MovingTo = TitleScreenCanvas.Awaiting;
 
     [SerializeField]
@@ -57,15 +57,15 @@ public class TitleScreenController:MonoBehaviour
             {TitleScreenCanvas.CharacterSelect, CharacterSelectCanvas},
             {TitleScreenCanvas.CharacterCreation, CharacterCreationCanvas},
             {TitleScreenCanvas.Blank, BlankCanvas},
-            {TitleScreenCanvas.Credtis, CreditCanvas},
+            {TitleScreenCanvas.Credits, CreditCanvas},
             {TitleScreenCanvas.Loading, loadingCanvas}
         };
         SetActive(true);
-        foreach (KeyValuePair<TitleScreenCanvas, Canvas> i in enumToCanvas)
+        foreach (KeyValuePair<TitleScreenCanvas, Canvas> entry in enumToCanvas)
         {
-            classToEnum.Add(i.Value, i.Key);
-            ComponentOrigins.Add(i.Key,
-                            GetMovables(i.Value)
+            canvasToEnum.Add(entry.Value, entry.Key);
+            ComponentOrigins.Add(entry.Key,
+                            GetMovables(entry.Value)
                             .ToList()
                             .ConvertAll(x => x.position));
         }
@@ -116,26 +116,23 @@ public class TitleScreenController:MonoBehaviour
         {
             if (www.downloadHandler.text.Contains("<Error>"))
             {
-                string _returnString = www.downloadHandler.text.Replace("<Error>", string.Empty).Replace("</Error>", string.Empty);
                 text.color = Color.red;
-                text.text = _returnString;
+                text.text = www.downloadHandler.text.Replace("<Error>", string.Empty).Replace("</Error>", string.Empty);
                 subtext.text = string.Empty;
                 yield break;
             }
 
             try
             {
-                StringReader _stringReader = new StringReader(www.downloadHandler.text.Remove(0, byteOrderMarkUtf8.Length));
-                XElement _serverData = XElement.Load(_stringReader);
-                EmbeddedData.OBJECTJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(_serverData.Element("Objects").Value)));
-                EmbeddedData.GROUNDJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(_serverData.Element("Ground").Value)));
-                EmbeddedData.ITEMJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(_serverData.Element("Items").Value)));
-                EmbeddedData.PROJECTILEJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(_serverData.Element("Projectiles").Value)));
-                EmbeddedData.SKILLJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(_serverData.Element("Skills").Value)));
-                _stringReader.Dispose();
+                StringReader stringReader = new StringReader(www.downloadHandler.text.Remove(0, byteOrderMarkUtf8.Length));
+                XElement serverData = XElement.Load(stringReader);
+                EmbeddedData.OBJECTJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(serverData.Element("Objects").Value)));
+                EmbeddedData.GROUNDJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(serverData.Element("Ground").Value)));
+                EmbeddedData.ITEMJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(serverData.Element("Items").Value)));
+                EmbeddedData.PROJECTILEJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(serverData.Element("Projectiles").Value)));
+                EmbeddedData.SKILLJSON = Encoding.ASCII.GetString(Compressor.Decompress(Utils.StringToByteArray(serverData.Element("Skills").Value)));
+                stringReader.Dispose();
                 GameData = new EmbeddedData(Stars);
-                _stringReader = null;
-                _serverData = null;
             }
             catch (Exception e)
             {
@@ -155,8 +152,8 @@ public class TitleScreenController:MonoBehaviour
         SkillTree.Init();
 
         //Load all other initializable stuff
-        Type t = typeof(IInitializable);
-        IEnumerable<Type> types = t.Assembly.GetTypes().Where(x => t.IsAssignableFrom(x) && x != t);
+        Type initializableType = typeof(IInitializable);
+        IEnumerable<Type> types = initializableType.Assembly.GetTypes().Where(x => initializableType.IsAssignableFrom(x) && x != initializableType);
         foreach (Type type in types)
         {
             LoadClass(type, subtext);
@@ -183,8 +180,6 @@ public class TitleScreenController:MonoBehaviour
             {
                 if (www.downloadHandler.text.Contains("<Error>"))
                 {
-                    string _returnString = www.downloadHandler.text.Replace("<Error>", string.Empty);
-                    _returnString = _returnString.Replace("</Error>", string.Empty);
                     Logout();
                 }
                 else
@@ -199,18 +194,18 @@ public class TitleScreenController:MonoBehaviour
         InstantSwipe(startCanvas);
     }
 
-    private void LoadClass(Type @class, TextMeshProUGUI output)
+    private void LoadClass(Type type, TextMeshProUGUI output)
     {
-        UnityEngine.Object[] _objects = Resources.FindObjectsOfTypeAll(@class);
+        UnityEngine.Object[] objects = Resources.FindObjectsOfTypeAll(type);
 
-        if (_objects.Length == 0)
+        if (objects.Length == 0)
         {
-            Debug.LogError(string.Format("Cannot find class {0} while loading the game", @class));
+            Debug.LogError(string.Format("Cannot find class {0} while loading the game", type));
             return;
         }
 
-        (_objects[0] as IInitializable).Initialize();
-        output.text = string.Format("Initializing {0}", @class);
+        (objects[0] as IInitializable).Initialize();
+        output.text = string.Format("Initializing {0}", type);
     }
 
     private void Update()
@@ -279,14 +274,14 @@ public class TitleScreenController:MonoBehaviour
 
     private void MoveTo(Canvas canvas, int dir)
     {
-        TitleScreenCanvas _enum = classToEnum[canvas];
+        TitleScreenCanvas canvasType = canvasToEnum[canvas];
         canvas.gameObject.SetActive(true);
-        MovingTo = _enum;
-        List<Vector3> origins = ComponentOrigins[_enum];
+        MovingTo = canvasType;
+        List<Vector3> origins = ComponentOrigins[canvasType];
         Transform[] movable = GetMovables(canvas).ToArray();
         for (int i = 0; i < origins.Count; i++)
         {
-            movable[i].position = new Vector2(origins[i].x + dir * SPAWN_DISTANCE(), origins[i].y);
+            movable[i].position = new Vector2(origins[i].x + dir * SpawnDistance(), origins[i].y);
         }
     }
 
@@ -295,9 +290,9 @@ public class TitleScreenController:MonoBehaviour
         List<Transform> movable = new List<Transform>();
         foreach (Canvas canvas in enumToCanvas.Values)
         {
-            foreach (Transform anchor in GetMovables(canvas))
+            foreach (Transform child in GetMovables(canvas))
             {
-                movable.Add(anchor);
+                movable.Add(child);
             }
         }
         return movable;

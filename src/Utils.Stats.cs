@@ -17,8 +17,7 @@ internal static class StatUtils
             return MIN_ATTACK_FREQ;
         }
 
-        float result = MIN_ATTACK_FREQ + (GetStats(player, (int)PlayerStats.DEX) / 75f) * (MAX_ATTACK_FREQ - MIN_ATTACK_FREQ);
-        return result;
+        return MIN_ATTACK_FREQ + (GetStats(player, (int)PlayerStats.DEX) / 75f) * (MAX_ATTACK_FREQ - MIN_ATTACK_FREQ);
     }
 
     internal static float GetShootCooldown(this ServerPlayer player, Item item)

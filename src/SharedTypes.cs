@@ -103,11 +103,7 @@ internal enum ConditionEffects : ulong {
     Hallucinating = (ulong)1 << (int)ConditionEffectIndex.Hallucinating,
     Drunk = (ulong)1 << (int)ConditionEffectIndex.Drunk,
     Confused = (ulong)1 << (int)ConditionEffectIndex.Confused,
-    /// <summary>
-    /// Spelled StunImmume here, while its index member is StunImmune; code must use this exact
-    /// name.
-    /// </summary>
-    StunImmume = (ulong)1 << (int)ConditionEffectIndex.StunImmune,
+    StunImmune = (ulong)1 << (int)ConditionEffectIndex.StunImmune,
     Invisible = (ulong)1 << (int)ConditionEffectIndex.Invisible,
     Paralyzed = (ulong)1 << (int)ConditionEffectIndex.Paralyzed,
     Speedy = (ulong)1 << (int)ConditionEffectIndex.Speedy,

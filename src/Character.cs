@@ -141,7 +141,7 @@ internal class Character : SimpleEntity
 
         if (this is Player)
         {
-            ParticleHandler.CreatePlayerSpawnProjectile(RenderedPosition);
+            ParticleHandler.CreatePlayerSpawnParticle(RenderedPosition);
         }
 
         while (SpriteChild.transform.localScale.y <= Size / 100f)

@@ -14,7 +14,7 @@ internal class CustomTileBase : TileBase
     {
         // A new sprite is built at each refresh, centred, at this tile's pixels per unit. Without
         // a sprite, the shared blank sprite is used.
-        tileData.sprite = sprite != null ? Sprite.Create(sprite.texture, sprite.rect, new Vector2((float)0.5, (float)0.5), pixelsPerUnit) : Resources.Load<Sprite>("Sprites/Blank");
+        tileData.sprite = sprite != null ? Sprite.Create(sprite.texture, sprite.rect, new Vector2(0.5f, 0.5f), pixelsPerUnit) : Resources.Load<Sprite>("Sprites/Blank");
 
         tileData.color = color;
     }

@@ -125,9 +125,9 @@ public class Editor : MonoBehaviour
         int i = 0;
         // Every palette entry is named after the tile's ObjectType, so Update and OnSearchChanged
         // parse the name back into a tile key with UShortParseFast.
-        foreach (GroundDescription xml in data.tiles.Values.Where(x => x.Name != "Nothing"))
+        foreach (GroundDescription groundDesc in data.tiles.Values.Where(x => x.Name != "Nothing"))
         {
-            GameObject holder = new GameObject(xml.ObjectType.ToString());
+            GameObject holder = new GameObject(groundDesc.ObjectType.ToString());
             holder.transform.parent = GameObject.Find("TileContent").transform;
             // Three columns 40 units apart, rows 40 apart from 164 down. For example, entry 4 sits
             // at x 0, y 124.
@@ -145,7 +145,7 @@ public class Editor : MonoBehaviour
             bg.SetScale(Vector3.one);
             // The sprite is read back through the ground tilemap at the origin, which is cleared
             // once the loop ends.
-            groundTileMap.SetTile(Vector3Int.zero, xml.Textures[0]);
+            groundTileMap.SetTile(Vector3Int.zero, groundDesc.Textures[0]);
             img = bg.AddComponent<Image>();
             img.sprite = groundTileMap.GetSprite(Vector3Int.zero);
             img.rectTransform.sizeDelta = new Vector2(32, 32);
@@ -154,9 +154,9 @@ public class Editor : MonoBehaviour
         groundTileMap.SetTile(Vector3Int.zero, null);
 
         i = 0;
-        foreach (ObjectDescription xml in data.objectsByName.Values)
+        foreach (ObjectDescription objectDesc in data.objectsByName.Values)
         {
-            GameObject holder = new GameObject(xml.Name);
+            GameObject holder = new GameObject(objectDesc.Name);
             holder.transform.parent = GameObject.Find("ObjectContent").transform;
             holder.MoveLocal(i % 3 == 0 ? -40 : i % 3 == 1 ? 0 : 40, 164 - (i / 3 * 40), 0);
             i++;
@@ -171,7 +171,7 @@ public class Editor : MonoBehaviour
             bg.MoveLocal(Vector3.zero);
             bg.SetScale(Vector3.one);
             img = bg.AddComponent<Image>();
-            img.sprite = xml.Textures[0];
+            img.sprite = objectDesc.Textures[0];
             img.rectTransform.sizeDelta = new Vector2(32, 32);
             img.raycastTarget = false;
         }
@@ -280,8 +280,8 @@ public class Editor : MonoBehaviour
                         break;
                 }
 
-                foreach (GameObject i in GetCurrentList())
-                    i.GetComponent<Image>().color = (i.name == selected ? Color.green : Color.white);
+                foreach (GameObject entry in GetCurrentList())
+                    entry.GetComponent<Image>().color = (entry.name == selected ? Color.green : Color.white);
                 // Sampling is one shot: after one pick, the mode goes back to Draw and the button
                 // label follows.
                 currentDrawMode = DrawMode.Draw;
@@ -331,7 +331,7 @@ public class Editor : MonoBehaviour
     public void OnSearchChanged()
     {
         int j = 0;
-        foreach (GameObject i in GetCurrentList())
+        foreach (GameObject entry in GetCurrentList())
         {
             // Regions have no searchable name here, so the name stays empty. Region entries then
             // show only while the search text is blank.
@@ -339,20 +339,20 @@ public class Editor : MonoBehaviour
             switch (currentType)
             {
                 case List.Ground:
-                    name = data.tiles[i.name.UShortParseFast()].Name;
+                    name = data.tiles[entry.name.UShortParseFast()].Name;
                     break;
 
                 case List.Object:
-                    name = i.name;
+                    name = entry.name;
                     break;
             }
 
             // A blank search shows every entry. Visible entries are packed back into the grid in
             // order.
-            i.SetActive(name.ToLower().Contains(SearchField.text.ToLower()) || SearchField.text.IsNullOrWhiteSpace());
-            if (i.activeSelf)
+            entry.SetActive(name.ToLower().Contains(SearchField.text.ToLower()) || SearchField.text.IsNullOrWhiteSpace());
+            if (entry.activeSelf)
             {
-                i.MoveLocal(j % 3 == 0 ? -40 : j % 3 == 1 ? 0 : 40, 164 - (j / 3 * 40), 0);
+                entry.MoveLocal(j % 3 == 0 ? -40 : j % 3 == 1 ? 0 : 40, 164 - (j / 3 * 40), 0);
                 j++;
             }
         }
@@ -360,12 +360,12 @@ public class Editor : MonoBehaviour
 
     private void SetList()
     {
-        foreach (GameObject i in tiles.Concat(objects).Concat(regions))
-            i.SetActive(false);
+        foreach (GameObject entry in tiles.Concat(objects).Concat(regions))
+            entry.SetActive(false);
         // Only the active palette stays visible. The region overlay tilemap is shown only in
         // Region mode.
-        foreach (GameObject i in GetCurrentList())
-            i.SetActive(true);
+        foreach (GameObject entry in GetCurrentList())
+            entry.SetActive(true);
         regionTileMap.gameObject.SetActive(currentType == List.Region);
         OnSearchChanged();
     }
@@ -494,8 +494,7 @@ public class Editor : MonoBehaviour
         if (region != TileRegion.None)
         {
             CustomTileBase tile = (CustomTileBase)ScriptableObject.CreateInstance(typeof(CustomTileBase));
-            Color c = new Color(regionColors[region].r, regionColors[region].g, regionColors[region].b, 0.5f);
-            tile.color = c;
+            tile.color = new Color(regionColors[region].r, regionColors[region].g, regionColors[region].b, 0.5f);
             tile.name = region.ToString();
             // The cell is cleared first so the tilemap refreshes even when a region tile already
             // sits there.

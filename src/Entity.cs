@@ -41,7 +41,7 @@ internal class Entity
         for (int i = 0; i < stat.Stats.Length; i++)
         {
             object value = stat.Stats[i].Value;
-            switch ((StatsType)stat.Stats[i].Key)
+            switch (stat.Stats[i].Key)
             {
                 case StatsType.Name:
                     Name = value.ToString();

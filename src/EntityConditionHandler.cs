@@ -50,30 +50,30 @@ internal sealed class EntityConditionHandler : IDisposable
         // conditionEffects1 does not sign-extend over the high bits. Example: halves 1 and -1 give
         // 0x00000001FFFFFFFF.
         ConditionEffects = (ConditionEffects)((long)conditionEffects2 << 32 | ((long)conditionEffects1 & 0xFFFFFFFF));
-        foreach(var i in conditionalEffectData) {
+        foreach(var effect in conditionalEffectData) {
             // An icon is created only on the tick an effect appears and released on the tick it
             // clears, so each effect has at most one icon.
-            if (!objects.ContainsKey(i.Key)) {
-                if (HasConditionEffect(i.Key)) {
+            if (!objects.ContainsKey(effect.Key)) {
+                if (HasConditionEffect(effect.Key)) {
                     GameObject obj = GetObjectFromPool();
-                    obj.GetComponent<Image>().sprite = Parent.Manager.GameData.GetSprite("ConditionalEffects", i.Value.Item1);
-                    objects.Add(i.Key, obj);
-                    if (i.Value.Item2 && Parent is Character chr)
-                        chr.ApplyNotification(i.Key.ToString(), Color.red, false);
+                    obj.GetComponent<Image>().sprite = Parent.Manager.GameData.GetSprite("ConditionalEffects", effect.Value.Item1);
+                    objects.Add(effect.Key, obj);
+                    if (effect.Value.Item2 && Parent is Character chr)
+                        chr.ApplyNotification(effect.Key.ToString(), Color.red, false);
                 }
             } else {
-                if (!HasConditionEffect(i.Key)) {
-                    ReturnObjectToPool(objects[i.Key]);
-                    objects.Remove(i.Key);
+                if (!HasConditionEffect(effect.Key)) {
+                    ReturnObjectToPool(objects[effect.Key]);
+                    objects.Remove(effect.Key);
                 }
             }
         }
 
         int counter = 0;
-        foreach(GameObject i in objects.Values) {
+        foreach(GameObject icon in objects.Values) {
             // Centres the icons in steps of 0.5: with three icons x is -0.5, 0 and 0.5. Height
             // scales with Size, so Size 100 gives y 0.9.
-            GameObjectUtils.MoveLocal(i, -(objects.Count - 1) / 4f + counter / 2f, 1.8f * (Parent.Size / 100f)/2f, 0);
+            GameObjectUtils.MoveLocal(icon, -(objects.Count - 1) / 4f + counter / 2f, 1.8f * (Parent.Size / 100f)/2f, 0);
             counter++;
         }
 
@@ -141,8 +141,8 @@ internal sealed class EntityConditionHandler : IDisposable
 
     public void Dispose()
     {
-        foreach (var i in objects)
-            ReturnObjectToPool(i.Value);
+        foreach (var entry in objects)
+            ReturnObjectToPool(entry.Value);
         if (healParticle != null)
             healParticle.Stop();
         healParticle = null;

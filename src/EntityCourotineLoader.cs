@@ -35,10 +35,10 @@ internal sealed class EntityCourotineLoader : MonoBehaviour
             return;
         switch (Parent.ObjectDesc.Texture.Type)
         {
-            // Type 4 picks a random texture each cycle and type 3 steps through them in order;
+            // Random cycle picks a random texture each cycle and cycle steps through them in order;
             // other types do not cycle.
-            case 4:
-            case 3:
+            case ObjectDescription.TextureData.TEXTURETYPE_RANDOMCYCLE:
+            case ObjectDescription.TextureData.TEXTURETYPE_CYCLE:
                 StartSpriteCycle();
                 break;
         }
@@ -74,12 +74,12 @@ internal sealed class EntityCourotineLoader : MonoBehaviour
         {
             switch (Parent.ObjectDesc.Texture.Type)
             {
-                case 4:
+                case ObjectDescription.TextureData.TEXTURETYPE_RANDOMCYCLE:
                     Parent.SpriteChild.sprite = Parent.ObjectDesc.Textures[
                         Parent.Manager.GlobalRandom.Next(0, Parent.ObjectDesc.Textures.Count)
                     ];
                     break;
-                case 3:
+                case ObjectDescription.TextureData.TEXTURETYPE_CYCLE:
                     // Incremented before use, so the first sprite shown is index 1 modulo the
                     // texture count.
                     textureCycleIndex++;

@@ -71,12 +71,12 @@ internal sealed class HalfWall : Wall
         // Moves the top face opposite to the mesh top-edge offset so the faces meet.
         topFace.Move(Position.X - cachedTopPosition.x, Position.Y + cachedTopPosition.y);
 
-        if (cachedXDir == Faces.East && !disabledFaces[3])
+        if (cachedXDir == Faces.East && !disabledFaces[(byte)Faces.East])
         {
             xFace.Move(topFace.transform.position.x + 1.5f, topFace.transform.position.y - 0.5f);
             xFace.SetActive(true);
         }
-        else if (cachedXDir == Faces.West && !disabledFaces[4])
+        else if (cachedXDir == Faces.West && !disabledFaces[(byte)Faces.West])
         {
             xFace.Move(topFace.transform.position.x + 0.5f, topFace.transform.position.y - 0.5f);
             xFace.SetActive(true);
@@ -84,12 +84,12 @@ internal sealed class HalfWall : Wall
         else
             xFace.SetActive(false);
 
-        if (cachedYDir == Faces.North && !disabledFaces[1])
+        if (cachedYDir == Faces.North && !disabledFaces[(byte)Faces.North])
         {
             yFace.Move(topFace.transform.position.x - 0.5f, topFace.transform.position.y - 0.5f);
             yFace.SetActive(true);
         }
-        else if (cachedYDir == Faces.South && !disabledFaces[2])
+        else if (cachedYDir == Faces.South && !disabledFaces[(byte)Faces.South])
         {
             yFace.Move(topFace.transform.position.x - 0.5f, topFace.transform.position.y - 1.5f);
             yFace.SetActive(true);

@@ -37,20 +37,20 @@ internal class HpBar
         // at Size 200 it is -1.5.
         outlineImage.gameObject.MoveLocal(0, -1.5f*(owner.Size/100f)/2f, 0);
         outlineImage.gameObject.SetActive(true);
-        float test = ((float)owner.HP) / owner.MaxHP;
-        if (test >= 0.50f)
+        float hpFraction = ((float)owner.HP) / owner.MaxHP;
+        if (hpFraction >= 0.50f)
         {
-            // From full down to half health the colour blends green to orange: at test 0.75 the
-            // factor is (1-0.75)*2 = 0.5, the midpoint.
-            indicatorImage.color = Color.Lerp(GameColors.HP_GREEN, GameColors.HP_ORANGE, (1f - test) * 2);
-            outlineImage.color = Color.Lerp(GameColors.HP_OUT_GREEN, GameColors.HP_OUT_ORANGE, (1f - test) * 2);
+            // From full down to half health the colour blends green to orange: at 0.75 the factor
+            // is (1-0.75)*2 = 0.5, the midpoint.
+            indicatorImage.color = Color.Lerp(GameColors.HP_GREEN, GameColors.HP_ORANGE, (1f - hpFraction) * 2);
+            outlineImage.color = Color.Lerp(GameColors.HP_OUT_GREEN, GameColors.HP_OUT_ORANGE, (1f - hpFraction) * 2);
         }
-        else if (test >= 0.25f)
+        else if (hpFraction >= 0.25f)
         {
-            // From half down to a quarter it blends orange to red: at test 0.375 the factor is
+            // From half down to a quarter it blends orange to red: at 0.375 the factor is
             // (0.5-0.375)*4 = 0.5.
-            indicatorImage.color = Color.Lerp(GameColors.HP_ORANGE, GameColors.HP_RED, (0.5f - test) * 4);
-            outlineImage.color = Color.Lerp(GameColors.HP_OUT_ORANGE, GameColors.HP_OUT_RED, (0.5f - test) * 4);
+            indicatorImage.color = Color.Lerp(GameColors.HP_ORANGE, GameColors.HP_RED, (0.5f - hpFraction) * 4);
+            outlineImage.color = Color.Lerp(GameColors.HP_OUT_ORANGE, GameColors.HP_OUT_RED, (0.5f - hpFraction) * 4);
         }
         else
         {
@@ -59,7 +59,7 @@ internal class HpBar
         }
         // Width scales to 1.15 at full health; the 0.001 floor keeps the rect from collapsing to
         // zero or going negative.
-        indicatorImage.rectTransform.sizeDelta = new Vector2(Mathf.Max(0.001f, 1.15f * test), indicatorImage.rectTransform.sizeDelta.y);
+        indicatorImage.rectTransform.sizeDelta = new Vector2(Mathf.Max(0.001f, 1.15f * hpFraction), indicatorImage.rectTransform.sizeDelta.y);
 	}
 
 	internal void Dispose()

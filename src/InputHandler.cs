@@ -79,8 +79,8 @@ internal sealed class InputHandler : MonoBehaviour, IInitializable
                     {
                         // Angle from the player to the mouse in world space; subtracting PI/2
                         // turns Atan2's measure from the y axis into the angle Shoot expects.
-                        double angle = -Mathf.Atan2(manager.Map.Player.RenderedPosition.X - CameraScript.self.ScreenToWorldPoint(Input.mousePosition).x, manager.Map.Player.RenderedPosition.Y - CameraScript.self.ScreenToWorldPoint(Input.mousePosition).y) - (Mathf.PI / 2);
-                        if (manager.Map.Player.Shoot((float)angle))
+                        float angle = -Mathf.Atan2(manager.Map.Player.RenderedPosition.X - CameraScript.self.ScreenToWorldPoint(Input.mousePosition).x, manager.Map.Player.RenderedPosition.Y - CameraScript.self.ScreenToWorldPoint(Input.mousePosition).y) - (Mathf.PI / 2);
+                        if (manager.Map.Player.Shoot(angle))
                         {
                             // The cooldown only starts once a shot has actually been fired.
                             shotCooldown = StatUtils.GetShootCooldown(manager.Map.Player, manager.Map.Player.Inventory[0]);
@@ -191,8 +191,8 @@ internal sealed class InputHandler : MonoBehaviour, IInitializable
     /// Held state is tracked from down and up events; a key released while another screen has focus
     /// is not seen, so the flag can stay set.
     /// </summary>
-    static bool qDown = false;
-    static bool eDown = false;
+    static bool rotateLeftHeld = false;
+    static bool rotateRightHeld = false;
     internal static float GetRotationDirection()
     {
         if (Focus != typeof(Map) && Focus != typeof(InventoryDisplay))
@@ -200,35 +200,35 @@ internal sealed class InputHandler : MonoBehaviour, IInitializable
             return 0;
         }
 
-        KeyCode L = OptionsHandler.GetKeyCode("rotLeftKey");
+        KeyCode rotateLeftKey = OptionsHandler.GetKeyCode("rotLeftKey");
 
-        if (Input.GetKeyDown(L))
+        if (Input.GetKeyDown(rotateLeftKey))
         {
-            qDown = true;
+            rotateLeftHeld = true;
         }
-        else if (Input.GetKeyUp(L))
+        else if (Input.GetKeyUp(rotateLeftKey))
         {
-            qDown = false;
+            rotateLeftHeld = false;
         }
 
-        KeyCode R = OptionsHandler.GetKeyCode("rotRightKey");
+        KeyCode rotateRightKey = OptionsHandler.GetKeyCode("rotRightKey");
 
-        if (Input.GetKeyDown(R))
+        if (Input.GetKeyDown(rotateRightKey))
         {
-            eDown = true;
+            rotateRightHeld = true;
         }
-        else if (Input.GetKeyUp(R))
+        else if (Input.GetKeyUp(rotateRightKey))
         {
-            eDown = false;
+            rotateRightHeld = false;
         }
 
         // Pressing both rotation keys or neither cancels out to zero; left gives 1 and right gives
         // -1.
-        if ((qDown && eDown) || (!qDown && !eDown))
+        if ((rotateLeftHeld && rotateRightHeld) || (!rotateLeftHeld && !rotateRightHeld))
         {
             return 0;
         }
 
-        return qDown ? 1 : -1;
+        return rotateLeftHeld ? 1 : -1;
     }
 }

@@ -480,23 +480,23 @@ internal sealed class Map : IDisposable {
         // Checks the four corners of the box around pos. Each corner is floored to a tile. For
         // example, pos (5.9, 5.5) with size 0.3 tests tiles (6,5), (5,5), (5,5) and (6,5), so the
         // box reaching into column 6 is caught.
-        Position test = new Position(pos.X + boundingBoxSize, pos.Y - boundingBoxSize);
-        if (!Passable(test.ToIntFloor())) {
+        Position corner = new Position(pos.X + boundingBoxSize, pos.Y - boundingBoxSize);
+        if (!Passable(corner.ToIntFloor())) {
             return false;
         }
 
-        test = new Position(pos.X - boundingBoxSize, pos.Y - boundingBoxSize);
-        if (!Passable(test.ToIntFloor())) {
+        corner = new Position(pos.X - boundingBoxSize, pos.Y - boundingBoxSize);
+        if (!Passable(corner.ToIntFloor())) {
             return false;
         }
 
-        test = new Position(pos.X - boundingBoxSize, pos.Y + boundingBoxSize);
-        if (!Passable(test.ToIntFloor())) {
+        corner = new Position(pos.X - boundingBoxSize, pos.Y + boundingBoxSize);
+        if (!Passable(corner.ToIntFloor())) {
             return false;
         }
 
-        test = new Position(pos.X + boundingBoxSize, pos.Y + boundingBoxSize);
-        if (!Passable(test.ToIntFloor())) {
+        corner = new Position(pos.X + boundingBoxSize, pos.Y + boundingBoxSize);
+        if (!Passable(corner.ToIntFloor())) {
             return false;
         }
 
@@ -700,7 +700,7 @@ internal sealed class Map : IDisposable {
             GUID = InterSceneData.Username,
             GameId = GameId,
             Password = InterSceneData.Password,
-            BuildVersion = "v1.0.0",
+            BuildVersion = CameraScript.FULL_BUILD,
             MapInfo = Array.Empty<byte>()
         });
     }

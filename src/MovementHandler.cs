@@ -40,10 +40,10 @@ internal class MovementHandler {
             // Tile speed scales movement unless the player ignores ground speed.
             var speed = StatUtils.GetSpeed(self) * (self.IgnoreGroundSpeed ? 1f : self.Manager.Map.GetTile(self.RenderedPosition).Speed);
 
-            var w = Mathf.Atan2(move.y, move.x);
+            var inputAngle = Mathf.Atan2(move.y, move.x);
             // Input direction is rotated by the map rotation so movement stays screen-relative.
-            move.x = speed * Mathf.Cos(Map.Rotation * Mathf.Deg2Rad + w);
-            move.y = speed * Mathf.Sin(Map.Rotation * Mathf.Deg2Rad + w);
+            move.x = speed * Mathf.Cos(Map.Rotation * Mathf.Deg2Rad + inputAngle);
+            move.y = speed * Mathf.Sin(Map.Rotation * Mathf.Deg2Rad + inputAngle);
 
             self.Child.transform.position = (self.RenderedPosition = ResolveNewLocation(self.RenderedPosition.X + Time.deltaTime * move.x, self.RenderedPosition.Y + Time.deltaTime * move.y));
             self.CalculateSortingOrder();
@@ -82,12 +82,12 @@ internal class MovementHandler {
         float travelDistance = 0;
         var newLocation = self.RenderedPosition;
 
-        var brek = false;
-        while (!brek) {
+        var lastStep = false;
+        while (!lastStep) {
             // Last step is clamped so the total fraction travelled is exactly 1.
             if ((travelDistance + stepSize) >= 1) {
                 stepSize = 1 - travelDistance;
-                brek = true;
+                lastStep = true;
             }
 
             newLocation = CalcNewLocation(newLocation.X + xDifference * stepSize, newLocation.Y + yDifference * stepSize);
@@ -197,7 +197,7 @@ internal class MovementHandler {
             return true;
 
         // Static entities and walls block only when they occupy their square.
-        if (self.Manager.Map.StaticEntities.TryGetValue(pos, out var stat) && stat.ObjectDesc.OccupySquare)
+        if (self.Manager.Map.StaticEntities.TryGetValue(pos, out var staticEntity) && staticEntity.ObjectDesc.OccupySquare)
             return true;
 
         if (self.Manager.Map.Walls.TryGetValue(pos, out var wall) && wall.ObjectDesc.OccupySquare)

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// Token: 0x020006D4 RID: 1748
 internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 {
-	// Token: 0x06002B19 RID: 11033 RVA: 0x0017E00F File Offset: 0x0017C20F
 	public void Initialize()
 	{
 		// This must run before any particle is created or returned, because new and returned
@@ -15,7 +13,6 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		ParticleHandler.particleRandom = new System.Random();
 	}
 
-	// Token: 0x06002B1A RID: 11034 RVA: 0x0017E028 File Offset: 0x0017C228
 	private static ParticleSystem LoadParticle(string type, bool force = false)
 	{
 		// Particles are off unless the "particleMaster" preference is non-zero, and force bypasses
@@ -50,7 +47,6 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		return result;
 	}
 
-	// Token: 0x06002B1B RID: 11035 RVA: 0x0017E0B0 File Offset: 0x0017C2B0
 	internal static void CreateHitParticle(Position pos, SpriteRenderer sr)
 	{
 		ParticleSystem particleSystem = ParticleHandler.LoadParticle("HitParticle", false);
@@ -69,7 +65,6 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		ParticleHandler.activeSystems.Add(particleSystem);
 	}
 
-	// Token: 0x06002B1C RID: 11036 RVA: 0x0017E170 File Offset: 0x0017C370
 	internal static void CreateProjectileDeathParticle(Position pos, SpriteRenderer sr)
 	{
 		if (sr == null)
@@ -89,8 +84,7 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		ParticleHandler.activeSystems.Add(particleSystem);
 	}
 
-	// Token: 0x06002B1D RID: 11037 RVA: 0x0017E250 File Offset: 0x0017C450
-	internal static void CreatePlayerSpawnProjectile(Position pos)
+	internal static void CreatePlayerSpawnParticle(Position pos)
 	{
 		ParticleSystem particleSystem = ParticleHandler.LoadParticle("PlayerSpawnParticle", false);
 		if (particleSystem == null)
@@ -102,7 +96,6 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		ParticleHandler.activeSystems.Add(particleSystem);
 	}
 
-	// Token: 0x06002B1E RID: 11038 RVA: 0x0017E298 File Offset: 0x0017C498
 	internal static ParticleSystem CreateParticle(string name, Position pos, bool force = false)
 	{
 		// The returned system stays tracked and goes back to the pool once it stops playing, so
@@ -118,7 +111,6 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		return particleSystem;
 	}
 
-	// Token: 0x06002B1F RID: 11039 RVA: 0x0017E2E4 File Offset: 0x0017C4E4
 	internal static ParticleSystem CreateParticle(string name, Transform parent, Vector2 pos, bool force = false)
 	{
 		ParticleSystem particleSystem = ParticleHandler.LoadParticle(name, force);
@@ -137,7 +129,6 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		return particleSystem;
 	}
 
-	// Token: 0x06002B20 RID: 11040 RVA: 0x0017E34C File Offset: 0x0017C54C
 	internal static void Tick()
 	{
 		// A new list is built instead of removing entries, because List.ForEach throws if the list
@@ -167,7 +158,6 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		ParticleHandler.activeSystems = newActiveSystems;
 	}
 
-	// Token: 0x06002B21 RID: 11041 RVA: 0x0017E3B0 File Offset: 0x0017C5B0
 	internal static void StopAll()
 	{
 		List<ParticleSystem> list;
@@ -188,43 +178,30 @@ internal sealed class ParticleHandler : MonoBehaviour, IInitializable
 		ParticleHandler.activeSystems = new List<ParticleSystem>();
 	}
 
-	// Token: 0x04002E45 RID: 11845
 	private static GameObject holder;
 
-	// Token: 0x04002E46 RID: 11846
 	private static System.Random particleRandom;
 
-	// Token: 0x04002E47 RID: 11847
 	private static List<ParticleSystem> activeSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E48 RID: 11848
 	private static readonly List<ParticleSystem> hitParticleSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E49 RID: 11849
 	private static readonly List<ParticleSystem> projectileDeathParticleSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E4A RID: 11850
 	private static readonly List<ParticleSystem> playerSpawnSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E4B RID: 11851
 	private static readonly List<ParticleSystem> magicSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E4C RID: 11852
 	private static readonly List<ParticleSystem> portalSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E4D RID: 11853
 	private static readonly List<ParticleSystem> reaperSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E4E RID: 11854
 	private static readonly List<ParticleSystem> customMagicSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E4F RID: 11855
 	private static readonly List<ParticleSystem> healSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E50 RID: 11856
 	private static readonly List<ParticleSystem> instantHealSystems = new List<ParticleSystem>();
 
-	// Token: 0x04002E51 RID: 11857
 	private static readonly Dictionary<string, List<ParticleSystem>> stringToSystem = new Dictionary<string, List<ParticleSystem>>
 	{
 		{

@@ -117,7 +117,6 @@ internal sealed class Projectile
         if(desc.ParticleEffect.IsNullOrWhiteSpace())
             return;
         particleEffect = ParticleHandler.CreateParticle(desc.ParticleEffect + "Particle", position, true);
-        var tintColor = desc.TintColorProcessed;
         var particleRenderer = particleEffect.GetComponent<ParticleSystemRenderer>();
         particleRenderer.material.SetColor("_Tint", desc.TintColorProcessed);
     }
@@ -154,9 +153,9 @@ internal sealed class Projectile
         // applied locally, with no message to the server.
         if (!(owner is ServerPlayer))
         {
-            foreach (Character ee in manager.Map.Entities.Values.Where(fe => fe is ServerPlayer && !hit.Contains(fe.Id) && HittingEntity(fe)))
+            foreach (Character target in manager.Map.Entities.Values.Where(entity => entity is ServerPlayer && !hit.Contains(entity.Id) && HittingEntity(entity)))
             {
-                ee.OnHit(this);
+                target.OnHit(this);
                 if (!customDesc.MultiHit)
                 {
                     ParticleHandler.CreateProjectileDeathParticle(position, SpriteChild);
@@ -164,7 +163,7 @@ internal sealed class Projectile
                     return;
                 }
 
-                hit.Add(ee.Id);
+                hit.Add(target.Id);
             }
         }
 
@@ -204,17 +203,17 @@ internal sealed class Projectile
     /// <summary>
     /// Returns an absolute position from the start point, so a missed frame leaves no drift.
     /// </summary>
-    private Position GetPosition(double elapsedMSPT)
+    private Position GetPosition(double elapsedMs)
     {
         double x = beginPosition.X;
         double y = beginPosition.Y;
         // Speed is in tenths of a tile per second: speed 100 over 500 ms gives 5 tiles.
-        var dist = elapsedMSPT / 1000 * (customDesc.Speed / 10d);
+        var dist = elapsedMs / 1000 * (customDesc.Speed / 10d);
         // Odd and even bullet ids start half a cycle apart, so paired shots mirror each other.
         var phase = Id.Item2 % 2 == 0 ? 0 : Math.PI;
         if (customDesc.Wavy)
         {
-            var theta = Angle + Math.PI / 64 * Math.Sin(phase + 6 * Math.PI * (elapsedMSPT / 1000));
+            var theta = Angle + Math.PI / 64 * Math.Sin(phase + 6 * Math.PI * (elapsedMs / 1000));
             x += dist * Math.Cos(theta);
             y += dist * Math.Sin(theta);
         }
@@ -222,7 +221,7 @@ internal sealed class Projectile
         {
             // One full parametric cycle spans the lifetime; the id's low two bits choose the
             // figure's mirroring.
-            var t = elapsedMSPT / customDesc.LifeTime * 2 * Math.PI;
+            var t = elapsedMs / customDesc.LifeTime * 2 * Math.PI;
             var xt = Math.Sin(t) * (Id.Item2 % 2 != 0 ? 1 : -1);
             var yt = Math.Sin(t * 2) * (Id.Item2 % 4 < 2 ? 1 : -1);
             x += (xt * angleCos - yt * angleSin) * customDesc.Magnitude;
@@ -244,9 +243,9 @@ internal sealed class Projectile
             {
                 // Half the full-lifetime distance; past it, distance falls back again, so the shot
                 // ends at its start.
-                var time = customDesc.LifeTime / 1000d * (customDesc.Speed/10d) / 2;
-                if (dist > time)
-                    dist = time - (dist - time);
+                var turnDistance = customDesc.LifeTime / 1000d * (customDesc.Speed/10d) / 2;
+                if (dist > turnDistance)
+                    dist = turnDistance - (dist - turnDistance);
             }
             x += dist * angleCos;
             y += dist * angleSin;
@@ -256,7 +255,7 @@ internal sealed class Projectile
             {
                 // Side offset perpendicular to the heading, with Frequency cycles over the
                 // lifetime.
-                var wave = customDesc.Amplitude * Math.Sin(phase + (elapsedMSPT / customDesc.LifeTime) * customDesc.Frequency * 2 * Math.PI);
+                var wave = customDesc.Amplitude * Math.Sin(phase + (elapsedMs / customDesc.LifeTime) * customDesc.Frequency * 2 * Math.PI);
                 x += wave * Math.Cos(Angle + Math.PI / 2);
                 y += wave * Math.Sin(Angle + Math.PI / 2);
             }

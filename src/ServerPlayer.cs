@@ -57,22 +57,22 @@ internal class ServerPlayer : Character, IDisposable, IContainer
                 case StatsType.Inventory:
                     Inventory = Item.Read(value, Manager.GameData, false);
                     break;
-                case StatsType.Attack: PlayerStats[2] = (int)value; break;
-                case StatsType.AttackBst: Boosts[2] = (int)value; break;
-                case StatsType.Defense: PlayerStats[3] = (int)value; break;
-                case StatsType.DefenseBst: Boosts[3] = (int)value; break;
-                case StatsType.Speed: PlayerStats[4] = (int)value; break;
-                case StatsType.SpeedBst: Boosts[4] = (int)value; break;
-                case StatsType.Dexterity: PlayerStats[7] = (int)value; break;
-                case StatsType.DexterityBst: Boosts[7] = (int)value; break;
-                case StatsType.Hp: PlayerStats[0] = (int)value; break;
-                case StatsType.HpBst: Boosts[0] = (int)value; break;
-                case StatsType.Mp: PlayerStats[1] = (int)value; break;
-                case StatsType.MpBst: Boosts[1] = (int)value; break;
-                case StatsType.Vitality: PlayerStats[5] = (int)value; break;
-                case StatsType.VitalityBst: Boosts[5] = (int)value; break;
-                case StatsType.Wisdom: PlayerStats[6] = (int)value; break;
-                case StatsType.WisdomBst: Boosts[6] = (int)value; break;
+                case StatsType.Attack: PlayerStats[(int)StatUtils.PlayerStats.ATK] = (int)value; break;
+                case StatsType.AttackBst: Boosts[(int)StatUtils.PlayerStats.ATK] = (int)value; break;
+                case StatsType.Defense: PlayerStats[(int)StatUtils.PlayerStats.DEF] = (int)value; break;
+                case StatsType.DefenseBst: Boosts[(int)StatUtils.PlayerStats.DEF] = (int)value; break;
+                case StatsType.Speed: PlayerStats[(int)StatUtils.PlayerStats.SPD] = (int)value; break;
+                case StatsType.SpeedBst: Boosts[(int)StatUtils.PlayerStats.SPD] = (int)value; break;
+                case StatsType.Dexterity: PlayerStats[(int)StatUtils.PlayerStats.DEX] = (int)value; break;
+                case StatsType.DexterityBst: Boosts[(int)StatUtils.PlayerStats.DEX] = (int)value; break;
+                case StatsType.Hp: PlayerStats[(int)StatUtils.PlayerStats.HP] = (int)value; break;
+                case StatsType.HpBst: Boosts[(int)StatUtils.PlayerStats.HP] = (int)value; break;
+                case StatsType.Mp: PlayerStats[(int)StatUtils.PlayerStats.MP] = (int)value; break;
+                case StatsType.MpBst: Boosts[(int)StatUtils.PlayerStats.MP] = (int)value; break;
+                case StatsType.Vitality: PlayerStats[(int)StatUtils.PlayerStats.VIT] = (int)value; break;
+                case StatsType.VitalityBst: Boosts[(int)StatUtils.PlayerStats.VIT] = (int)value; break;
+                case StatsType.Wisdom: PlayerStats[(int)StatUtils.PlayerStats.WIS] = (int)value; break;
+                case StatsType.WisdomBst: Boosts[(int)StatUtils.PlayerStats.WIS] = (int)value; break;
                 case StatsType.PetId: PlayerStats[8] = (int)value; break;
 
                 case StatsType.AccountId: AccountId = (int)value; break;
@@ -112,7 +112,7 @@ internal class ServerPlayer : Character, IDisposable, IContainer
 
         // Flashes red while HP is at or below a fifth of MaxHP, for example 200 of 1000; the rate
         // goes back to zero above it.
-        if ((float)HP / (float)MaxHP <= 0.2f)
+        if ((float)HP / MaxHP <= 0.2f)
         {
             SpriteChild.material.SetFloat(flashRateHash, 12f);
             SpriteChild.material.SetColor(flashColorHash, Color.red * 5f);

@@ -218,8 +218,8 @@ internal class SimpleEntity : Entity
         if (Manager.Map.Player == null)
             return;
 
-        var xDist = Manager.Map.Player.RenderedPosition.X - 10 - (float)RenderedPosition.X;
-        var yDist = Manager.Map.Player.RenderedPosition.Y - 10 - (float)RenderedPosition.Y;
+        var xDist = Manager.Map.Player.RenderedPosition.X - 10 - RenderedPosition.X;
+        var yDist = Manager.Map.Player.RenderedPosition.Y - 10 - RenderedPosition.Y;
 
         if (Map.Rotation >= 135 && Map.Rotation <= 225)
         {

@@ -26,8 +26,7 @@ internal class Wall : Entity {
 		baseFace=new GameObject("baseFace", typeof(SpriteRenderer));
 		baseWall=new GameObject("baseWall", typeof(MeshRenderer), typeof(MeshFilter));
 
-		Transform home=baseFace.transform, foundation=baseWall.transform;
-		foundation.position=home.position=new Vector3(0,0,-100);
+		baseWall.transform.position=baseFace.transform.position=new Vector3(0,0,-100);
 
 		MeshRenderer defaultWall=baseWall.GetComponent<MeshRenderer>();
 		defaultWall.material=CameraScript.GetInstance.StaticMaterial;
@@ -156,15 +155,14 @@ internal class Wall : Entity {
 		// The top sprite is lifted by the same sin/cos offset, so the top sits above the side
 		// faces' base edge.
 		GameObjectUtils.Move(topFace, this.Position.X-cachedTopPosition.x, this.Position.Y+cachedTopPosition.y, 0f);
-		// Index 3 is Faces.East and 4 is Faces.West; a disabled face on the facing side hides the
-		// whole x face.
-		if(cachedXDir==Faces.East&&!disabledFaces[3]) {
+		// A disabled face on the facing side hides the whole x face.
+		if(cachedXDir==Faces.East&&!disabledFaces[(byte) Faces.East]) {
 			cachedXPosition.x=topFace.transform.position.x+1.5f;
 			cachedXPosition.y=topFace.transform.position.y-0.5f;
 			GameObjectUtils.Move(xFace, cachedXPosition);
 			xFace.SetActive(true);
 		}
-		else if(cachedXDir==Faces.West&&!disabledFaces[4]) {
+		else if(cachedXDir==Faces.West&&!disabledFaces[(byte) Faces.West]) {
 			cachedXPosition.x=topFace.transform.position.x+0.5f;
 			cachedXPosition.y=topFace.transform.position.y-0.5f;
 			GameObjectUtils.Move(xFace, cachedXPosition);
@@ -173,14 +171,13 @@ internal class Wall : Entity {
 		else {
 			xFace.SetActive(false);
 		}
-		// Index 1 is Faces.North and 2 is Faces.South.
-		if(cachedYDir==Faces.North&&!disabledFaces[1]) {
+		if(cachedYDir==Faces.North&&!disabledFaces[(byte) Faces.North]) {
 			cachedYPosition.x=topFace.transform.position.x-0.5f;
 			cachedYPosition.y=topFace.transform.position.y-0.5f;
 			GameObjectUtils.Move(yFace, cachedYPosition);
 			yFace.SetActive(true);
 		}
-		else if(cachedYDir==Faces.South&&!disabledFaces[2]) {
+		else if(cachedYDir==Faces.South&&!disabledFaces[(byte) Faces.South]) {
 			cachedYPosition.x=topFace.transform.position.x-0.5f;
 			cachedYPosition.y=topFace.transform.position.y-1.5f;
 			GameObjectUtils.Move(yFace, cachedYPosition);
@@ -216,24 +213,24 @@ internal class Wall : Entity {
 	protected int CalculateSortingOrder(float x, float y) {
 		if(Manager.Map.Player==null)
 			return 0;
-		float a=Manager.Map.Player.RenderedPosition.X-10-x, b=Manager.Map.Player.RenderedPosition.Y-10-y;
+		float xDist=Manager.Map.Player.RenderedPosition.X-10-x, yDist=Manager.Map.Player.RenderedPosition.Y-10-y;
 		// The 135 and 225 bounds also match the next branches; the first matching range wins.
 		if(Map.Rotation is >=135 and <=225) {
-			return -(int) (b*1000-10*(Map.RotationSin>0?-a:a));
+			return -(int) (yDist*1000-10*(Map.RotationSin>0?-xDist:xDist));
 		}
 		if(Map.Rotation is >=45 and <=135) {
-			return -(int) (a*1000-10*(Map.RotationCos>0?b:-b));
+			return -(int) (xDist*1000-10*(Map.RotationCos>0?yDist:-yDist));
 		}
 		if(Map.Rotation is >=225 and <=315) {
-			return (int) (a*1000-10*(Map.RotationCos>0?-b:b));
+			return (int) (xDist*1000-10*(Map.RotationCos>0?-yDist:yDist));
 		}
-		return (int) (b*1000-10*(Map.RotationSin>0?a:-a));
+		return (int) (yDist*1000-10*(Map.RotationSin>0?xDist:-xDist));
 	}
 	/// <summary>
 	/// Hits that land while a stacked number is still growing are summed into the same text instead
 	/// of spawning new text.
 	/// </summary>
-	internal void Damage(ushort Damage) {
+	internal void Damage(ushort amount) {
 		
 		if(damageCanvas==null) {
 			CoroutineLoader=topFace.AddComponent<EntityCourotineLoader>();
@@ -246,12 +243,12 @@ internal class Wall : Entity {
 		}
 		if(stackText==null) {
 			// The alpha starts at 0, so the notification coroutine fades the text in.
-			stackText=ApplyNotification("-"+Damage, new Color(1, 0, 0, 0), true);
+			stackText=ApplyNotification("-"+amount, new Color(1, 0, 0, 0), true);
 		}
 		else {
 			// Removes the leading "-" and then adds the new hit. For example, "-12" plus 5 becomes
 			// "-17".
-			stackText.text="-"+(Utils.IntParseFast(stackText.text.Remove(0, 1))+Damage);
+			stackText.text="-"+(Utils.IntParseFast(stackText.text.Remove(0, 1))+amount);
 		}
 	}
 
@@ -274,9 +271,9 @@ internal class Wall : Entity {
 	/// Eases the scale toward the target by 7.5 times the remaining gap per second, frame-rate
 	/// scaled.
 	/// </summary>
-	internal static void AnimateDamageTextScale(Transform child, Vector2 desiredPosition) {
-		float x=desiredPosition.x-child.localScale.x;
-		float y=desiredPosition.y-child.localScale.y;
+	internal static void AnimateDamageTextScale(Transform child, Vector2 desiredScale) {
+		float x=desiredScale.x-child.localScale.x;
+		float y=desiredScale.y-child.localScale.y;
 		child.localScale=new Vector3(child.localScale.x+x*7.5f*Time.deltaTime, child.localScale.y+y*7.5f*Time.deltaTime, 0);
 	}
 	/// <summary>

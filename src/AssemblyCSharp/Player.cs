@@ -3,7 +3,6 @@ using Networking;
 using System;
 using System.Linq;
 using UnityEngine;
-using StatType = StatsType;
 
 namespace AssemblyCSharp
 {
@@ -66,45 +65,45 @@ namespace AssemblyCSharp
                 object value = stat.Stats[i].Value;
                 switch (stat.Stats[i].Key)
                 {
-                    case StatType.MaxMP:
+                    case StatsType.MaxMP:
                         MaxMP = (int)value;
                         break;
 
-                    case StatType.MPBoost:
+                    case StatsType.MPBoost:
                         MPBoost = (int)value;
                         break;
 
-                    case StatType.MP:
+                    case StatsType.MP:
                         MP = (int)value;
                         break;
 
-                    case StatType.Level:
+                    case StatsType.Level:
                         Level = (int)value;
                         break;
 
-                    case StatType.Experience:
+                    case StatsType.Experience:
                         Experience = (int)value;
                         break;
 
-                    case StatType.ExperienceGoal:
+                    case StatsType.ExperienceGoal:
                         ExperienceGoal = (int)value;
                         break;
 
-                    case StatType.Silver:
+                    case StatsType.Silver:
                         // The display is told before the property is stored.
                         Manager.SilverDisplay.SetAmount(((int)value), true);
                         Silver = ((int)value);
                         break;
 
-                    case StatType.BigColors:
+                    case StatsType.BigColors:
                         BigColor = ((int)value);
                         break;
 
-                    case StatType.SmallColors:
+                    case StatsType.SmallColors:
                         SmallColor = ((int)value);
                         break;
 
-                    case StatType.Sink: break;
+                    case StatsType.Sink: break;
                 }
             }
 
@@ -136,11 +135,10 @@ namespace AssemblyCSharp
             // Music blending only happens on this map; elsewhere the volumes are left as they are.
             if (Manager.Map.Info.Name == "Gilgor's Realm")
             {
-                GroundDescription grounds = Manager.Map.GetTile(RenderedPosition);
                 // Each tile fades its own track in and the others out at a third of a unit per
                 // second, clamped to 0..1; a full fade takes about 3 seconds. Tiles not listed
                 // leave the volumes unchanged.
-                switch (grounds.Name)
+                switch (Manager.Map.GetTile(RenderedPosition).Name)
                 {
                     case "Beach Sand":
                     case "Not Flowing Sand":
@@ -283,9 +281,9 @@ namespace AssemblyCSharp
 
         internal override bool OnHit(Projectile proj)
         {
-            // Evasion is a percentage from 1 to 100 taken from stat 8; 100 or more always dodges,
-            // 0 or less never does. A dodge sends nothing to the server.
-            if (random.Next(1, 101) <= StatUtils.GetStats(this, 8))
+            // Evasion is a percentage from 1 to 100 taken from the EVA stat; 100 or more always
+            // dodges, 0 or less never does. A dodge sends nothing to the server.
+            if (random.Next(1, 101) <= StatUtils.GetStats(this, (int)StatUtils.PlayerStats.EVA))
             {
                 ApplyNotification("Evaded", GameColors.HP_GREEN, false);
                 return false;

@@ -107,7 +107,7 @@ internal class EquipmentDisplay : IDisposable
             otherSlot.AnimateMoveLocal(OTHER_EQ_POS, 1.5f);
             // Tracks which panel height was chosen; it stays at 100 only when no interactable
             // matched, which resets the panel to its collapsed size.
-            float criteriaForOpen = 100;
+            float panelHeight = 100;
             
             // Only the first matching interactable is handled each tick, so list order decides
             // which prompt appears when several are near.
@@ -115,14 +115,14 @@ internal class EquipmentDisplay : IDisposable
             {
                 if (entity is Container)
                 {
-                    criteriaForOpen = 350;
+                    panelHeight = 350;
                     background.gameObject.AnimateSizeDelta(new Vector2(370, 350));
                     PartyManager.TryContainer(entity);
                     break;
                 }
                 else if (entity is Portal)
                 {
-                    criteriaForOpen = 225;
+                    panelHeight = 225;
                     background.gameObject.AnimateSizeDelta(new Vector2(370, 225));
                     // The callback captures entity, so the portal id sent is the one current when
                     // the button was set up.
@@ -137,7 +137,7 @@ internal class EquipmentDisplay : IDisposable
                 }
                 else if (entity.ObjectDesc.Name.Equals("Old Blacksmith"))
                 {
-                    criteriaForOpen = 225;
+                    panelHeight = 225;
                     background.gameObject.AnimateSizeDelta(new Vector2(370, 225));
                     PartyManager.TryDefault(entity.ObjectDesc.Name, "Talk", new UnityAction(() =>
                     {
@@ -153,28 +153,28 @@ internal class EquipmentDisplay : IDisposable
                 }
                 else if (entity.ObjectDesc.Name.Equals("Vault Terminal"))
                 {
-                    criteriaForOpen = 225;
+                    panelHeight = 225;
                     background.gameObject.AnimateSizeDelta(new Vector2(370, 225));
                     PartyManager.TryDefault(entity.ObjectDesc.Name, "Open", new UnityAction(() => VaultDisplay.GetInstance.Open()));
                     break;
                 }
                 else if (entity.ObjectDesc.Name.Equals("Character Painter"))
                 {
-                    criteriaForOpen = 225;
+                    panelHeight = 225;
                     background.gameObject.AnimateSizeDelta(new Vector2(370, 225));
                     PartyManager.TryDefault(entity.ObjectDesc.Name, "Open", new UnityAction(() => CharacterPainterUI.Open()));
                     break;
                 }
                 else if (entity.ObjectDesc.Name.Equals("Skill Manager"))
                 {
-                    criteriaForOpen = 225;
+                    panelHeight = 225;
                     background.gameObject.AnimateSizeDelta(new Vector2(370, 225));
                     PartyManager.TryDefault(entity.ObjectDesc.Name, "Open", new UnityAction(() => SkillTreeUI.Open(self)));
                     break;
                 }
             }
 
-            if (criteriaForOpen == 100)
+            if (panelHeight == 100)
             {
                 background.gameObject.AnimateSizeDelta(new Vector2(370, 100));
             }
@@ -183,39 +183,39 @@ internal class EquipmentDisplay : IDisposable
 
         // 255 marks that no equipment slot is under the pointer in this frame's raycast results.
         var list = self.Manager.Map.CurrentRaycast;
-        byte itemId = 255;
-        Sprite lookup = null;
+        byte slotId = 255;
+        Sprite slotSprite = null;
         for (var i = 0; i < list.Count; i++)
         {
             if (list[i].gameObject == weaponSlot.gameObject)
             {
-                itemId = 0;
-                lookup = weaponSlot.sprite;
+                slotId = 0;
+                slotSprite = weaponSlot.sprite;
                 break;
             }
             if (list[i].gameObject == garmentSlot.gameObject)
             {
-                itemId = 1;
-                lookup = garmentSlot.sprite;
+                slotId = 1;
+                slotSprite = garmentSlot.sprite;
                 break;
             }
 
             if (list[i].gameObject == ringSlot.gameObject)
             {
-                itemId = 2;
-                lookup = ringSlot.sprite;
+                slotId = 2;
+                slotSprite = ringSlot.sprite;
                 break;
             }
 
             if (list[i].gameObject == otherSlot.gameObject)
             {
-                itemId = 3;
-                lookup = otherSlot.sprite;
+                slotId = 3;
+                slotSprite = otherSlot.sprite;
                 break;
             }
         }
 
-        if (itemId != 255)
+        if (slotId != 255)
         {
             // Clicking is only acted on while the inventory is shown; tooltips still update on
             // hover either way.
@@ -225,9 +225,9 @@ internal class EquipmentDisplay : IDisposable
                 {
                     // Picking up requires both a sprite and an item, so blank outline slots cannot
                     // be grabbed.
-                    if (lookup != null && self.Inventory[itemId] != null)
+                    if (slotSprite != null && self.Inventory[slotId] != null)
                     {
-                        HeldItemHandler.SetItem(self, itemId, lookup);
+                        HeldItemHandler.SetItem(self, slotId, slotSprite);
                     }
                 }
                 else
@@ -235,8 +235,8 @@ internal class EquipmentDisplay : IDisposable
                     // The swap is sent only if each item is allowed in the other's slot: the held
                     // item here, and this slot's item (possibly null) in the held item's origin
                     // slot.
-                    if (ItemUtils.AuditItem(self, HeldItemHandler.GetItem(), itemId)
-                        && ItemUtils.AuditItem(((HeldItemHandler.HeldItemData)HeldItemHandler.Data).container, self.Inventory[itemId], ((HeldItemHandler.HeldItemData)HeldItemHandler.Data).slotId))
+                    if (ItemUtils.AuditItem(self, HeldItemHandler.GetItem(), slotId)
+                        && ItemUtils.AuditItem(((HeldItemHandler.HeldItemData)HeldItemHandler.Data).container, self.Inventory[slotId], ((HeldItemHandler.HeldItemData)HeldItemHandler.Data).slotId))
                     {
                         CameraScript.CurrentNetwork.SendMessage(new InvSwap()
                         {
@@ -244,16 +244,16 @@ internal class EquipmentDisplay : IDisposable
                             SlotObject2 = new ObjectSlot()
                             {
                                 ObjectId = self.Id,
-                                SlotId = itemId
+                                SlotId = slotId
                             }
                         });
                     }
                 }
             }
 
-            if (self.Inventory[(int)itemId] != null)
+            if (self.Inventory[slotId] != null)
             {
-                EquipmentTooltipHandler.SetItem(self.Inventory[(int)itemId], lookup);
+                EquipmentTooltipHandler.SetItem(self.Inventory[slotId], slotSprite);
             }
         }
     }

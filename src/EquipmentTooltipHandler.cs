@@ -93,7 +93,7 @@ public sealed class EquipmentTooltipHandler : MonoBehaviour {
                     // The shot count is only shown for multi-shot items, but the text is still
                     // written when hidden.
                     text.gameObject.SetActive(item.BaseItem.Shots > 1);
-                    text.text = $"Shots: <color=#{"DBDE64"}>{item.BaseItem.Shots}</color>";
+                    text.text = $"Shots: <color=#DBDE64>{item.BaseItem.Shots}</color>";
                     continue;
                 case "Damage":
                     if (item.BaseItem.Projectiles == null) {
@@ -102,12 +102,12 @@ public sealed class EquipmentTooltipHandler : MonoBehaviour {
                     }
                     text.gameObject.SetActive(true);
                     // Only the first projectile's damage is shown.
-                    text.text = $"Damage: <color=#{"DBDE64"}>{item.BaseItem.Projectiles[0].Damage}</color>";
+                    text.text = $"Damage: <color=#DBDE64>{item.BaseItem.Projectiles[0].Damage}</color>";
                     continue;
                 case "RateOfFire":
                     // Hidden at exactly 1 (100%); 1.25 shows "125%".
                     text.gameObject.SetActive(item.BaseItem.RateOfFire != 1);
-                    text.text = $"Fire Rate: <color=#{"DBDE64"}>{item.BaseItem.RateOfFire * 100}%</color>";
+                    text.text = $"Fire Rate: <color=#DBDE64>{item.BaseItem.RateOfFire * 100}%</color>";
                     continue;
                 case "Range":
                     if (item.BaseItem.Projectiles == null) {
@@ -117,7 +117,7 @@ public sealed class EquipmentTooltipHandler : MonoBehaviour {
                     text.gameObject.SetActive(true);
                     // Speed / 10 * LifeTime / 1000: speed 100 and lifetime 500 give 10 * 500 /
                     // 1000 = 5.
-                    text.text = $"Range: <color=#{"DBDE64"}>{((item.BaseItem.Projectiles[0].Speed / 10f) * item.BaseItem.Projectiles[0].LifeTime) / 1000f}</color>";
+                    text.text = $"Range: <color=#DBDE64>{((item.BaseItem.Projectiles[0].Speed / 10f) * item.BaseItem.Projectiles[0].LifeTime) / 1000f}</color>";
                     continue;
                 case "StatBoosts":
                     if (item.BaseItem.StatsBoost == null) {
@@ -130,26 +130,26 @@ public sealed class EquipmentTooltipHandler : MonoBehaviour {
                     foreach (KeyValuePair<int, int> kv in item.BaseItem.StatsBoost) {
                         // HP and MP gain one per level above 1; the other stats gain one per five
                         // levels, so level 12 gives +11 HP but +2 Attack.
-                        var modifier2 = item.Level - 1;
-                        var modifier1 = (int)Math.Floor(modifier2 / (double)5);
+                        var hpMpBonus = item.Level - 1;
+                        var statBonus = (int)Math.Floor(hpMpBonus / (double)5);
                         if ((StatsType)kv.Key == StatsType.MaximumHP)
-                            text.text += $"Health Points: <color=#{"DBDE64"}>{kv.Value + modifier2}</color> {(modifier2 > 0 ? $"<color=#008000>(+{modifier2})</color>" : string.Empty)}\n";
+                            text.text += $"Health Points: <color=#DBDE64>{kv.Value + hpMpBonus}</color> {(hpMpBonus > 0 ? $"<color=#008000>(+{hpMpBonus})</color>" : string.Empty)}\n";
                         if ((StatsType)kv.Key == StatsType.MaximumMP)
-                            text.text += $"Mana Points: <color=#{"DBDE64"}>{kv.Value + modifier2}</color> {(modifier2 > 0 ? $"<color=#008000>(+{modifier2})</color>" : string.Empty)}\n";
+                            text.text += $"Mana Points: <color=#DBDE64>{kv.Value + hpMpBonus}</color> {(hpMpBonus > 0 ? $"<color=#008000>(+{hpMpBonus})</color>" : string.Empty)}\n";
                         if ((StatsType)kv.Key == StatsType.Attack)
-                            text.text += $"Attack: <color=#{"DBDE64"}>{kv.Value + modifier1}</color> {(modifier1 > 0 ? $"<color=#008000>(+{modifier1})</color>" : string.Empty)}\n";
+                            text.text += $"Attack: <color=#DBDE64>{kv.Value + statBonus}</color> {(statBonus > 0 ? $"<color=#008000>(+{statBonus})</color>" : string.Empty)}\n";
                         if ((StatsType)kv.Key == StatsType.Defense)
-                            text.text += $"Defense: <color=#{"DBDE64"}>{kv.Value + modifier1}</color> {(modifier1 > 0 ? $"<color=#008000>(+{modifier1})</color>" : string.Empty)}\n";
+                            text.text += $"Defense: <color=#DBDE64>{kv.Value + statBonus}</color> {(statBonus > 0 ? $"<color=#008000>(+{statBonus})</color>" : string.Empty)}\n";
                         if ((StatsType)kv.Key == StatsType.Speed)
-                            text.text += $"Speed: <color=#{"DBDE64"}>{kv.Value + modifier1}</color> {(modifier1 > 0 ? $"<color=#008000>(+{modifier1})</color>" : string.Empty)}\n";
+                            text.text += $"Speed: <color=#DBDE64>{kv.Value + statBonus}</color> {(statBonus > 0 ? $"<color=#008000>(+{statBonus})</color>" : string.Empty)}\n";
                         if ((StatsType)kv.Key == StatsType.Vitality)
-                            text.text += $"Vitality: <color=#{"DBDE64"}>{kv.Value + modifier1}</color> {(modifier1 > 0 ? $"<color=#008000>(+{modifier1})</color>" : string.Empty)}\n";
+                            text.text += $"Vitality: <color=#DBDE64>{kv.Value + statBonus}</color> {(statBonus > 0 ? $"<color=#008000>(+{statBonus})</color>" : string.Empty)}\n";
                         if ((StatsType)kv.Key == StatsType.Wisdom)
-                            text.text += $"Wisdom: <color=#{"DBDE64"}>{kv.Value + modifier1}</color> {(modifier1 > 0 ? $"<color=#008000>(+{modifier1})</color>" : string.Empty)}\n";
+                            text.text += $"Wisdom: <color=#DBDE64>{kv.Value + statBonus}</color> {(statBonus > 0 ? $"<color=#008000>(+{statBonus})</color>" : string.Empty)}\n";
                         if ((StatsType)kv.Key == StatsType.Dexterity)
-                            text.text += $"Dexterity: <color=#{"DBDE64"}>{kv.Value + modifier1}</color> {(modifier1 > 0 ? $"<color=#008000>(+{modifier1})</color>" : string.Empty)}\n";
+                            text.text += $"Dexterity: <color=#DBDE64>{kv.Value + statBonus}</color> {(statBonus > 0 ? $"<color=#008000>(+{statBonus})</color>" : string.Empty)}\n";
                         if ((StatsType)kv.Key == StatsType.Evasion)
-                            text.text += $"Evasion: <color=#{"DBDE64"}>{kv.Value}</color>\n";
+                            text.text += $"Evasion: <color=#DBDE64>{kv.Value}</color>\n";
                     }
                     // Drops the newline after the last line.
                     text.text = text.text.TrimEnd('\n');

@@ -35,21 +35,21 @@ internal sealed class GenericInventory : MonoBehaviour, IInitializable
 
         for (var i = 0; i < SIZE; i++)
         {
-            var gameObject = Instantiate(GamePrefabs.ItemBackground);
-            gameObject.transform.SetParent(base.gameObject.transform);
+            var background = Instantiate(GamePrefabs.ItemBackground);
+            background.transform.SetParent(base.gameObject.transform);
             // Tick parses this name back to the slot index, so it must stay numeric.
-            gameObject.name = i.ToString();
-            GameObjectUtils.SetScale(gameObject, 0.8f, 0.8f, 0);
-            GameObjectUtils.MoveLocal(gameObject, i % 4 * 80, (int)Math.Floor(i / 4f) * -80, 0);
-            gameObject.GetComponent<Image>().color = invalidColor;
+            background.name = i.ToString();
+            GameObjectUtils.SetScale(background, 0.8f, 0.8f, 0);
+            GameObjectUtils.MoveLocal(background, i % 4 * 80, (int)Math.Floor(i / 4f) * -80, 0);
+            background.GetComponent<Image>().color = invalidColor;
 
-            backgrounds.Add(gameObject);
+            backgrounds.Add(background);
 
-            var gameObject2 = Instantiate(GamePrefabs.BaseItem);
-            gameObject2.transform.SetParent(gameObject.transform);
-            GameObjectUtils.MoveLocal(gameObject2, Vector3.zero);
-            GameObjectUtils.SetScale(gameObject2, 90, 90, 0);
-            itemsGO[i] = gameObject2;
+            var itemObject = Instantiate(GamePrefabs.BaseItem);
+            itemObject.transform.SetParent(background.transform);
+            GameObjectUtils.MoveLocal(itemObject, Vector3.zero);
+            GameObjectUtils.SetScale(itemObject, 90, 90, 0);
+            itemsGO[i] = itemObject;
         }
     }
 
@@ -64,20 +64,20 @@ internal sealed class GenericInventory : MonoBehaviour, IInitializable
     {
         // Ignored unless the entity is a container; the previous owner and items then remain
         // shown.
-        if (!(owner is IContainer o))
+        if (!(owner is IContainer container))
             return;
         this.owner = owner;
         for(var i = 0; i < SIZE; i++)
         {
             // Slots beyond the owner's inventory length show as empty.
-            if(i > o.Inventory.Length - 1 || o.Inventory[i] == null) {
+            if(i > container.Inventory.Length - 1 || container.Inventory[i] == null) {
                 itemsGO[i].SetActive(false);
                 items[i] = null;
                 continue;
             }
             itemsGO[i].SetActive(true);
-            itemsGO[i].GetComponent<Image>().sprite = o.Inventory[i].BaseItem.Textures.First();
-            items[i] = o.Inventory[i];
+            itemsGO[i].GetComponent<Image>().sprite = container.Inventory[i].BaseItem.Textures.First();
+            items[i] = container.Inventory[i];
         }
     }
     
@@ -103,8 +103,7 @@ internal sealed class GenericInventory : MonoBehaviour, IInitializable
             return;
         }
 
-        var rayResult = owner.Manager.Map.CurrentRaycast;
-        foreach (var result in rayResult.Where(IsSlotBackground)) {
+        foreach (var result in owner.Manager.Map.CurrentRaycast.Where(IsSlotBackground)) {
             byte index = Utils.ByteParseFast(result.gameObject.name);
             if (!HeldItemHandler.HasItem()) {
                 if (items[index] == null)
@@ -137,9 +136,9 @@ internal sealed class GenericInventory : MonoBehaviour, IInitializable
                         AudioHandler.PlaySound("Fantasy/Special Click 03", 0.33f);
                         return;
                     }
-                    var fg = result.gameObject.GetComponentsInChildren<Image>().First(x => x.name.Equals("BaseItem(Clone)"));
-                    if (fg != null)
-                        HeldItemHandler.SetItem(owner, index, fg.sprite); //Take item from slot
+                    var itemImage = result.gameObject.GetComponentsInChildren<Image>().First(x => x.name.Equals("BaseItem(Clone)"));
+                    if (itemImage != null)
+                        HeldItemHandler.SetItem(owner, index, itemImage.sprite); //Take item from slot
                 }
                 else {
                     // Swap is sent only when both directions pass the audit: the held item into

@@ -24,9 +24,9 @@ internal class HealthBarManager : MonoBehaviour, IInitializable
         OnSettingChanged();
     }
 
-    internal static void OnUpdate(Entity stats)
+    internal static void OnUpdate(Entity player)
 	{
-        getInstance.player = stats;
+        getInstance.player = player;
         getInstance.healthText.text = $"{getInstance.player.HP}/{getInstance.player.MaxHP}";
     }
 
@@ -43,5 +43,5 @@ internal class HealthBarManager : MonoBehaviour, IInitializable
 
     internal static void Recovering(bool val) => getInstance.desiredColor = val ? Color.green : Color.red;
 
-    internal static void OnSettingChanged() => getInstance.healthText.gameObject.SetActive(PlayerPrefs.GetInt("drawStatText", 0) == 1 ? true : false);
+    internal static void OnSettingChanged() => getInstance.healthText.gameObject.SetActive(PlayerPrefs.GetInt("drawStatText", 0) == 1);
 }

@@ -99,11 +99,11 @@ internal class InventoryDisplay : MonoBehaviour, IInitializable, IDisposable {
         backgrounds.ForEach(x => x.GetComponent<Image>().color = ValidForClass(x, owner) ? GameColors.ItemBackground : GameColors.HIT);
 
         // highlight hovered item + execute input
-        foreach (var i in owner.Manager.Map.CurrentRaycast.Where(x => backgrounds.Contains(x.gameObject) && x.gameObject.GetComponent<Image>() != null)) {
+        foreach (var hit in owner.Manager.Map.CurrentRaycast.Where(x => backgrounds.Contains(x.gameObject) && x.gameObject.GetComponent<Image>() != null)) {
             // The name is the inventory index set in Initialize, so it indexes owner.Inventory
             // directly.
-            var slotId = Utils.ByteParseFast(i.gameObject.name);
-            i.gameObject.GetComponent<Image>().color = Color.white;
+            var slotId = Utils.ByteParseFast(hit.gameObject.name);
+            hit.gameObject.GetComponent<Image>().color = Color.white;
 
             if (!HeldItemHandler.HasItem()) {
                 if (owner.Inventory[slotId] == null)
@@ -120,14 +120,14 @@ internal class InventoryDisplay : MonoBehaviour, IInitializable, IDisposable {
                 if (Input.GetMouseButtonDown(2))
                     CameraScript.CurrentNetwork.SendMessage(new Networking.UseItem { SlotObject = new ObjectSlot { SlotId = slotId, ObjectId = owner.Id }, ItemUsePos = Position.Zero });
 
-                EquipmentTooltipHandler.SetItem(owner.Inventory[slotId], i.gameObject.GetComponentsInChildren<Image>().First(x => x.name == $"BaseItem(Clone)").sprite);
+                EquipmentTooltipHandler.SetItem(owner.Inventory[slotId], hit.gameObject.GetComponentsInChildren<Image>().First(x => x.name == $"BaseItem(Clone)").sprite);
             }
 
             if (Input.GetMouseButtonDown(0)) {
                 if (!HeldItemHandler.HasItem()) {
                     // First throws if the slot has no child named like a cloned BaseItem; the null
                     // check only covers a null result.
-                    var item = i.gameObject.GetComponentsInChildren<Image>().First(x => x.name == $"BaseItem(Clone)");
+                    var item = hit.gameObject.GetComponentsInChildren<Image>().First(x => x.name == $"BaseItem(Clone)");
                     if (item != null)
                         HeldItemHandler.SetItem(owner, slotId, item.sprite);
                 } else if (

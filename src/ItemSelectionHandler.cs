@@ -79,7 +79,7 @@ public sealed class ItemSelectionHandler : MonoBehaviour, IInitializable
         }
 
         int invIdx = 0;
-        string curResource = player.ObjectDesc.SlotTypes[numPressed - 1];
+        string slotType = player.ObjectDesc.SlotTypes[numPressed - 1];
         for (byte i = 0; i < player.Inventory.Length; i++)
         {
             if (invIdx >= allItems.Length)
@@ -89,7 +89,7 @@ public sealed class ItemSelectionHandler : MonoBehaviour, IInitializable
             if (item == null)
                 continue;
 
-            if (item.BaseItem.Type == curResource)
+            if (item.BaseItem.Type == slotType)
             {
                 allItems[invIdx].gameObject.SetActive(true);
                 allItems[invIdx].sprite = item.BaseItem.Textures[0];

@@ -14,10 +14,10 @@ public class LevelBarManager : MonoBehaviour, IInitializable {
         levelText = gameObject.GetComponentInChildren<TextMeshProUGUI>(true);
     }
 
-    internal static void OnUpdate(Player stats) {
+    internal static void OnUpdate(Player player) {
         // Bar width is the experience fraction times 300; e.g. 150 of 600 gives 75. ExperienceGoal
         // of zero divides by zero in floating point.
-        indicator.AnimateSizeDelta(new Vector2(stats.Experience / (float)stats.ExperienceGoal * FullLevelAmount, indicator.GetComponent<RectTransform>().sizeDelta.y));
-        levelText.text = $"Level {stats.Level}";
+        indicator.AnimateSizeDelta(new Vector2(player.Experience / (float)player.ExperienceGoal * FullLevelAmount, indicator.GetComponent<RectTransform>().sizeDelta.y));
+        levelText.text = $"Level {player.Level}";
     }
 }

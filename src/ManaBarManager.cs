@@ -23,10 +23,10 @@ public class ManaBarManager : MonoBehaviour, IInitializable {
         OnSettingChanged();
     }
 
-    internal static void OnUpdate(Player stats) {
-        getInstance.player = stats;
+    internal static void OnUpdate(Player player) {
+        getInstance.player = player;
         // Maximum shown includes the boost, matching the bar's divisor in Update.
-        manaText.text = $"{stats.MP}/{stats.MaxMP + stats.MPBoost}";
+        manaText.text = $"{player.MP}/{player.MaxMP + player.MPBoost}";
     }
 
     internal static void OnSkillTreeChange(SkillTreeUI tree) => getInstance.SetSkillIndicators(tree);
@@ -37,28 +37,28 @@ public class ManaBarManager : MonoBehaviour, IInitializable {
         skills = new Skill[skillIndicators.Count];
 
         // Active skills only, ordered by type so hotkey assignment is stable.
-        var sanitized = tree.SelectedSkills.Where(x => !x.Passive).Select(x => tree.GetNodeLookup()[x]).OrderBy(x => x.type.Type).ToList();
+        var activeNodes = tree.SelectedSkills.Where(x => !x.Passive).Select(x => tree.GetNodeLookup()[x]).OrderBy(x => x.skill.Type).ToList();
         int i, t;
         // Each hotkey takes one chain: starting from the next skill, later skills whose
         // requirements list the current one replace it, so an upgraded skill takes its base's
         // slot.
-        for (i = 0, t = 0; i < skillIndicators.Count && t < sanitized.Count; ++i) {
-            var skill = sanitized[t++];
-            for (; t < sanitized.Count; ++t) {
-                var broke = false;
-                for (var j = 0; j < sanitized[t].type.Requirements.Length; j++) {
-                    if (sanitized[t].type.Requirements[j] == skill.type.Type) {
-                        skill = sanitized[t];
-                        broke = true;
+        for (i = 0, t = 0; i < skillIndicators.Count && t < activeNodes.Count; ++i) {
+            var node = activeNodes[t++];
+            for (; t < activeNodes.Count; ++t) {
+                var upgradeFound = false;
+                for (var j = 0; j < activeNodes[t].skill.Requirements.Length; j++) {
+                    if (activeNodes[t].skill.Requirements[j] == node.skill.Type) {
+                        node = activeNodes[t];
+                        upgradeFound = true;
                     }
                 }
                 // The chain stops at the first skill that does not require the current one.
-                if (!broke)
+                if (!upgradeFound)
                     break;
             }
 
-            skills[i] = skill.type;
-            skillIndicators[i].sprite = skill.icon.sprite;
+            skills[i] = node.skill;
+            skillIndicators[i].sprite = node.icon.sprite;
             skillIndicators[i].gameObject.SetActive(true);
         }
 
@@ -78,7 +78,7 @@ public class ManaBarManager : MonoBehaviour, IInitializable {
 
         float? mouseAngle = null;
         Vector3? mouseP = null;
-        Position? mouseWorldPos = null;
+        Position? skillPosition = null;
         for (var i = 0; i < skills.Length; i++) {
             var skill = skills[i];
             if (skill == null)
@@ -103,18 +103,18 @@ public class ManaBarManager : MonoBehaviour, IInitializable {
                         switch (effect.Effect) {
                             case Structures.ActivateEffects.Shoot:
                                 // Shots spawn 0.9 units from the player along the aim angle.
-                                mouseWorldPos = player.RenderedPosition + new Position(0.9f * Mathf.Cos(mouseAngle.Value), 0.9f * Mathf.Sin(mouseAngle.Value));
-                                bulletId = player.Shoot(skill.Projectile, mouseAngle.Value, mouseWorldPos.Value);
+                                skillPosition = player.RenderedPosition + new Position(0.9f * Mathf.Cos(mouseAngle.Value), 0.9f * Mathf.Sin(mouseAngle.Value));
+                                bulletId = player.Shoot(skill.Projectile, mouseAngle.Value, skillPosition.Value);
                                 break;
                             case Structures.ActivateEffects.Teleport:
-                                mouseWorldPos = new Position(mouseP.Value.x, mouseP.Value.y);
+                                skillPosition = new Position(mouseP.Value.x, mouseP.Value.y);
                                 // Teleport is cancelled on an impassable target or one farther
                                 // than MaximumDistance; squared distances avoid a square root.
-                                if (!player.Manager.Map.Passable(mouseWorldPos.Value.ToIntFloor())) {
+                                if (!player.Manager.Map.Passable(skillPosition.Value.ToIntFloor())) {
                                     cancelled = true;
                                     break;
                                 }
-                                if (player.DistSqr(mouseWorldPos.Value) > effect.MaximumDistance * effect.MaximumDistance) {
+                                if (player.DistSqr(skillPosition.Value) > effect.MaximumDistance * effect.MaximumDistance) {
                                     cancelled = true;
                                     break;
                                 }
@@ -127,12 +127,12 @@ public class ManaBarManager : MonoBehaviour, IInitializable {
                             break;
                     }
 
-                    // Effects that set no position leave mouseWorldPos null, so nothing is sent;
+                    // Effects that set no position leave skillPosition null, so nothing is sent;
                     // it can also carry over from an earlier skill in this frame.
-                    if (!cancelled && mouseWorldPos != null)
+                    if (!cancelled && skillPosition != null)
                         CameraScript.CurrentNetwork.SendMessage(new Networking.UseSkill {
                             BulletId = bulletId,
-                            Position = mouseWorldPos.Value,
+                            Position = skillPosition.Value,
                             Angle = new Structures.Angle(mouseAngle.Value),
                             Skill = skill.Type
                         });

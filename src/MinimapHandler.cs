@@ -93,17 +93,17 @@ public class MinimapHandler : MonoBehaviour, IInitializable
 
         for (int i = 0; i < packet.NewStatics.Length; i++)
         {
-            ObjectDef stat = packet.NewStatics[i];
-            ObjectDescription desc = GameManager.GetInstance.GameData.objects[stat.ObjectType];
+            ObjectDef staticDef = packet.NewStatics[i];
+            ObjectDescription desc = GameManager.GetInstance.GameData.objects[staticDef.ObjectType];
             if (desc.AverageTopColors.Count > 0)
             {
-                mapTexture.SetPixel((int)stat.Stats.Pos.X, (int)stat.Stats.Pos.Y, desc.AverageTopColors[0]);
+                mapTexture.SetPixel((int)staticDef.Stats.Pos.X, (int)staticDef.Stats.Pos.Y, desc.AverageTopColors[0]);
                 redraw = true;
             }
             else
             if (desc.AverageColors.Count > 0)
             {
-                mapTexture.SetPixel((int)stat.Stats.Pos.X, (int)stat.Stats.Pos.Y, desc.AverageColors[0]);
+                mapTexture.SetPixel((int)staticDef.Stats.Pos.X, (int)staticDef.Stats.Pos.Y, desc.AverageColors[0]);
                 redraw = true;
             }
         }

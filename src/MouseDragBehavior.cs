@@ -16,12 +16,11 @@ public class MouseDragBehavior : MonoBehaviour, IDragHandler, IBeginDragHandler
         Vector2 diff = currentMousePosition - lastMousePosition;
         RectTransform rectTransform = GetComponent<RectTransform>();
 
-        Vector3 new_pos = rectTransform.position + new Vector3(diff.x, diff.y, 0);
-        rectTransform.position = new_pos;
+        rectTransform.position = rectTransform.position + new Vector3(diff.x, diff.y, 0);
         lastMousePosition = currentMousePosition;
     }
 
-    private bool IsRectTransformInsideSreen(RectTransform rectTransform)
+    private bool IsRectTransformInsideScreen(RectTransform rectTransform)
     {
         bool isInside = false;
         Vector3[] corners = new Vector3[4];

@@ -14,12 +14,11 @@ internal struct ObjectSlot
 
     internal static ObjectSlot Read(NReader rdr)
     {
-        ObjectSlot ret = new ObjectSlot()
+        return new ObjectSlot()
         {
             ObjectId = rdr.ReadInt64(),
             SlotId = rdr.ReadByte()
         };
-        return ret;
     }
 
     internal void Write(NWriter wtr)

@@ -61,11 +61,10 @@ internal class SilverDisplay
         // gain of 3 becomes "+8"; a net zero shows "0".
         if (statusText != null)
         {
-            var text = statusText.text.TrimStart('+');
-            var p = Utils.IntParseFast(text);
-            p += this.amount - oldAmount;
-            statusText.text = $"{(p > 0 ? "+" : string.Empty)}{p}";
-            Color color = p > 0 ? Color.green : Color.red;
+            var change = Utils.IntParseFast(statusText.text.TrimStart('+'));
+            change += this.amount - oldAmount;
+            statusText.text = $"{(change > 0 ? "+" : string.Empty)}{change}";
+            Color color = change > 0 ? Color.green : Color.red;
             color.a = statusText.color.a;
             statusText.color = color;
         }
@@ -77,15 +76,15 @@ internal class SilverDisplay
     /// Slides the change label left to just past the amount's text width, holds it for one second,
     /// fades it out and destroys it.
     /// </summary>
-    private System.Collections.IEnumerator StatusText(int changedPrice)
+    private System.Collections.IEnumerator StatusText(int change)
     {
         var go = new GameObject("SilverCoin");
         go.transform.SetParent(text.transform);
 
         statusText = go.AddComponent<TextMeshProUGUI>();
         statusText.alignment = TextAlignmentOptions.Right;
-        statusText.text = $"{(changedPrice > 0 ? "+" : string.Empty)}{changedPrice}";
-        statusText.color = changedPrice > 0 ? Color.green : Color.red;
+        statusText.text = $"{(change > 0 ? "+" : string.Empty)}{change}";
+        statusText.color = change > 0 ? Color.green : Color.red;
         statusText.SetUIAlpha(0, false);
         statusText.font = GameFonts.DefaultTMP;
         statusText.fontSize = 16;
@@ -96,13 +95,13 @@ internal class SilverDisplay
 
         // Measured once, so the target stays fixed even if the amount text changes during the
         // slide.
-        var prefferedX = textComponent.GetPreferredValues().x;
+        var preferredX = textComponent.GetPreferredValues().x;
         // Exact float comparison: this loop ends only if AnimateMoveLocal lands exactly on the
         // target.
-        while (statusText.transform.localPosition.x != -prefferedX)
+        while (statusText.transform.localPosition.x != -preferredX)
         {
             yield return null;
-            statusText.AnimateMoveLocal(new Vector2(-prefferedX, 0));
+            statusText.AnimateMoveLocal(new Vector2(-preferredX, 0));
             statusText.ChangeUIAlpha(5, false);
         }
 

@@ -18,7 +18,7 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
     internal int reqsMet;
     private List<SkillNode> reqs;
 
-    internal Skill type;
+    internal Skill skill;
     internal readonly List<SkillConnector> connections = new List<SkillConnector>();
     internal List<SkillNode> next;
     private Dictionary<Skill, SkillNode> lookupTable;
@@ -26,7 +26,7 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
 
     /// <summary>
     /// Fills the shared lookup table, so every node must run Init before any ResolveSiblings call.
-    /// The object name must parse as a SkillType. If it doesn't, type stays null and no click
+    /// The object name must parse as a SkillType. If it doesn't, skill stays null and no click
     /// listener is added.
     /// </summary>
     internal void Init(Dictionary<Skill, SkillNode> lookupTable)
@@ -38,16 +38,16 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
         image = gameObject.GetComponent<Image>();
         icon = gameObject.GetComponentsInChildren<Image>(true).Where(x => x.name == "SkillIcon").First();
 
-        SkillTree.SkillType skillName;
-        if (System.Enum.TryParse(gameObject.name, out skillName))
+        SkillTree.SkillType skillType;
+        if (System.Enum.TryParse(gameObject.name, out skillType))
         {
-            if(SkillTree.SkillLookup.TryGetValue(skillName, out type))
+            if(SkillTree.SkillLookup.TryGetValue(skillType, out skill))
             {
-                lookupTable[type] = this;
+                lookupTable[skill] = this;
             }
             else
             {
-                Debug.LogError($"Couldn't find skill {skillName} in the skill dictionary");
+                Debug.LogError($"Couldn't find skill {skillType} in the skill dictionary");
                 return;
             }
         }
@@ -73,17 +73,17 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
                 }
                 active = false;
 
-                tree.SelectedSkills.Remove(type);
+                tree.SelectedSkills.Remove(skill);
                 tree.CalculateAvailablePoints();
             }
             else
             {
                 // Requirements are not checked here. Update only makes the button interactable
                 // once one is met.
-                if (tree.AvailablePoints >= type.SkillPointCost)
+                if (tree.AvailablePoints >= skill.SkillPointCost)
                 {
                     active = true;
-                    tree.SelectedSkills.Add(type);
+                    tree.SelectedSkills.Add(skill);
                     tree.CalculateAvailablePoints();
                 }
                 else { return; }
@@ -95,11 +95,11 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
             }
         });
 
-        if (type.Lock != SkillTree.SkillLock.None)
+        if (skill.Lock != SkillTree.SkillLock.None)
         {
             // Kept so OnServerData can restore the icon once the lock is lifted.
             originalSprite = icon.sprite;
-            if (!tree.UnlockedSkills.Contains(type.Lock))
+            if (!tree.UnlockedSkills.Contains(skill.Lock))
             {
                 icon.sprite = tree.lockedSprite;
                 locked = true;
@@ -111,10 +111,10 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
     {
         reqs = new List<SkillNode>();
         next = new List<SkillNode>();
-        if (this.type == null) return;
+        if (this.skill == null) return;
         // Requirements are SkillType values mapped through SkillLookup, whose indexer throws on an
         // unmapped one. Next already holds Skill values. Nodes absent from this tree are skipped.
-        foreach (var t in type.Requirements)
+        foreach (var t in skill.Requirements)
         {
             SkillNode node;
             if (lookupTable.TryGetValue(SkillTree.SkillLookup[t], out node))
@@ -123,7 +123,7 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
             }
         }
 
-        foreach (var t in type.Next)
+        foreach (var t in skill.Next)
         {
             SkillNode node;
             if (lookupTable.TryGetValue(t, out node))
@@ -141,7 +141,7 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
             SkillTooltipHandler.OpenLocked(this);
             return;
         }
-        if (this.type == null) return;
+        if (this.skill == null) return;
         SkillTooltipHandler.Open(this);
     }
 
@@ -152,11 +152,11 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
 
     internal void OnServerData()
     {
-        if (this.type == null) return;
-        active = tree.SelectedSkills.Contains(type);
-        if(type.Lock != SkillTree.SkillLock.None)
+        if (this.skill == null) return;
+        active = tree.SelectedSkills.Contains(skill);
+        if(skill.Lock != SkillTree.SkillLock.None)
         {
-            locked = !tree.UnlockedSkills.Contains(type.Lock);
+            locked = !tree.UnlockedSkills.Contains(skill.Lock);
             icon.sprite = locked ? tree.lockedSprite : originalSprite;
         }
 
@@ -170,7 +170,7 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
 
     /// <summary>
     /// Unity also calls this every frame, so met counts, interactability and colors follow point
-    /// changes. An active node stays clickable so it can be refunded. A missing type costs
+    /// changes. An active node stays clickable so it can be refunded. A missing skill costs
     /// int.MaxValue and is never affordable.
     /// </summary>
     private void Update()
@@ -192,7 +192,7 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
             }
             else
             {
-                int cost = (type != null) ? type.SkillPointCost : int.MaxValue;
+                int cost = (skill != null) ? skill.SkillPointCost : int.MaxValue;
                 this.button.interactable = (active) || (reqsMet > 0 && tree.AvailablePoints >= cost);
                 image.color = (active) ? GameColors.SKILL_ENABLED : (shouldGray ? Color.gray : GameColors.SKILL_DISABLED);
             }
@@ -207,7 +207,7 @@ public sealed class SkillNode : MonoBehaviour, IPointerEnterHandler, IPointerExi
             }
             else
             {
-                int cost = (type != null) ? type.SkillPointCost : int.MaxValue;
+                int cost = (skill != null) ? skill.SkillPointCost : int.MaxValue;
                 this.button.interactable = (active) || (tree.AvailablePoints >= cost);
                 this.image.color = (active) ? GameColors.SKILL_ENABLED : Color.gray;
             }

@@ -32,13 +32,13 @@ public sealed class SkillTooltipHandler: MonoBehaviour, IInitializable
     internal void Set(SkillNode node)
     {
         icon.sprite = node.icon.sprite;
-        label.text = node.type.Name;
+        label.text = node.skill.Name;
         // For example "Passive-1 Skill Point" or "Active-3 Skill Points".
-        typeCost.text = $"{(node.type.Passive ? "Passive" : "Active")}-{node.type.SkillPointCost} Skill Point{(node.type.SkillPointCost == 1 ? string.Empty : "s")}";
+        typeCost.text = $"{(node.skill.Passive ? "Passive" : "Active")}-{node.skill.SkillPointCost} Skill Point{(node.skill.SkillPointCost == 1 ? string.Empty : "s")}";
         // The description is set before its preferred height is measured below. Height is 175 plus
         // that height, at a fixed width of 600. The pivot corner flips toward screen center, so on
         // the right half the tooltip extends left of the cursor.
-        description.text = node.type.Description;
+        description.text = node.skill.Description;
         ((RectTransform)this.gameObject.transform).sizeDelta = new Vector2(600, 175 + this.description.GetPreferredValues().y);
         ((RectTransform)this.gameObject.transform).pivot = new Vector2(Input.mousePosition.x > Screen.width / 2f ? 1 : 0, Input.mousePosition.y > Screen.height / 2f ? 1 : 0);
         // Placed at once so the first frame is not drawn at the old position.

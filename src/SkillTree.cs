@@ -136,18 +136,18 @@ public sealed class SkillTree
         Skills = JsonConvert.DeserializeObject<List<Skill>>(EmbeddedData.SKILLJSON);
 
         SkillLookup = new Dictionary<SkillType, Skill>(new SkillTypeComparer());
-        foreach (Skill i in Skills)
+        foreach (Skill skill in Skills)
         {
-            SkillLookup.Add(i.Type, i);
+            SkillLookup.Add(skill.Type, skill);
         }
 
         // Builds the forward links: each skill is added to the Next list of every skill it
         // requires.
-        foreach (Skill i in Skills)
+        foreach (Skill skill in Skills)
         {
-            foreach (SkillType type in i.Requirements)
+            foreach (SkillType type in skill.Requirements)
             {
-                SkillLookup[type].Next.Add(i);
+                SkillLookup[type].Next.Add(skill);
             }
         }
 
@@ -193,9 +193,9 @@ public sealed class SkillTree
         MemoryStream stream = new MemoryStream();
         using (NWriter wtr = new NWriter(stream))
         {
-            foreach (Skill i in skills)
+            foreach (Skill skill in skills)
             {
-                wtr.Write((ushort)i.Type);
+                wtr.Write((ushort)skill.Type);
             }
         }
         return stream.ToArray();

@@ -42,23 +42,23 @@ public class SkillTreeUI : MonoBehaviour, IInitializable
         SelectedSkills = new HashSet<Skill>();
         UnlockedSkills = new HashSet<SkillTree.SkillLock>();
 
-        var children = DecieverHolder.GetComponentsInChildren<SkillNode>(true);
-        foreach (var child in children)
+        var deceiverNodes = DecieverHolder.GetComponentsInChildren<SkillNode>(true);
+        foreach (var child in deceiverNodes)
         {
             child.Init(DeceiverNodeLookup);
         }
-        foreach (var child in children)
+        foreach (var child in deceiverNodes)
         {
             child.ResolveSiblings();
         }
         CreateConnections(DeceiverNodeLookup, DecieverHolder);
 
-        var children2 = HunterHolder.GetComponentsInChildren<SkillNode>(true);
-        foreach (var child in children2)
+        var hunterNodes = HunterHolder.GetComponentsInChildren<SkillNode>(true);
+        foreach (var child in hunterNodes)
         {
             child.Init(HunterNodeLookup);
         }
-        foreach (var child in children2)
+        foreach (var child in hunterNodes)
         {
             child.ResolveSiblings();
         }
@@ -141,7 +141,7 @@ public class SkillTreeUI : MonoBehaviour, IInitializable
         // Two points per five levels, less what the selection costs. Level 23 gives 4 * 2 = 8, and
         // a selection costing 3 leaves 5. The result goes negative if the selection costs more
         // than was earned.
-        AvailablePoints = Mathf.FloorToInt(player.Level / 5) * 2 - usedSkillPoints;
+        AvailablePoints = player.Level / 5 * 2 - usedSkillPoints;
         skillPointCounter.text = $"Skill Points: {AvailablePoints}";
     }
 
@@ -203,7 +203,7 @@ public class SkillTreeUI : MonoBehaviour, IInitializable
                 float distance = Mathf.Sqrt(dx * dx + dy * dy);
 
                 image.rectTransform.localPosition = new Vector3(position.x + dx/2, position.y + dy/2, 0);
-                image.rectTransform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(dy, dx) * (180 / Mathf.PI));
+                image.rectTransform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(dy, dx) * Mathf.Rad2Deg);
                 image.rectTransform.sizeDelta = new Vector2(distance, 6);
 
                 SkillConnector connection = connector.AddComponent<SkillConnector>();

@@ -20,42 +20,42 @@ public class StatsButtonHandler : MonoBehaviour
         background.SetActive(true);
         // Labels are found by the stat name already in their text, so each label must keep its
         // name when rewritten.
-        foreach (var i in background.GetComponentsInChildren<TMPro.TextMeshProUGUI>())
+        foreach (var label in background.GetComponentsInChildren<TMPro.TextMeshProUGUI>())
         {
-            if (i.text.Contains("Dexterity"))
+            if (label.text.Contains("Dexterity"))
             {
-                i.text = "Dexterity: " + GetStat(StatUtils.PlayerStats.DEX);
+                label.text = "Dexterity: " + GetStat(StatUtils.PlayerStats.DEX);
                 // Yellow means the base value (total minus boost) has reached the max held at
                 // index 2 of the stat's range array.
-                i.color = owner.PlayerStats[(int)StatUtils.PlayerStats.DEX] - owner.Boosts[(int)StatUtils.PlayerStats.DEX] >= owner.ObjectDesc.PlayerDexterity[2] ? Color.yellow : Color.white;
+                label.color = owner.PlayerStats[(int)StatUtils.PlayerStats.DEX] - owner.Boosts[(int)StatUtils.PlayerStats.DEX] >= owner.ObjectDesc.PlayerDexterity[2] ? Color.yellow : Color.white;
             }
-            else if (i.text.Contains("Speed"))
+            else if (label.text.Contains("Speed"))
             {
-                i.text = "Speed: " + GetStat(StatUtils.PlayerStats.SPD);
-                i.color = owner.PlayerStats[(int)StatUtils.PlayerStats.SPD] - owner.Boosts[(int)StatUtils.PlayerStats.SPD] >= owner.ObjectDesc.PlayerSpeed[2] ? Color.yellow : Color.white;
+                label.text = "Speed: " + GetStat(StatUtils.PlayerStats.SPD);
+                label.color = owner.PlayerStats[(int)StatUtils.PlayerStats.SPD] - owner.Boosts[(int)StatUtils.PlayerStats.SPD] >= owner.ObjectDesc.PlayerSpeed[2] ? Color.yellow : Color.white;
             }
-            else if (i.text.Contains("Vitality"))
+            else if (label.text.Contains("Vitality"))
             {
-                i.text = "Vitality: " + GetStat(StatUtils.PlayerStats.VIT);
-                i.color = owner.PlayerStats[(int)StatUtils.PlayerStats.VIT] - owner.Boosts[(int)StatUtils.PlayerStats.VIT] >= owner.ObjectDesc.PlayerVitality[2] ? Color.yellow : Color.white;
+                label.text = "Vitality: " + GetStat(StatUtils.PlayerStats.VIT);
+                label.color = owner.PlayerStats[(int)StatUtils.PlayerStats.VIT] - owner.Boosts[(int)StatUtils.PlayerStats.VIT] >= owner.ObjectDesc.PlayerVitality[2] ? Color.yellow : Color.white;
             }
-            else if (i.text.Contains("Wisdom"))
+            else if (label.text.Contains("Wisdom"))
             {
-                i.text = "Wisdom: " + GetStat(StatUtils.PlayerStats.WIS);
-                i.color = owner.PlayerStats[(int)StatUtils.PlayerStats.WIS] - owner.Boosts[(int)StatUtils.PlayerStats.WIS] >= owner.ObjectDesc.PlayerWisdom[2] ? Color.yellow : Color.white;
+                label.text = "Wisdom: " + GetStat(StatUtils.PlayerStats.WIS);
+                label.color = owner.PlayerStats[(int)StatUtils.PlayerStats.WIS] - owner.Boosts[(int)StatUtils.PlayerStats.WIS] >= owner.ObjectDesc.PlayerWisdom[2] ? Color.yellow : Color.white;
             }
-            else if (i.text.Contains("Defense"))
+            else if (label.text.Contains("Defense"))
             {
-                i.text = "Defense: " + GetStat(StatUtils.PlayerStats.DEF);
-                i.color = owner.PlayerStats[(int)StatUtils.PlayerStats.DEF] - owner.Boosts[(int)StatUtils.PlayerStats.DEF] >= owner.ObjectDesc.PlayerDefense[2] ? Color.yellow : Color.white;
+                label.text = "Defense: " + GetStat(StatUtils.PlayerStats.DEF);
+                label.color = owner.PlayerStats[(int)StatUtils.PlayerStats.DEF] - owner.Boosts[(int)StatUtils.PlayerStats.DEF] >= owner.ObjectDesc.PlayerDefense[2] ? Color.yellow : Color.white;
             }
-            else if (i.text.Contains("Attack"))
+            else if (label.text.Contains("Attack"))
             {
-                i.text = "Attack: " + GetStat(StatUtils.PlayerStats.ATK);
-                i.color = owner.PlayerStats[(int)StatUtils.PlayerStats.ATK] - owner.Boosts[(int)StatUtils.PlayerStats.ATK] >= owner.ObjectDesc.PlayerAttack[2] ? Color.yellow : Color.white;
+                label.text = "Attack: " + GetStat(StatUtils.PlayerStats.ATK);
+                label.color = owner.PlayerStats[(int)StatUtils.PlayerStats.ATK] - owner.Boosts[(int)StatUtils.PlayerStats.ATK] >= owner.ObjectDesc.PlayerAttack[2] ? Color.yellow : Color.white;
             }
-            else if (i.text.Contains("Evasion"))
-                i.text = $"Evasion: {owner.PlayerStats[(int)StatUtils.PlayerStats.EVA]}";
+            else if (label.text.Contains("Evasion"))
+                label.text = $"Evasion: {owner.PlayerStats[(int)StatUtils.PlayerStats.EVA]}";
         }
     }
 

@@ -54,50 +54,50 @@ internal class VaultDisplay : MonoBehaviour, IDisposable, IInitializable
             // The paging buttons stay off until the first result says how many pages there are.
             DisableButtons();
 
-            inventoryBackgrounds = new List<GameObject>(28);
-            inventory = new GameObject[28];
-            for (int i = 0; i < 28; i++)
+            inventoryBackgrounds = new List<GameObject>(InventoryDisplay.INVENTORY_SIZE);
+            inventory = new GameObject[InventoryDisplay.INVENTORY_SIZE];
+            for (int i = 0; i < InventoryDisplay.INVENTORY_SIZE; i++)
             {
-                GameObject empty = Instantiate(GamePrefabs.ItemBackground);
-                empty.transform.SetParent(gameObject.transform);
+                GameObject background = Instantiate(GamePrefabs.ItemBackground);
+                background.transform.SetParent(gameObject.transform);
                 // Names start at inv_4 because slots 0..3 are equipment; Update reads the index
                 // back out of the name, so the name format has to stay as it is.
-                empty.name = "inv_" + (i + 4);
-                empty.SetScale(1f, 1f, 0f);
-                (empty.transform as RectTransform).sizeDelta = new Vector2(75f, 75f);
+                background.name = "inv_" + (i + 4);
+                background.SetScale(1f, 1f, 0f);
+                (background.transform as RectTransform).sizeDelta = new Vector2(75f, 75f);
                 // 7 columns of 80 px: i = 9 lands at column 2, row 1, which is (-80, -230).
-                empty.MoveLocal(-240f + i % 7 * 80, -150 + (int)Math.Floor(i / 7f) * -80, 0f);
-                inventoryBackgrounds.Add(empty);
+                background.MoveLocal(-240f + i % 7 * 80, -150 + (int)Math.Floor(i / 7f) * -80, 0f);
+                inventoryBackgrounds.Add(background);
 
-                GameObject obj = Instantiate(GamePrefabs.BaseItem);
-                obj.transform.SetParent(empty.transform);
-                obj.MoveLocal(Vector3.zero);
-                (obj.transform as RectTransform).sizeDelta = new Vector2(70f, 70f);
-                obj.SetScale(1f, 1f, 0f);
+                GameObject itemObject = Instantiate(GamePrefabs.BaseItem);
+                itemObject.transform.SetParent(background.transform);
+                itemObject.MoveLocal(Vector3.zero);
+                (itemObject.transform as RectTransform).sizeDelta = new Vector2(70f, 70f);
+                itemObject.SetScale(1f, 1f, 0f);
 
-                inventory[i] = obj;
+                inventory[i] = itemObject;
             }
 
             vaultBackgrounds = new List<GameObject>(VAULT_SIZE);
             vault = new GameObject[VAULT_SIZE];
             for (int i = 0; i < VAULT_SIZE; i++)
             {
-                GameObject empty = Instantiate(GamePrefabs.ItemBackground);
-                empty.transform.SetParent(gameObject.transform);
-                empty.name = "vault_" + i;
-                empty.SetScale(1f, 1f, 0f);
-                (empty.transform as RectTransform).sizeDelta = new Vector2(75f, 75f);
+                GameObject background = Instantiate(GamePrefabs.ItemBackground);
+                background.transform.SetParent(gameObject.transform);
+                background.name = "vault_" + i;
+                background.SetScale(1f, 1f, 0f);
+                (background.transform as RectTransform).sizeDelta = new Vector2(75f, 75f);
                 // 11 columns by 5 rows of 80 px, rows going down from y = 320.
-                empty.MoveLocal(-400 + i % 11 * 80, 320 + (int)Math.Floor(i / 11f) * -80, 0f);
-                vaultBackgrounds.Add(empty);
+                background.MoveLocal(-400 + i % 11 * 80, 320 + (int)Math.Floor(i / 11f) * -80, 0f);
+                vaultBackgrounds.Add(background);
 
-                GameObject obj = Instantiate(GamePrefabs.BaseItem);
-                obj.transform.SetParent(empty.transform);
-                obj.MoveLocal(Vector3.zero);
-                (obj.transform as RectTransform).sizeDelta = new Vector2(70f, 70f);
-                obj.SetScale(1f, 1f, 0f);
+                GameObject itemObject = Instantiate(GamePrefabs.BaseItem);
+                itemObject.transform.SetParent(background.transform);
+                itemObject.MoveLocal(Vector3.zero);
+                (itemObject.transform as RectTransform).sizeDelta = new Vector2(70f, 70f);
+                itemObject.SetScale(1f, 1f, 0f);
 
-                vault[i] = obj;
+                vault[i] = itemObject;
             }
         }
         else
@@ -109,7 +109,7 @@ internal class VaultDisplay : MonoBehaviour, IDisposable, IInitializable
     internal void OnUpdate(Player owner)
     {
         // UI slot i shows inventory slot i + 4.
-        for (int i = 0; i < 28; i++)
+        for (int i = 0; i < InventoryDisplay.INVENTORY_SIZE; i++)
         {
             inventory[i].SetActive(owner.Inventory[i + 4] != null);
             inventory[i].GetComponent<Image>().sprite = owner.Inventory[i + 4]?.BaseItem.Textures.First();
@@ -226,14 +226,14 @@ internal class VaultDisplay : MonoBehaviour, IDisposable, IInitializable
         {
             // The name holds the real inventory index, 4..31, so it indexes owner.Inventory
             // directly.
-            byte objectId = ray.gameObject.name.Replace("inv_", string.Empty).ByteParseFast();
+            byte slotId = ray.gameObject.name.Replace("inv_", string.Empty).ByteParseFast();
             ray.gameObject.GetComponent<Image>().color = Color.white;
 
             if (HeldItemHandler.HasItem() == false)
             {
-                if (owner.Inventory[objectId] == null)
+                if (owner.Inventory[slotId] == null)
                     continue;
-                EquipmentTooltipHandler.SetItem(owner.Inventory[objectId], ray.gameObject.GetComponentsInChildren<Image>().First(x => x.name == "BaseItem(Clone)").sprite);
+                EquipmentTooltipHandler.SetItem(owner.Inventory[slotId], ray.gameObject.GetComponentsInChildren<Image>().First(x => x.name == "BaseItem(Clone)").sprite);
             }
 
             if (Input.GetMouseButtonDown(0))
@@ -243,7 +243,7 @@ internal class VaultDisplay : MonoBehaviour, IDisposable, IInitializable
                     Image image = ray.gameObject.GetComponentsInChildren<Image>().First(x => x.name == "BaseItem(Clone)");
                     if (image == null)
                         continue;
-                    HeldItemHandler.SetItem(owner, objectId, image.sprite);
+                    HeldItemHandler.SetItem(owner, slotId, image.sprite);
                 }
                 else
                 {
@@ -253,13 +253,13 @@ internal class VaultDisplay : MonoBehaviour, IDisposable, IInitializable
                     {
                         CameraScript.CurrentNetwork.SendMessage(new VaultInv
                         {
-                            SlotId = objectId,
+                            SlotId = slotId,
                             UUID = (Guid)HeldItemHandler.Dispatch()
                         });
                     }
                     else
                     {
-                        if (owner.AuditItem(HeldItemHandler.GetItem(), objectId) && ((HeldItemHandler.HeldItemData)HeldItemHandler.Data).container.AuditItem(owner.Inventory[objectId], ((HeldItemHandler.HeldItemData)HeldItemHandler.Data).slotId))
+                        if (owner.AuditItem(HeldItemHandler.GetItem(), slotId) && ((HeldItemHandler.HeldItemData)HeldItemHandler.Data).container.AuditItem(owner.Inventory[slotId], ((HeldItemHandler.HeldItemData)HeldItemHandler.Data).slotId))
                         {
                             CameraScript.CurrentNetwork.SendMessage(new InvSwap
                             {
@@ -267,7 +267,7 @@ internal class VaultDisplay : MonoBehaviour, IDisposable, IInitializable
                                 SlotObject2 = new ObjectSlot
                                 {
                                     ObjectId = owner.Id,
-                                    SlotId = objectId
+                                    SlotId = slotId
                                 }
                             });
                         }
@@ -278,23 +278,23 @@ internal class VaultDisplay : MonoBehaviour, IDisposable, IInitializable
 
         foreach (UnityEngine.EventSystems.RaycastResult ray in hits.Where(x => vaultBackgrounds.Contains(x.gameObject) && x.gameObject.GetComponent<Image>() != null))
         {
-            byte objectId = (byte)ray.gameObject.name.Replace("vault_", string.Empty).IntParseFast();
+            byte slotId = (byte)ray.gameObject.name.Replace("vault_", string.Empty).IntParseFast();
             ray.gameObject.GetComponent<Image>().color = Color.white;
 
             if (HeldItemHandler.HasItem() == false)
             {
                 // Also skips the click, because a missing item means there is nothing to pick up.
-                if (vaultData == null || objectId >= vaultData.Length || vaultData[objectId] == null)
+                if (vaultData == null || slotId >= vaultData.Length || vaultData[slotId] == null)
                     continue;
-                EquipmentTooltipHandler.SetItem(vaultData[objectId], ray.gameObject.GetComponentsInChildren<Image>().First(x => x.name == "BaseItem(Clone)").sprite);
+                EquipmentTooltipHandler.SetItem(vaultData[slotId], ray.gameObject.GetComponentsInChildren<Image>().First(x => x.name == "BaseItem(Clone)").sprite);
             }
 
             if (Input.GetMouseButtonDown(0))
             {
                 if (HeldItemHandler.HasItem() == false)
                 {
-                    if (vaultData[objectId] != null)
-                        HeldItemHandler.SetItem(vaultData[objectId], ray.gameObject.GetComponentsInChildren<Image>().First(x => x.name == "BaseItem(Clone)").sprite);
+                    if (vaultData[slotId] != null)
+                        HeldItemHandler.SetItem(vaultData[slotId], ray.gameObject.GetComponentsInChildren<Image>().First(x => x.name == "BaseItem(Clone)").sprite);
                 }
                 else
                 {
@@ -318,16 +318,16 @@ internal class VaultDisplay : MonoBehaviour, IDisposable, IInitializable
 
     private bool ValidForClass(GameObject bg)
     {
-        byte objectId = bg.gameObject.name.Replace("vault_", string.Empty).ByteParseFast();
+        byte slotId = bg.gameObject.name.Replace("vault_", string.Empty).ByteParseFast();
 
-        if (vaultData == null || objectId >= vaultData.Length || vaultData[objectId] == null)
+        if (vaultData == null || slotId >= vaultData.Length || vaultData[slotId] == null)
             return true;
 
         // Only the first four slot types, the equipment slots, decide whether a stored item is
         // usable by this class.
         for (int i = 0; i < 4; i++)
         {
-            if (owner.ObjectDesc.SlotTypes[i] == vaultData[objectId].BaseItem.Type)
+            if (owner.ObjectDesc.SlotTypes[i] == vaultData[slotId].BaseItem.Type)
                 return true;
         }
         return false;

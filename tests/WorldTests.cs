@@ -107,9 +107,9 @@ public class WorldTests
 		Until(() => Entity("Sand Crab") != null, 12000, "crab");
 		SimpleEntity crab = Entity("Sand Crab");
 		EngineLoop.SetMouse(new Vector3(0, 540)); // straight left, at the crab
-		EngineLoop.HoldMouse(0, 1); // one arrow: the server lowers the crab's HP, and its damage shows
+		EngineLoop.HoldMouse(0, 1); // one arrow: its damage shows at once, and the server lowers the crab's HP on its next tick
+		Until(() => crab.Child.GetComponentsInChildren<TextMeshProUGUI>().Any(t => t.text == "-25"), 3000, "crab damage");
 		Until(() => crab.HP == 75, 3000, "crab hit");
-		Assert.Contains(crab.Child.GetComponentsInChildren<TextMeshProUGUI>(), t => t.text == "-25");
 		for (int i = 0; i < 600 && Map.Entities.ContainsKey(crab.Id); i++)
 			EngineLoop.HoldMouse(0, 1);
 		Assert.False(Map.Entities.ContainsKey(crab.Id), "crab still alive");

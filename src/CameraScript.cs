@@ -75,6 +75,9 @@ public class CameraScript : MonoBehaviour
         {
             return;
         }
+        // A receive of the connection closed before may have set the flag as it closed; it
+        // concerns no new connection.
+        GoToTitleScreen = false;
         LoadingHandler.GetInstance.Load("Nexus", manager);
         CurrentNetwork?.Dispose();
         CurrentNetwork = new NetworkHandler(manager);
